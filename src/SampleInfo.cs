@@ -1,0 +1,27 @@
+using UnityEngine;
+
+/// <summary>
+/// An example script that shows information about iTween
+/// 
+/// For complete iTween documentation visit:
+/// http://itween.pixelplacement.com
+/// </summary>
+public class SampleInfo : MonoBehaviour 
+{	
+	/// <summary>
+	/// Draws with immediate-mode GUI every frame; the button opens the iTween site in the browser.
+	/// </summary>
+	void OnGUI()
+	{
+		GUILayout.Label( "iTween can spin, shake, punch, move, handle audio, fade color and transparency \nand much more with each task needing only one line of code.");
+		GUILayout.BeginHorizontal();
+		GUILayout.Label("iTween works with C#, JavaScript and Boo. For full documentation and examples visit:");
+		
+		if(GUILayout.Button("http://itween.pixelplacement.com")) 
+		{
+			Application.OpenURL("http://itween.pixelplacement.com");
+		}
+		
+		GUILayout.EndHorizontal();
+	}
+}
