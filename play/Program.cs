@@ -1,0 +1,177 @@
+// The start program: does the engine's part for the game's scripts. It loads the first scene, runs
+// frames, and takes typed commands (one a line) so that a person can tap, press keys and read the
+// screen as text.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+using UnityEngine;
+
+public static class Program
+{
+	public const string FirstScene = "splashScreen";
+
+	public static int Main(string[] args)
+	{
+		Engine.DataPath = args.Length > 0 ? args[0] : "play-data";
+		Directory.CreateDirectory(Engine.DataPath);
+		Scenes.RegisterAll();
+		UnityEngine.Debug.Echo = false;
+		Player player = new Player(Console.Out);
+		player.Start();
+		string line;
+		while (!player.Quit && (line = Console.ReadLine()) != null)
+			player.Command(line);
+		if (!player.Quit) player.Command("quit");
+		return 0;
+	}
+}
+
+/// <summary>Runs the game and answers the commands; tests drive it the same way.</summary>
+public class Player
+{
+	readonly TextWriter m_Out;
+	int m_LogSeen;
+	string m_Scene = "";
+	Dictionary<string, string> m_Texts = new Dictionary<string, string>();
+	public bool Quit { get; private set; }
+
+	public Player(TextWriter output) { m_Out = output; }
+
+	public void Start()
+	{
+		m_LogSeen = UnityEngine.Debug.Lines.Count;
+		Engine.LoadLevelNow(Program.FirstScene);
+		Frames(1);
+		Report();
+	}
+
+	public void Command(string line)
+	{
+		line = line.Trim();
+		if (line.Length == 0 || line.StartsWith("#")) return;
+		int sp = line.IndexOf(' ');
+		string verb = sp < 0 ? line : line.Substring(0, sp), arg = sp < 0 ? "" : line.Substring(sp + 1).Trim();
+		m_Out.WriteLine("> " + line);
+		switch (verb)
+		{
+			case "click": Click(arg); break;
+			case "key": Input.QueueKey((KeyCode)Enum.Parse(typeof(KeyCode), arg, true)); Frames(2); break;
+			case "type": Input.QueueText(arg); Frames(1); break;
+			case "frames": Frames(int.Parse(arg)); break;
+			case "wait": Frames((int)Math.Ceiling(float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture) / Time.FrameStep)); break;
+			case "text": foreach (KeyValuePair<string, string> t in VisibleTexts()) m_Out.WriteLine(t.Key + ": " + t.Value); break;
+			case "tree": foreach (GameObject go in Roots()) Tree(go.transform, ""); break;
+			case "scene": m_Out.WriteLine("scene " + Application.loadedLevelName); break;
+			case "quit": DoQuit(); return;
+			default: m_Out.WriteLine("unknown command; commands: click NAME, key KEYCODE, type TEXT, frames N, wait SECONDS, text, tree, scene, quit"); return;
+		}
+		Report();
+	}
+
+	/// <summary>Runs frames; stops early when the game quits.</summary>
+	public void Frames(int n)
+	{
+		for (int i = 0; i < n && !Quit; i++)
+		{
+			Engine.Step();
+			if (Engine.QuitRequested) DoQuit();
+		}
+	}
+
+	void DoQuit()
+	{
+		if (Quit) return;
+		Quit = true;
+		Engine.Broadcast("OnApplicationQuit", null);
+		Report();
+		m_Out.WriteLine("quit");
+	}
+
+	void Click(string name)
+	{
+		GameObject go = FindActive(name);
+		if (go == null) { m_Out.WriteLine("no active object named " + name); return; }
+		Vector2 screen = ScreenPoint(go);
+		Input.QueueTap(screen);
+		Frames(3);
+	}
+
+	/// <summary>The screen point of an object: the centre of its collider (else its position), through the
+	/// GUI camera for objects on the Gui layer, else the main camera.</summary>
+	public static Vector2 ScreenPoint(GameObject go)
+	{
+		Collider2D col = go.GetComponent<Collider2D>();
+		Vector3 world = col != null ? col.bounds.center : go.transform.position;
+		Camera cam = null;
+		if (go.layer == LayerMask.NameToLayer("Gui"))
+		{
+			GameObject g = GameObject.FindWithTag("GuiCamera");
+			if (g != null) cam = g.GetComponent<Camera>();
+		}
+		if (cam == null) cam = Camera.main;
+		return cam != null ? (Vector2)cam.WorldToScreenPoint(world) : (Vector2)world;
+	}
+
+	public static GameObject FindActive(string name)
+	{
+		foreach (GameObject root in Roots())
+		{
+			GameObject f = Find(root.transform, name);
+			if (f != null) return f;
+		}
+		return null;
+	}
+	static GameObject Find(Transform t, string name)
+	{
+		if (!t.gameObject.activeSelf) return null;
+		if (t.name == name) return t.gameObject;
+		foreach (Transform c in t) { GameObject f = Find(c, name); if (f != null) return f; }
+		return null;
+	}
+
+	static IEnumerable<GameObject> Roots()
+	{
+		return ((GameObject[])UnityEngine.Object.FindObjectsOfType(typeof(GameObject))).Where(g => g.transform.parent == null);
+	}
+
+	void Tree(Transform t, string indent)
+	{
+		string comps = string.Join(", ", t.GetComponents<Component>().Where(c => !(c is Transform)).Select(c => c.GetType().Name));
+		m_Out.WriteLine(indent + t.name + (comps.Length > 0 ? " [" + comps + "]" : ""));
+		foreach (Transform c in t) if (c.gameObject.activeSelf) Tree(c, indent + "  ");
+	}
+
+	static string PathOf(Transform t) { return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name; }
+
+	/// <summary>Every visible label with its object path: active, renderer on, not fully transparent.</summary>
+	public static List<KeyValuePair<string, string>> VisibleTexts()
+	{
+		List<KeyValuePair<string, string>> r = new List<KeyValuePair<string, string>>();
+		foreach (TMPro.TextMeshPro t in UnityEngine.Object.FindObjectsOfType<TMPro.TextMeshPro>())
+		{
+			Renderer rend = t.GetComponent<Renderer>();
+			if (!t.enabled || (rend != null && !rend.enabled) || t.color.a <= 0 || string.IsNullOrEmpty(t.text)) continue;
+			r.Add(new KeyValuePair<string, string>(PathOf(t.transform), t.text.Replace("\n", "\\n")));
+		}
+		return r;
+	}
+
+	/// <summary>Prints what changed since the last report: the scene, the messages logged, the texts.</summary>
+	void Report()
+	{
+		if (Application.loadedLevelName != m_Scene) { m_Scene = Application.loadedLevelName; m_Out.WriteLine("scene " + m_Scene); }
+		List<string> lines = UnityEngine.Debug.Lines;
+		for (; m_LogSeen < lines.Count; m_LogSeen++) m_Out.WriteLine("log " + lines[m_LogSeen]);
+		Dictionary<string, string> now = new Dictionary<string, string>();
+		foreach (KeyValuePair<string, string> t in VisibleTexts()) now[t.Key] = t.Value;
+		foreach (KeyValuePair<string, string> t in now)
+		{
+			string old;
+			if (!m_Texts.TryGetValue(t.Key, out old) || old != t.Value) m_Out.WriteLine("text " + t.Key + ": " + t.Value);
+		}
+		foreach (string k in m_Texts.Keys) if (!now.ContainsKey(k)) m_Out.WriteLine("hidden " + k);
+		m_Texts = now;
+	}
+}

@@ -1,0 +1,19 @@
+using UnityEngine;
+using Xunit;
+
+public class PlayTests
+{
+	[Fact]
+	public void StartLoadsTheFirstSceneAndRunsFrames()
+	{
+		using (TestGame game = new TestGame().Start())
+		{
+			Assert.Equal("splashScreen", Application.loadedLevelName);
+			float before = Time.time;
+			game.Player.Command("frames 10");
+			Assert.Equal(before + 10 * Time.FrameStep, Time.time, 3);
+			game.Player.Command("quit");
+			Assert.True(game.Player.Quit);
+		}
+	}
+}
