@@ -285,7 +285,7 @@ public class LangManager : Singleton<LangManager>
             text = text.Replace('\n', ' ');
         }
 
-        text = text.Replace("  ", string.Empty);
+        text = text.Replace("  ", " ");
 
         return text;
     }

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Linq;
+using TMPro;
 
 public class MainMenu : MonoBehaviour
 {

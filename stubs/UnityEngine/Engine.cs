@@ -269,7 +269,7 @@ namespace UnityEngine
 		// ---- the frame ----
 		public static int FrameCount;
 
-		/// <summary>Runs one frame: Start, FixedUpdate, Update, coroutines, Invoke, LateUpdate, OnGUI, then
+		/// <summary>Runs one frame: Start, FixedUpdate, Update, coroutines, Invoke, LateUpdate, OnPostRender, OnGUI, then
 		/// the destruction and level loading of the frame's end.</summary>
 		public static void Step()
 		{
@@ -281,6 +281,8 @@ namespace UnityEngine
 			foreach (MonoBehaviour mb in Behaviours()) if (Live(mb)) { mb.StepCoroutines(); }
 			foreach (MonoBehaviour mb in Behaviours()) if (Live(mb)) { mb.StepInvokes(); }
 			RunMessage("LateUpdate");
+			foreach (MonoBehaviour mb in Behaviours())
+				if (Live(mb) && mb.m_Started && mb.GetComponent<Camera>() != null && mb.GetComponent<Camera>().enabled) Send(mb, "OnPostRender", null);
 			RunMessage("OnGUI");
 			EndOfFrame();
 			Input.EndFrame();
