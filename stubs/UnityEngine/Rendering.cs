@@ -19,6 +19,7 @@ namespace UnityEngine
 	{
 		Color32[] m_Pixels = new Color32[100 * 100];
 		public TextureFormat format = TextureFormat.RGBA32;
+		public Vector2 texelSize { get { return new Vector2(1f / width, 1f / height); } }
 		public Texture2D() { }
 		public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, false) { }
 		public Texture2D(int width, int height, TextureFormat format, bool mipmap) { this.width = width; this.height = height; this.format = format; m_Pixels = new Color32[width * height]; }
@@ -63,6 +64,7 @@ namespace UnityEngine
 		public void SetTextureOffset(string p, Vector2 o) { m_Properties[p + "_ST_offset"] = o; }
 		public Vector2 GetTextureOffset(string p) { object v; return m_Properties.TryGetValue(p + "_ST_offset", out v) ? (Vector2)v : Vector2.zero; }
 		public void SetTextureScale(string p, Vector2 s) { m_Properties[p + "_ST_scale"] = s; }
+		public bool SetPass(int pass) { return true; }
 		public void EnableKeyword(string k) { m_Keywords.Add(k); }
 		public void DisableKeyword(string k) { m_Keywords.Remove(k); }
 		public bool IsKeywordEnabled(string k) { return m_Keywords.Contains(k); }
