@@ -110,7 +110,7 @@ public class GameStateManager : Singleton<GameStateManager>
 
         // Save for next Load
         if (m_GameStateSaveThread != null)
-            m_GameStateSaveThread.Abort();
+            m_GameStateSaveThread.Join();
 
         m_GameStateSave = new GameStateSave(container);
         m_GameStateSaveThread = new Thread(m_GameStateSave.Save);

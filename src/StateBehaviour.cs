@@ -1,11 +1,22 @@
 using UnityEngine;
 
 /// <summary>
-/// Base for objects whose state is saved. All hooks are empty, so a subclass overrides only what it
-/// needs.
+/// Base for objects whose state is saved; each registers with GameStateManager when enabled. The
+/// save hooks are empty, so a subclass overrides only what it needs.
 /// </summary>
 public class StateBehaviour : RaycastMonoBehavior
 {
+	/// <summary>
+	/// Registers this object with GameStateManager, which saves and loads only registered states.
+	/// A subclass that declares its own OnEnable must call base.OnEnable().
+	/// </summary>
+	protected virtual void OnEnable()
+	{
+		GameStateManager manager = Singleton<GameStateManager>.Instance;
+		if (manager != null)
+			manager.AddState(this);
+	}
+
 	/// <summary>
 	/// <para>The save key of this object.</para>
 	/// <para>THIS ID SHOULD BE UNIQUE FOR THE ENTIRE GAME.</para>
