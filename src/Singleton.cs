@@ -13,16 +13,13 @@ public class Singleton<T> : MonoBehaviour where T : MonoBehaviour
 	{
 		get
 		{
-			if (m_ApplicationIsQuitting)
-			{
-				return null;
-			}
-
 			if (m_Instance == null)
 			{
 				m_Instance = (T)FindObjectOfType(typeof(T));
 
-				if (m_Instance == null)
+				// Once the application quits, no new instance is made for the code that runs
+				// during teardown.
+				if (m_Instance == null && !m_ApplicationIsQuitting)
 				{
 					m_Instance = new GameObject(typeof(T).Name).AddComponent<T>();
 				}
