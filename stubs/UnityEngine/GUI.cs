@@ -19,8 +19,15 @@ namespace UnityEngine
 		public GUIContent(string text) { this.text = text; }
 	}
 
+	public class GUIStyleState
+	{
+		public Color textColor = Color.black;
+		public Texture2D background;
+	}
+
 	public class GUIStyle
 	{
+		public GUIStyleState normal = new GUIStyleState(), hover = new GUIStyleState(), onHover = new GUIStyleState();
 		public float lineHeight = 16f;
 		public RectOffset margin = new RectOffset { left = 4, right = 4, top = 4, bottom = 4 };
 		public RectOffset padding = new RectOffset();
