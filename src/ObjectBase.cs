@@ -10,6 +10,8 @@ using UnityEngine;
 /// </summary>
 public class ObjectBase : StateBehaviour
 {
+	private const float WORK_TIME = 2f;
+
 	private static bool m_IgnoreCollisionsOnObjects = false;
 
 	/// <summary>
@@ -267,9 +269,9 @@ public class ObjectBase : StateBehaviour
 	{
 		m_CreatureTypesList = new Dictionary<HumanResourceType, int>();
 		BalanceManager.ObjectData od = m_LevelObject != null ? m_LevelObject.Balance : null;
-		if (od != null && od.ActorCount > 0)
+		if (od != null)
 		{
-			m_CreatureTypesList[od.ActorType] = od.ActorCount;
+			m_CreatureTypesList = new Dictionary<HumanResourceType, int>(od.Creatures);
 		}
 	}
 
@@ -295,7 +297,7 @@ public class ObjectBase : StateBehaviour
 		if (m_CustomObjectCosts != null) return (int[])m_CustomObjectCosts.Clone();
 		BalanceManager.ObjectData od = m_LevelObject != null ? m_LevelObject.Balance : null;
 		if (od == null) return new int[5];
-		return new int[] { od.Wood, od.Seed, od.Tool, od.Rock, od.Cash };
+		return (int[])od.Costs.Clone();
 	}
 
 	/// <summary>
@@ -305,7 +307,7 @@ public class ObjectBase : StateBehaviour
 	{
 		BalanceManager.ObjectData od = m_LevelObject != null ? m_LevelObject.Balance : null;
 		if (od == null) return new int[6];
-		return new int[] { od.Water, od.Time, od.Coin, od.Mana, od.Tnt, od.Oxygen };
+		return (int[])od.SpecialCosts.Clone();
 	}
 
 	public virtual Dictionary<HumanResourceType, int> getCreatureTypesList()
@@ -571,10 +573,12 @@ public class ObjectBase : StateBehaviour
 		}
 	}
 
+	/// <summary>
+	/// Seconds the workers spend on the job once all have arrived.
+	/// </summary>
 	private float getWorkTime()
 	{
-		BalanceManager.ObjectData od = m_LevelObject != null ? m_LevelObject.Balance : null;
-		return od != null ? od.WorkTime : 0f;
+		return WORK_TIME;
 	}
 
 	private IEnumerator work()
