@@ -4,7 +4,7 @@ using Xunit;
 public class PlayTests
 {
 	[Fact]
-	public void StartLoadsTheFirstSceneAndRunsFrames()
+	public void StartRunsFramesAndQuits()
 	{
 		using (TestGame game = new TestGame().Start())
 		{

@@ -1,7 +1,9 @@
-// Starts the game for a test the way play/ does: a fresh engine, an empty data folder, the scenes
-// registered, and a Player to type commands into.
+// Starts the game for a test the way play/ does: a fresh engine, a data folder, the scenes
+// registered, and a Player to type commands into. Restart() quits and starts again on the same
+// data, as a person closing and reopening the app.
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -10,23 +12,58 @@ using Xunit;
 public class TestGame : IDisposable
 {
 	public readonly string DataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
-	public readonly StringWriter Output = new StringWriter();
+	public StringWriter Output;
 	public Player Player;
 
 	public TestGame()
 	{
-		Engine.Reset();
-		Engine.DataPath = DataPath;
 		Directory.CreateDirectory(DataPath);
+		Fresh();
+	}
+
+	void Fresh()
+	{
+		Engine.Reset();
+		ResetSingletons();
+		Engine.DataPath = DataPath;
 		Scenes.RegisterAll();
+		Output = new StringWriter();
 		Player = new Player(Output);
+	}
+
+	/// <summary>Forgets the singletons of the last run (the statics of a process that ended).</summary>
+	static void ResetSingletons()
+	{
+		foreach (Type t in typeof(SaveManager).Assembly.GetTypes())
+		{
+			Type b = t.BaseType;
+			if (b == null || !b.IsGenericType || b.GetGenericTypeDefinition() != typeof(Singleton<>)) continue;
+			foreach (FieldInfo f in b.GetFields(BindingFlags.Static | BindingFlags.NonPublic))
+				f.SetValue(null, f.FieldType == typeof(bool) ? (object)false : null);
+		}
 	}
 
 	/// <summary>Starts the program from its first scene, as play/ does.</summary>
 	public TestGame Start() { Player.Start(); return this; }
 
+	/// <summary>Quits and starts again on the same data folder.</summary>
+	public TestGame Restart()
+	{
+		if (!Player.Quit) Player.Command("quit");
+		Fresh();
+		return Start();
+	}
+
+	/// <summary>Runs frames until the scene is loaded (at most the given seconds of game time).</summary>
+	public void WaitForScene(string scene, float seconds = 10)
+	{
+		for (int i = 0; i < seconds / Time.FrameStep && Application.loadedLevelName != scene; i++) Player.Frames(1);
+		Assert.Equal(scene, Application.loadedLevelName);
+	}
+
 	public void Dispose()
 	{
+		if (!Player.Quit) Player.Command("quit");
 		Engine.Reset();
 		try { Directory.Delete(DataPath, true); } catch (IOException) { }
 	}
