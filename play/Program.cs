@@ -36,6 +36,8 @@ public class Player
 	string m_Scene = "";
 	Dictionary<string, string> m_Texts = new Dictionary<string, string>();
 	public bool Quit { get; private set; }
+	/// <summary>Frames run after a tap or key: half a second, for the screen to settle as a person waits.</summary>
+	public const int SettleFrames = 15;
 
 	public Player(TextWriter output) { m_Out = output; }
 
@@ -57,7 +59,7 @@ public class Player
 		switch (verb)
 		{
 			case "click": Click(arg); break;
-			case "key": Input.QueueKey((KeyCode)Enum.Parse(typeof(KeyCode), arg, true)); Frames(2); break;
+			case "key": Input.QueueKey((KeyCode)Enum.Parse(typeof(KeyCode), arg, true)); Frames(SettleFrames); break;
 			case "type": Input.QueueText(arg); Frames(1); break;
 			case "frames": Frames(int.Parse(arg)); break;
 			case "wait": Frames((int)Math.Ceiling(float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture) / Time.FrameStep)); break;
@@ -95,7 +97,7 @@ public class Player
 		if (go == null) { m_Out.WriteLine("no active object named " + name); return; }
 		Vector2 screen = ScreenPoint(go);
 		Input.QueueTap(screen);
-		Frames(3);
+		Frames(SettleFrames);
 	}
 
 	/// <summary>The screen point of an object: the centre of its collider (else its position), through the
@@ -143,7 +145,18 @@ public class Player
 		foreach (Transform c in t) if (c.gameObject.activeSelf) Tree(c, indent + "  ");
 	}
 
-	static string PathOf(Transform t) { return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name; }
+	/// <summary>The object's path; a name shared with an earlier sibling gets its place, as name[2].</summary>
+	static string PathOf(Transform t)
+	{
+		string name = t.name;
+		if (t.parent != null)
+		{
+			int same = 0;
+			foreach (Transform s in t.parent) { if (s == t) break; if (s.name == t.name) same++; }
+			if (same > 0) name += "[" + (same + 1) + "]";
+		}
+		return t.parent == null ? name : PathOf(t.parent) + "/" + name;
+	}
 
 	/// <summary>Every visible label with its object path: active, renderer on, not fully transparent.</summary>
 	public static List<KeyValuePair<string, string>> VisibleTexts()

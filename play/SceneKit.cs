@@ -59,6 +59,15 @@ public static class SceneKit
 		return b;
 	}
 
+	/// <summary>A rectangular polygon collider of the given size on the object.</summary>
+	public static PolygonCollider2D Polygon(GameObject go, float width, float height)
+	{
+		PolygonCollider2D p = go.AddComponent<PolygonCollider2D>();
+		float x = width / 2, y = height / 2;
+		p.points = new Vector2[] { new Vector2(-x, -y), new Vector2(x, -y), new Vector2(x, y), new Vector2(-x, y) };
+		return p;
+	}
+
 	/// <summary>An orthographic camera; the GUI camera counts in pixels (size = half the screen height).</summary>
 	public static Camera Camera(string name, string tag, float orthographicSize, float depth)
 	{

@@ -10,6 +10,8 @@ public static partial class Scenes
 	{
 		Engine.RegisterScene("splashScreen", SplashScreen);
 		Engine.RegisterScene("mainMenu", MainMenuScene);
+		Engine.RegisterScene("cutsceneMenu", CutsceneMenuScene);
+		Engine.RegisterScene("levelMenu", LevelMenuScene);
 	}
 
 	/// <summary>The GUI camera counts in pixels; the main camera looks at the world.</summary>
@@ -35,5 +37,12 @@ public static partial class Scenes
 
 		Camera main = Camera("Main Camera", "MainCamera", Screen.height / 2f, 0);
 		main.gameObject.AddComponent<SparkPromoCameraHelper>().m_splashMenu = splash;
+	}
+
+	/// <summary>The level map: a camera only, until its contents come with the level map's issue.</summary>
+	static void LevelMenuScene()
+	{
+		GuiCamera();
+		Camera("Main Camera", "MainCamera", Screen.height / 2f, 0);
 	}
 }

@@ -126,7 +126,7 @@ namespace UnityEngine
 			bool now = go.activeInHierarchy;
 			if (now == wasActive) return;
 			List<Component> all = new List<Component>();
-			go.Collect(typeof(MonoBehaviour), all, true, true);
+			go.Collect(typeof(MonoBehaviour), all, true);
 			foreach (Component c in all)
 			{
 				if (now) { if (s_Defer > 0) s_Pending.Add(c); else Wake(c); }

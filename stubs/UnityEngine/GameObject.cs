@@ -62,19 +62,19 @@ namespace UnityEngine
 		public Component GetComponent(Type t) { foreach (Component c in m_Components) if (t.IsInstanceOfType(c) && !c.m_Destroyed) return c; return null; }
 		public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
 		public Component GetComponent(string type) { foreach (Component c in m_Components) if (c.GetType().Name == type && !c.m_Destroyed) return c; return null; }
-		public Component[] GetComponents(Type t) { List<Component> l = new List<Component>(); Collect(t, l, false, true); return l.ToArray(); }
+		public Component[] GetComponents(Type t) { List<Component> l = new List<Component>(); foreach (Component c in m_Components) if (t.IsInstanceOfType(c) && !c.m_Destroyed) l.Add(c); return l.ToArray(); }
 		public T[] GetComponents<T>() { return Cast<T>(GetComponents(typeof(T))); }
 		public Component GetComponentInChildren(Type t) { Component[] a = GetComponentsInChildren(t, false); return a.Length > 0 ? a[0] : null; }
 		public T GetComponentInChildren<T>() { return (T)(object)GetComponentInChildren(typeof(T)); }
-		public Component[] GetComponentsInChildren(Type t, bool includeInactive = false) { List<Component> l = new List<Component>(); Collect(t, l, includeInactive, true); return l.ToArray(); }
+		public Component[] GetComponentsInChildren(Type t, bool includeInactive = false) { List<Component> l = new List<Component>(); Collect(t, l, includeInactive); return l.ToArray(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return Cast<T>(GetComponentsInChildren(typeof(T), includeInactive)); }
 		public T GetComponentInParent<T>() { for (Transform p = transform; p != null; p = p.parent) { T c = p.gameObject.GetComponent<T>(); if (c != null) return c; } return default(T); }
 
-		internal void Collect(Type t, List<Component> into, bool includeInactive, bool self)
+		internal void Collect(Type t, List<Component> into, bool includeInactive)
 		{
 			if (!includeInactive && !m_Active) return;
 			foreach (Component c in m_Components) if (t.IsInstanceOfType(c) && !c.m_Destroyed) into.Add(c);
-			foreach (Transform child in m_Transform.m_Children) child.gameObject.Collect(t, into, includeInactive, false);
+			foreach (Transform child in m_Transform.m_Children) child.gameObject.Collect(t, into, includeInactive);
 		}
 		static T[] Cast<T>(Component[] a) { T[] r = new T[a.Length]; for (int i = 0; i < a.Length; i++) r[i] = (T)(object)a[i]; return r; }
 
