@@ -38,7 +38,7 @@ public static partial class Scenes
 	{
 		GameObject root = Obj(name, null, new Vector3(0, 0, -depth));
 		root.layer = LayerMask.NameToLayer("Gui");
-		GameObject bg = Obj("background", root.transform);
+		GameObject bg = Obj("background", root.transform, new Vector3(0, 0, 0.5f));
 		bg.layer = root.layer;
 		Sprite(bg, Screen.width, Screen.height);
 		if (polygon) Polygon(bg, Screen.width, Screen.height);
@@ -49,9 +49,7 @@ public static partial class Scenes
 
 	static void MainMenuScene()
 	{
-		GuiCamera();
-		Camera main = Camera("Main Camera", "MainCamera", Screen.height / 2f, 0);
-		main.gameObject.AddComponent<SparkPromoCameraHelper>();
+		MenuCamera();
 
 		Villa(new Vector3(0, 0, 10));
 
@@ -176,7 +174,7 @@ public static partial class Scenes
 
 	static GameObject CreditsMenuPrefab()
 	{
-		GameObject root = Dialog("creditsMenu", 1, null);
+		GameObject root = Dialog("creditsMenu", 0, null);
 		root.transform.FindChild("background").gameObject.AddComponent<CreditsMenuBg>();
 		Button("btnBack", root.transform, 0, -330);
 		CreditsMenu credits = root.AddComponent<CreditsMenu>();
@@ -186,9 +184,7 @@ public static partial class Scenes
 
 	static void CutsceneMenuScene()
 	{
-		GuiCamera();
-		Camera main = Camera("Main Camera", "MainCamera", Screen.height / 2f, 0);
-		main.gameObject.AddComponent<SparkPromoCameraHelper>();
+		MenuCamera();
 		GameObject root = Obj("cutsceneMenu", null);
 		root.layer = LayerMask.NameToLayer("Gui");
 		GameObject page = Obj("cutscenePage", root.transform);

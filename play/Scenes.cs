@@ -23,6 +23,16 @@ public static partial class Scenes
 		return gui;
 	}
 
+	/// <summary>The one camera of a menu scene: main camera, GUI input and the promo pages
+	/// (SparkPromoCameraHelper takes the GUI camera when there is one, and the menus use Camera.main).</summary>
+	static Camera MenuCamera()
+	{
+		Camera main = Camera("Main Camera", "MainCamera", Screen.height / 2f, 0);
+		main.gameObject.AddComponent<SortedRaycast>();
+		main.gameObject.AddComponent<SparkPromoCameraHelper>();
+		return main;
+	}
+
 	/// <summary>The first scene: the managers that live across scenes, then the promo landing page,
 	/// then the splash, which moves on to the main menu.</summary>
 	static void SplashScreen()
@@ -42,7 +52,6 @@ public static partial class Scenes
 	/// <summary>The level map: a camera only, until its contents come with the level map's issue.</summary>
 	static void LevelMenuScene()
 	{
-		GuiCamera();
-		Camera("Main Camera", "MainCamera", Screen.height / 2f, 0);
+		MenuCamera();
 	}
 }
