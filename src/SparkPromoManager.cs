@@ -388,7 +388,7 @@ public class SparkPromoManager : Singleton<SparkPromoManager>, SparkPromo.Bridge
         // The reload happens for any finished purchase callback once the game is owned, including
         // a failed or cancelled request made after an earlier unlock.
         if (m_IsFullgamePurchased)
-            Application.LoadLevel("MainMenu");
+            Application.LoadLevel("mainMenu");
 	}
 
 	//Only application for Android (need to restart game upon connecting to Google Play Service).
@@ -426,12 +426,12 @@ public class SparkPromoManager : Singleton<SparkPromoManager>, SparkPromo.Bridge
             }
 
             // Records whether a matching product was already restored in this callback, which
-            // cleared the request above; when it was, the MainMenu reload below is skipped.
+            // cleared the request above; when it was, the mainMenu reload below is skipped.
             bool goToLastLevel = (m_CurrentRequest == RequestId.Empty);
             m_CurrentRequest = RequestId.Empty;
             if (m_IsFullgamePurchased && !goToLastLevel)
             {
-                Application.LoadLevel("MainMenu");
+                Application.LoadLevel("mainMenu");
             }
             
 		}
