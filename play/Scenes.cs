@@ -12,6 +12,7 @@ public static partial class Scenes
 		Engine.RegisterScene("mainMenu", MainMenuScene);
 		Engine.RegisterScene("cutsceneMenu", CutsceneMenuScene);
 		Engine.RegisterScene("levelMenu", LevelMenuScene);
+		Engine.RegisterScene("paywall", PaywallScene);
 	}
 
 	/// <summary>The GUI camera counts in pixels; the main camera looks at the world.</summary>
