@@ -10,6 +10,7 @@ public static partial class Scenes
 	{
 		Engine.RegisterScene("splashScreen", SplashScreen);
 		Engine.RegisterScene("mainMenu", MainMenuScene);
+		RegisterLevels();
 	}
 
 	/// <summary>The GUI camera counts in pixels; the main camera looks at the world.</summary>
