@@ -13,6 +13,7 @@ public static partial class Scenes
 		Engine.RegisterScene("cutsceneMenu", CutsceneMenuScene);
 		Engine.RegisterScene("levelMenu", LevelMenuScene);
 		Engine.RegisterScene("paywall", PaywallScene);
+		RegisterLevels();
 	}
 
 	/// <summary>The GUI camera counts in pixels; the main camera looks at the world.</summary>
