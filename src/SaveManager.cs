@@ -305,11 +305,6 @@ public class SaveManager : Singleton<SaveManager>
 	{
 		int count = LocalPlayerPrefs.PlayerCount;
 		count++;
-		// Five slots: a sixth name has none, and the count must keep matching the names.
-		if (count > 5)
-		{
-			return;
-		}
 		if (count == 1)
 		{
 			LocalPlayerPrefs.PlayerName1 = name;

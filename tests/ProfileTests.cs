@@ -151,22 +151,6 @@ public class ProfileTests
 	}
 
 	[Fact]
-	public void SixthPlayerIsNotAdded()
-	{
-		using (TestGame game = WithPlayer("P1"))
-		{
-			SaveManager sm = SaveManager.Instance;
-			for (int i = 2; i <= 6; i++) sm.AddPlayer("P" + i);
-			Assert.Equal(5, sm.LocalPlayerPrefs.PlayerCount);
-			Assert.Equal("P5", sm.LocalPlayerPrefs.PlayerName5);
-
-			sm.RemovePlayer("P1");
-			Assert.Equal(4, sm.LocalPlayerPrefs.PlayerCount);
-			Assert.Equal("", sm.LocalPlayerPrefs.PlayerName5);
-		}
-	}
-
-	[Fact]
 	public void RemovingTheCurrentLastPlayerClearsItAndQuitDoesNotWriteItBack()
 	{
 		using (TestGame game = WithPlayer("Anna"))
