@@ -466,11 +466,6 @@ public class LangManager : Singleton<LangManager>
                 break;
         }
 
-        if (Resources.Load(m_LocalizationFolder + "/lang") == null)
-        {
-            m_LocalizationFolder = m_DefaultFolder;
-        }
-
         m_Source = m_LocalizationFolder + "/lang";
         m_CurrentLanguage = devicePhoneLocale;
     

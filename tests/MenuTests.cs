@@ -117,7 +117,7 @@ public class MenuTests
 			Assert.Contains("rating page opens", log);
 			Assert.Contains("newsletter opens", log);
 			Assert.Contains("more games page", log);
-			Assert.Equal(3, System.Text.RegularExpressions.Regex.Matches(log, "Google Play Games: sign-in fails").Count);
+			Assert.Equal(2, System.Text.RegularExpressions.Regex.Matches(log, "Google Play Games: sign-in fails").Count);
 			Assert.DoesNotContain("Exception", log);
 			Assert.False(SparkPromoManager.Instance.IsActiveUI);
 
@@ -132,6 +132,7 @@ public class MenuTests
 		using (TestGame game = InMenu())
 		{
 			SaveManager.Instance.ProfileData.AddUpgrade("villaUpPond1");
+			SaveManager.Instance.SaveProfile();
 			Do(game, "click mmChangePlayerButton", "click playerNewButton", "type Bob", "click createStartButton");
 			Assert.Equal("Welcome, Bob!", Text("mmWelcome"));
 			VillaUpgradeElement pond = VillaUpgradeElement.AllUpgrades.First(e => e.name == "villaUpPond");

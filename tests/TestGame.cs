@@ -54,11 +54,13 @@ public class TestGame : IDisposable
 		return Start();
 	}
 
-	/// <summary>Runs frames until the scene is loaded (at most the given seconds of game time).</summary>
+	/// <summary>Runs frames until the scene is loaded (at most the given seconds of game time), then
+	/// lets it settle as a person would look before tapping.</summary>
 	public void WaitForScene(string scene, float seconds = 10)
 	{
 		for (int i = 0; i < seconds / Time.FrameStep && Application.loadedLevelName != scene; i++) Player.Frames(1);
 		Assert.Equal(scene, Application.loadedLevelName);
+		Player.Frames(Player.SettleFrames);
 	}
 
 	public void Dispose()

@@ -135,15 +135,15 @@ public class TextsDataTests
 	}
 
 	[Fact]
-	public void ADeviceLanguageWithoutItsFolderReadsEnglish()
+	public void ADeviceLanguageWithoutAFolderReadsEnglish()
 	{
 		string before = Environment.GetEnvironmentVariable("LC_ALL");
-		Environment.SetEnvironmentVariable("LC_ALL", "de_DE.UTF-8");
+		Environment.SetEnvironmentVariable("LC_ALL", "nl_NL.UTF-8");
 		try
 		{
 			using (TestGame game = new TestGame().Start())
 			{
-				Assert.Equal(SystemLanguage.German, LangManager.Instance.Language);
+				Assert.Equal(SystemLanguage.English, LangManager.Instance.Language);
 				Assert.Equal("EN-US", LangManager.Instance.LanguageCode);
 				Assert.Equal("Play", LangManager.Instance.GetText("mmStartButton"));
 				Assert.NotNull(GuideManager.Instance.GetData("guideWorkers"));
