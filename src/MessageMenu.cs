@@ -87,18 +87,7 @@ public class MessageMenu : MonoBehaviour
 
 	void showComponents(bool isTrue)
 	{
-		foreach (Renderer r in GetComponentsInChildren<Renderer>(true))
-		{
-			r.enabled = isTrue;
-		}
-		foreach (TextMeshPro tmp in GetComponentsInChildren<TextMeshPro>(true))
-		{
-			tmp.enabled = isTrue;
-		}
-		foreach (Collider2D c in GetComponentsInChildren<Collider2D>(true))
-		{
-			c.enabled = isTrue;
-		}
+		Utils.SetInteractive(gameObject, isTrue);
 		m_Visible = isTrue;
 	}
 }

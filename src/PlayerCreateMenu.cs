@@ -184,7 +184,7 @@ public class PlayerCreateMenu : MonoBehaviour
 		m_Name = string.Empty;
 		UpdateNameLabel();
 		showComponents(true);
-		ShowButton(m_CancelButton, !m_FirstTime);
+		Utils.SetInteractive(m_CancelButton.gameObject, !m_FirstTime);
 		m_CancelButton.Clickable = !m_FirstTime;
 		m_StartButton.Clickable = true;
 		Singleton<AudioManager>.Instance.PlayFX("gui_dialog_open", transform, 1.0f);
@@ -246,36 +246,9 @@ public class PlayerCreateMenu : MonoBehaviour
 		}
 	}
 
-	static void ShowButton(GuiBehavior button, bool isTrue)
-	{
-		foreach (Renderer r in button.GetComponentsInChildren<Renderer>(true))
-		{
-			r.enabled = isTrue;
-		}
-		foreach (TextMeshPro tmp in button.GetComponentsInChildren<TextMeshPro>(true))
-		{
-			tmp.enabled = isTrue;
-		}
-		foreach (Collider2D c in button.GetComponentsInChildren<Collider2D>(true))
-		{
-			c.enabled = isTrue;
-		}
-	}
-
 	void showComponents(bool isTrue)
 	{
-		foreach (Renderer r in GetComponentsInChildren<Renderer>(true))
-		{
-			r.enabled = isTrue;
-		}
-		foreach (TextMeshPro tmp in GetComponentsInChildren<TextMeshPro>(true))
-		{
-			tmp.enabled = isTrue;
-		}
-		foreach (Collider2D c in GetComponentsInChildren<Collider2D>(true))
-		{
-			c.enabled = isTrue;
-		}
+		Utils.SetInteractive(gameObject, isTrue);
 		m_Visible = isTrue;
 	}
 }

@@ -239,7 +239,7 @@ public class PlayerList : MonoBehaviour
 			bool used = i < names.Length;
 			if (m_Slots[i] != null)
 			{
-				ShowButton(m_Slots[i], used);
+				Utils.SetInteractive(m_Slots[i].gameObject, used);
 				TextMeshPro label = m_Slots[i].TMProLabel;
 				if (label != null)
 				{
@@ -249,7 +249,7 @@ public class PlayerList : MonoBehaviour
 			}
 			if (m_DeleteButtons[i] != null)
 			{
-				ShowButton(m_DeleteButtons[i], used);
+				Utils.SetInteractive(m_DeleteButtons[i].gameObject, used);
 			}
 		}
 		if (m_NewButton != null)
@@ -282,22 +282,6 @@ public class PlayerList : MonoBehaviour
 		}
 	}
 
-	static void ShowButton(GuiBehavior button, bool isTrue)
-	{
-		foreach (Renderer r in button.GetComponentsInChildren<Renderer>(true))
-		{
-			r.enabled = isTrue;
-		}
-		foreach (TextMeshPro tmp in button.GetComponentsInChildren<TextMeshPro>(true))
-		{
-			tmp.enabled = isTrue;
-		}
-		foreach (Collider2D c in button.GetComponentsInChildren<Collider2D>(true))
-		{
-			c.enabled = isTrue;
-		}
-	}
-
 	void enableColliders(bool isTrue)
 	{
 		if (!isTrue)
@@ -318,18 +302,7 @@ public class PlayerList : MonoBehaviour
 
 	void showComponents(bool isTrue)
 	{
-		foreach (Renderer r in GetComponentsInChildren<Renderer>(true))
-		{
-			r.enabled = isTrue;
-		}
-		foreach (TextMeshPro tmp in GetComponentsInChildren<TextMeshPro>(true))
-		{
-			tmp.enabled = isTrue;
-		}
-		foreach (Collider2D c in GetComponentsInChildren<Collider2D>(true))
-		{
-			c.enabled = isTrue;
-		}
+		Utils.SetInteractive(gameObject, isTrue);
 		m_Visible = isTrue;
 	}
 }

@@ -242,17 +242,6 @@ public class SettingsMenu : MonoBehaviour
 
 	void showComponents(bool isTrue)
 	{
-		foreach (Renderer r in GetComponentsInChildren<Renderer>(true))
-		{
-			r.enabled = isTrue;
-		}
-		foreach (TextMeshPro tmp in GetComponentsInChildren<TextMeshPro>(true))
-		{
-			tmp.enabled = isTrue;
-		}
-		foreach (Collider2D c in GetComponentsInChildren<Collider2D>(true))
-		{
-			c.enabled = isTrue;
-		}
+		Utils.SetInteractive(gameObject, isTrue);
 	}
 }

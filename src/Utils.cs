@@ -264,6 +264,19 @@ public static class Utils
 	}
 
 	/// <summary>
+	/// Shows or hides a menu part for the eye and for taps: the renderers, labels and colliders of the
+	/// object and its children, inactive ones too.
+	/// </summary>
+	public static void SetInteractive(GameObject go, bool isTrue)
+	{
+		SetVisibleRecursively(go, isTrue);
+		foreach (TextMeshPro tmp in go.GetComponentsInChildren<TextMeshPro>(true))
+			tmp.enabled = isTrue;
+		foreach (Collider2D c in go.GetComponentsInChildren<Collider2D>(true))
+			c.enabled = isTrue;
+	}
+
+	/// <summary>
 	/// Sets the alpha of the object's sprite, label or material; with recursive, of its children too.
 	/// </summary>
 	public static void SetOpacity(GameObject go, float alpha, bool recursive = false)

@@ -22,19 +22,27 @@ namespace UnityEngine.SocialPlatforms
 		void ShowLeaderboardUI();
 	}
 
-	/// <summary>The platform of a device with no sign-in: nothing authenticates, reports fail.</summary>
+	/// <summary>The platform of a device with no sign-in: nothing authenticates, reports fail. The
+	/// sign-in services' stand-ins are this platform under their own names.</summary>
 	public class LocalPlatform : ISocialPlatform, ILocalUser
 	{
+		readonly string m_Service, m_Account;
+		public LocalPlatform() : this("Social", "") { }
+		protected LocalPlatform(string service, string account) { m_Service = service; m_Account = account; }
 		public ILocalUser localUser { get { return this; } }
-		public void Authenticate(Action<bool> callback) { if (callback != null) callback(false); }
+		public void Authenticate(Action<bool> callback)
+		{
+			Debug.Log(m_Service + ": sign-in fails, no " + m_Account + " account on this device");
+			if (callback != null) callback(false);
+		}
 		public bool authenticated { get { return false; } }
 		public string userName { get { return ""; } }
 		public string id { get { return ""; } }
 		public bool underage { get { return false; } }
 		public void ReportProgress(string achievementID, double progress, Action<bool> callback) { if (callback != null) callback(false); }
 		public void ReportScore(long score, string board, Action<bool> callback) { if (callback != null) callback(false); }
-		public void ShowAchievementsUI() { Debug.Log("Social: no sign-in, nothing to show"); }
-		public void ShowLeaderboardUI() { Debug.Log("Social: no sign-in, nothing to show"); }
+		public void ShowAchievementsUI() { Debug.Log(m_Service + ": not signed in, nothing to show"); }
+		public void ShowLeaderboardUI() { Debug.Log(m_Service + ": not signed in, nothing to show"); }
 	}
 }
 
