@@ -116,19 +116,6 @@ public class DialogueMenu : MonoBehaviour
 
 	private void ShowComponents(bool show)
 	{
-		foreach (Renderer rend in GetComponentsInChildren<Renderer>(true))
-		{
-			rend.enabled = show;
-		}
-
-		foreach (TMPro.TextMeshPro label in GetComponentsInChildren<TMPro.TextMeshPro>(true))
-		{
-			label.enabled = show;
-		}
-
-		foreach (Collider2D col in GetComponentsInChildren<Collider2D>(true))
-		{
-			col.enabled = show;
-		}
+		Utils.SetInteractive(gameObject, show);
 	}
 }

@@ -81,14 +81,6 @@ public class IngameTrophy : MonoBehaviour
 
 	private void ShowComponents(bool show)
 	{
-		foreach (Renderer rend in GetComponentsInChildren<Renderer>(true))
-		{
-			rend.enabled = show;
-		}
-
-		foreach (TMPro.TextMeshPro label in GetComponentsInChildren<TMPro.TextMeshPro>(true))
-		{
-			label.enabled = show;
-		}
+		Utils.SetVisibleRecursively(gameObject, show);
 	}
 }
