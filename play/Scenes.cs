@@ -50,10 +50,4 @@ public static partial class Scenes
 		Camera main = Camera("Main Camera", "MainCamera", Screen.height / 2f, 0);
 		main.gameObject.AddComponent<SparkPromoCameraHelper>().m_splashMenu = splash;
 	}
-
-	/// <summary>The level map: a camera only, until its contents come with the level map's issue.</summary>
-	static void LevelMenuScene()
-	{
-		MenuCamera();
-	}
 }
