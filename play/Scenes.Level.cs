@@ -10,12 +10,8 @@ public static partial class Scenes
 	/// <summary>Registers the level builder under every level id of the level table.</summary>
 	static void RegisterLevels()
 	{
-		string table = System.IO.File.ReadAllText(System.IO.Path.Combine(Engine.ResourcesPath, "config", "levelManager.txt"));
-		foreach (string line in table.Split('\n'))
-		{
-			string id = line.Split('\t')[0].Trim();
-			if (id.Length == 3 && char.IsLetter(id[0]) && char.IsDigit(id[1]) && !Engine.HasScene(id)) Engine.RegisterScene(id, Level);
-		}
+		foreach (string id in LevelIds())
+			if (!Engine.HasScene(id)) Engine.RegisterScene(id, Level);
 	}
 
 	static void Level()
