@@ -100,7 +100,7 @@ public class StorePromoTests
 		finally { StoreStandIn.AnswerPaidForTests(null, PurchaseRequestState.Failed); }
 	}
 
-	/// <summary>A paid answer for another product unlocks nothing; once owned, even a failed purchase
+	/// <summary>A cancelled purchase or a paid answer for another product unlocks nothing; once owned, even a failed purchase
 	/// goes back to the main menu; a restore that finds the product unlocks without leaving.</summary>
 	[Fact]
 	public void PurchaseResultRules()
@@ -109,6 +109,9 @@ public class StorePromoTests
 		{
 			using (TestGame game = AtPaywall())
 			{
+				StoreStandIn.AnswerPaidForTests(Product, PurchaseRequestState.Cancelled);
+				game.Player.Command("click unlockNow");
+				Assert.False(SparkPromoManager.Instance.IsFullgamePurchased);
 				StoreStandIn.AnswerPaidForTests("another.product", PurchaseRequestState.Purchased);
 				game.Player.Command("click unlockNow");
 				Assert.False(SparkPromoManager.Instance.IsFullgamePurchased);

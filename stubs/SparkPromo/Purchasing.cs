@@ -7,7 +7,7 @@ using SparkPromo.Bridge.API;
 
 namespace SparkPromo.Bridge.Purchasing
 {
-	public enum PurchaseRequestState { Purchased, AlreadyOwned, Failed }
+	public enum PurchaseRequestState { Purchased, AlreadyOwned, Failed, Cancelled }
 
 	public struct RequestId
 	{
