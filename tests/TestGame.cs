@@ -15,6 +15,12 @@ public class TestGame : IDisposable
 	public StringWriter Output;
 	public Player Player;
 
+	/// <summary>The tests read the English texts: the device is set to English, whatever this machine's locale.</summary>
+	static TestGame()
+	{
+		Environment.SetEnvironmentVariable("LC_ALL", "en_US.UTF-8");
+	}
+
 	public TestGame()
 	{
 		Directory.CreateDirectory(DataPath);
