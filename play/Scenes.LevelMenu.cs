@@ -1,6 +1,7 @@
-// The level map scene: the regions of the main story (a region button named by its lang key, a
+// The level map scenes: the regions of the main story (a region button named by its lang key, a
 // minimap, a map holding the level buttons, a memorial), the map's menu buttons, the level and
-// region info panels, the indicator and the map tutorial, with blank placeholder art.
+// region info panels, the indicator and the map tutorial, with blank placeholder art; and the
+// special chapter's map (CElevelMenu), built the same way with its one region's map open.
 using System.Collections.Generic;
 using UnityEngine;
 using static SceneKit;
@@ -11,7 +12,18 @@ public static partial class Scenes
 	/// "region" + id (its lang key), the minimap and the map by the id.</summary>
 	static readonly string[][] s_Regions = { new[] { "a", "Countryside" }, new[] { "b", "Seaside" }, new[] { "c", "Greece" }, new[] { "d", "Hamburg" }, new[] { "e", "Wales" } };
 
-	static void LevelMenuScene()
+	/// <summary>The special chapter's one region, holding the "x" levels.</summary>
+	static readonly string[][] s_CERegions = { new[] { "x", "Haunted" } };
+
+	static void LevelMenuScene() { LevelMap(s_Regions, false); }
+
+	/// <summary>LevelMenu's CE mode (picked by the scene name) does no region setup and wires no
+	/// region button: the map is open from the start, with no region button, minimap or glow over
+	/// it, and no region select button (CE mode would leave it shown, opening a region it never
+	/// selects).</summary>
+	static void CELevelMenuScene() { LevelMap(s_CERegions, true); }
+
+	static void LevelMap(string[][] mapRegions, bool ce)
 	{
 		MenuCamera();
 		int gui = LayerMask.NameToLayer("Gui");
@@ -56,9 +68,9 @@ public static partial class Scenes
 
 		List<string> ids = LevelIds();
 		List<LevelMenu.Region> regions = new List<LevelMenu.Region>();
-		for (int r = 0; r < s_Regions.Length; r++)
+		for (int r = 0; r < mapRegions.Length; r++)
 		{
-			string letter = s_Regions[r][0], id = s_Regions[r][1];
+			string letter = mapRegions[r][0], id = mapRegions[r][1];
 			float x = -480 + 240 * r;
 			LevelMenu.Region region = new LevelMenu.Region();
 			region.Minimap = Obj(id, t, new Vector3(x, 60, 0.5f));
@@ -83,7 +95,8 @@ public static partial class Scenes
 			int n = 0;
 			foreach (string level in ids)
 				if (level.StartsWith(letter)) LevelMapButton(level, id, ++n, levels.transform, -450 + 150 * ((n - 1) % 7), 150 - 150 * ((n - 1) / 7));
-			region.Map.SetActive(false);
+			region.Map.SetActive(ce);
+			if (ce) { region.Button.SetActive(false); region.Minimap.SetActive(false); glow.SetActive(false); }
 			regions.Add(region);
 		}
 
@@ -91,7 +104,7 @@ public static partial class Scenes
 		buttons.layer = gui;
 		Anchored("levelMainMenuButton", buttons.transform, GuiResponsive.GuiAnchor.LowerLeft, 140, 60, false);
 		Anchored("levelPlayButton", buttons.transform, GuiResponsive.GuiAnchor.LowerRight, -140, 60);
-		Anchored("levelSelectRegionButton", buttons.transform, GuiResponsive.GuiAnchor.LowerRight, -140, 60);
+		if (!ce) Anchored("levelSelectRegionButton", buttons.transform, GuiResponsive.GuiAnchor.LowerRight, -140, 60);
 		Anchored("levelVillaButton", buttons.transform, GuiResponsive.GuiAnchor.LowerLeft, 400, 60, false);
 		Anchored("levelTrophiesButton", buttons.transform, GuiResponsive.GuiAnchor.LowerLeft, 660, 60, false);
 		Anchored("levelBackButton", buttons.transform, GuiResponsive.GuiAnchor.LowerLeft, 140, 60, false);

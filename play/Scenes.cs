@@ -12,6 +12,7 @@ public static partial class Scenes
 		Engine.RegisterScene("mainMenu", MainMenuScene);
 		Engine.RegisterScene("cutsceneMenu", CutsceneMenuScene);
 		Engine.RegisterScene("levelMenu", LevelMenuScene);
+		Engine.RegisterScene("CElevelMenu", CELevelMenuScene);
 		Engine.RegisterScene("paywall", PaywallScene);
 		RegisterLevels();
 	}
