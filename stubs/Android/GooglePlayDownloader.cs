@@ -1,6 +1,6 @@
 // Stand-in for Google's Unity plugin GooglePlayDownloader (APK expansion files): the expansion folder
-// is the game's data folder, and the main expansion file is found already present there; nothing is
-// downloaded.
+// is the game's data folder and the main expansion file is main.obb there. A fetch "downloads" it at
+// once as a blank file (there is no network here; the game's data are in its Resources).
 using System.IO;
 using UnityEngine;
 
@@ -11,12 +11,13 @@ public static class GooglePlayDownloader
 		return Application.persistentDataPath;
 	}
 
-	/// <summary>The main expansion file, found present (the game's data are in its Resources here).</summary>
+	/// <summary>The main expansion file, or null while it is not in the folder.</summary>
 	public static string GetMainOBBPath(string expansionFilePath) {
 		if (expansionFilePath == null) {
 			return null;
 		}
-		return Path.Combine(expansionFilePath, "main.obb");
+		string path = Path.Combine(expansionFilePath, "main.obb");
+		return File.Exists(path) ? path : null;
 	}
 
 	/// <summary>No patch file: null.</summary>
@@ -24,7 +25,10 @@ public static class GooglePlayDownloader
 		return null;
 	}
 
+	/// <summary>Writes the main expansion file into the expansion folder.</summary>
 	public static void FetchOBB() {
-		Debug.Log("GooglePlayDownloader: the expansion file is already present, nothing to fetch");
+		string path = Path.Combine(GetExpansionFilePath(), "main.obb");
+		File.WriteAllBytes(path, new byte[0]);
+		Debug.Log("GooglePlayDownloader: fetched the expansion file " + path);
 	}
 }

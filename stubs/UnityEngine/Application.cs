@@ -1,5 +1,8 @@
 // Stand-in for Unity's Application, Time, Debug, PlayerPrefs (kept in a file under
 // persistentDataPath), Resources (files under the game's Resources folder), Screen and SystemInfo.
+// A frame lasts 1/30 s, or 1/FRAME_RATE (a device below 20 frames a second counts as slow). The
+// machine's screen resolutions are SCREEN_RESOLUTIONS ("1024x768 1920x1080 ..."), default a common
+// monitor's list. A screenshot is a blank PNG of the screen's size: nothing is drawn here.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -24,13 +27,56 @@ namespace UnityEngine
 		public static void LoadLevel(string name) { Engine.RequestLevel(name); }
 		public static void Quit() { Engine.QuitRequested = true; }
 		public static void OpenURL(string url) { Debug.Log("OpenURL " + url); }
-		public static void CaptureScreenshot(string file) { Debug.Log("CaptureScreenshot " + file + " (nothing is drawn here)"); }
+		public static void CaptureScreenshot(string file)
+		{
+			string path = Path.Combine(persistentDataPath, file);
+			File.WriteAllBytes(path, BlankPng(Screen.width, Screen.height));
+			Debug.Log("CaptureScreenshot " + path + " (blank: nothing is drawn here)");
+		}
+		/// <summary>A black RGB image in PNG form.</summary>
+		static byte[] BlankPng(int w, int h)
+		{
+			MemoryStream raw = new MemoryStream();
+			using (System.IO.Compression.ZLibStream z = new System.IO.Compression.ZLibStream(raw, System.IO.Compression.CompressionLevel.Optimal, true))
+			{
+				byte[] row = new byte[1 + 3 * w];
+				for (int y = 0; y < h; y++) z.Write(row, 0, row.Length);
+			}
+			MemoryStream png = new MemoryStream();
+			png.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 }, 0, 8);
+			byte[] ihdr = new byte[13];
+			BigEndian(ihdr, 0, w); BigEndian(ihdr, 4, h); ihdr[8] = 8; ihdr[9] = 2;
+			Chunk(png, "IHDR", ihdr); Chunk(png, "IDAT", raw.ToArray()); Chunk(png, "IEND", new byte[0]);
+			return png.ToArray();
+		}
+		static void BigEndian(byte[] b, int at, int v) { b[at] = (byte)(v >> 24); b[at + 1] = (byte)(v >> 16); b[at + 2] = (byte)(v >> 8); b[at + 3] = (byte)v; }
+		static void Chunk(Stream s, string type, byte[] data)
+		{
+			byte[] head = new byte[8];
+			BigEndian(head, 0, data.Length);
+			for (int i = 0; i < 4; i++) head[4 + i] = (byte)type[i];
+			uint crc = 0xFFFFFFFF;
+			for (int i = 4; i < 8 + data.Length; i++)
+			{
+				crc ^= i < 8 ? head[i] : data[i - 8];
+				for (int k = 0; k < 8; k++) crc = (crc & 1) != 0 ? 0xEDB88320 ^ (crc >> 1) : crc >> 1;
+			}
+			byte[] tail = new byte[4];
+			BigEndian(tail, 0, (int)~crc);
+			s.Write(head, 0, 8); s.Write(data, 0, data.Length); s.Write(tail, 0, 4);
+		}
 	}
 
 	public static class Time
 	{
 		/// <summary>The fixed length of one frame, in seconds.</summary>
-		public const float FrameStep = 1f / 30f;
+		public static float FrameStep = DeviceStep();
+		static float DeviceStep()
+		{
+			float rate;
+			string s = Environment.GetEnvironmentVariable("FRAME_RATE");
+			return float.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out rate) && rate > 0 ? 1f / rate : 1f / 30f;
+		}
 		public static float timeScale = 1f;
 		public static float time { get; private set; }
 		public static float deltaTime { get; private set; }
@@ -47,7 +93,7 @@ namespace UnityEngine
 			deltaTime = FrameStep * timeScale; time += deltaTime;
 		}
 		internal static void LevelLoaded() { s_LevelStart = time; }
-		internal static void Reset() { time = 0; unscaledTime = 0; deltaTime = 0; s_LevelStart = 0; timeScale = 1f; }
+		internal static void Reset() { time = 0; unscaledTime = 0; deltaTime = 0; s_LevelStart = 0; timeScale = 1f; FrameStep = DeviceStep(); }
 	}
 
 	public static class Debug
@@ -166,9 +212,24 @@ namespace UnityEngine
 		public static bool fullScreen = true;
 		public static ScreenOrientation orientation = ScreenOrientation.LandscapeLeft;
 		public static int sleepTimeout;
-		public static Resolution[] resolutions { get { return new Resolution[] { new Resolution { width = width, height = height, refreshRate = 60 } }; } }
+		public static Resolution[] resolutions
+		{
+			get
+			{
+				string list = Environment.GetEnvironmentVariable("SCREEN_RESOLUTIONS");
+				if (string.IsNullOrEmpty(list)) list = "800x600 1024x768 1280x720 1280x800 1366x768 1440x900 1680x1050 1920x1080";
+				List<Resolution> r = new List<Resolution>();
+				foreach (string wh in list.Split(new[] { ' ', ',' }, StringSplitOptions.RemoveEmptyEntries))
+				{
+					string[] p = wh.Split('x');
+					r.Add(new Resolution { width = int.Parse(p[0], CultureInfo.InvariantCulture), height = int.Parse(p[1], CultureInfo.InvariantCulture), refreshRate = 60 });
+				}
+				return r.ToArray();
+			}
+		}
 		public static Resolution currentResolution { get { return new Resolution { width = width, height = height, refreshRate = 60 }; } }
-		public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
+		public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; Debug.Log("Screen.SetResolution " + w + "x" + h + (full ? " fullscreen" : " windowed")); }
+		internal static void Reset() { width = 1280; height = 800; fullScreen = true; }
 	}
 
 	public static class SystemInfo

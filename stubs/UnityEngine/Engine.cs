@@ -350,7 +350,7 @@ namespace UnityEngine
 			foreach (GameObject go in SceneObjects()) if (go.transform.m_Parent == null) DestroyNow(go);
 			s_Objects.Clear(); s_DestroyQueue.Clear(); s_DestroyTimed.Clear(); s_Pending.Clear();
 			s_PendingLevel = null; LoadedLevelName = ""; QuitRequested = false; Exceptions.Clear();
-			Time.Reset(); Input.Reset(); PlayerPrefs.Reload();
+			Time.Reset(); Input.Reset(); PlayerPrefs.Reload(); Screen.Reset();
 		}
 	}
 }

@@ -1,5 +1,6 @@
 // Stand-in for Unity's immediate-mode drawing (GUI, GUILayout, GUIStyle, GUIContent, GUISkin, GL)
-// and WWW: nothing is drawn and no button is ever pressed; GL keeps its matrix stack only.
+// and WWW: nothing is drawn and no button is ever pressed; GL keeps its matrix stack only. WWW reads
+// local files (file://); anything else fails: there is no network here.
 using System;
 using System.Collections.Generic;
 
@@ -92,7 +93,7 @@ namespace UnityEngine
 		public string error;
 		public bool isDone = true;
 		public float progress = 1f;
-		public WWW(string url) { this.url = url; error = "no network here"; }
+		public WWW(string url) { this.url = url; error = url.StartsWith("file://") && System.IO.File.Exists(url.Substring(7)) ? null : "no network here"; }
 		public static WWW LoadFromCacheOrDownload(string url, int version) { return new WWW(url); }
 		public void Dispose() { }
 	}
