@@ -15,7 +15,8 @@ using TMPro;
 ///                          - GuiBehavior + Collider2D: volume steps of 10%, the volume is shown
 ///                            in the toggle's label
 ///   settingsResolution     - GuiBehavior + Collider2D, TextMeshPro in children (lang
-///                            "settingsResolution"): ResolutionManager.SetNewResolution()
+///                            "settingsResolution" + ": " + the resolutions offered):
+///                            ResolutionManager.SetNewResolution()
 ///   settingsClose          - GuiBehavior + Collider2D, TextMeshPro in children (lang "settingsClose")
 ///   background             - optional, Renderer + Collider2D behind the menu
 /// </summary>
@@ -68,12 +69,12 @@ public class SettingsMenu : MonoBehaviour
 			{
 			case "settingsTitle":
 			case "settingsClose":
-			case "settingsResolution":
 				if (label != null)
 				{
 					label.text = lm.GetText(name);
 				}
 				break;
+			case "settingsResolution":
 			case "settingsMusic":
 			case "settingsSound":
 			case "settingsVoice":
@@ -222,6 +223,17 @@ public class SettingsMenu : MonoBehaviour
 		SetToggleLabel("settingsVoice", !sm.IsMuteVO, sm.VoVolume);
 		SetToggleLabel("settingsTutorials", sm.AreTutorialsOn, -1f);
 		SetToggleLabel("settingsProgressBars", sm.ProfileData != null && sm.ProfileData.ProgressBars, -1f);
+
+		TextMeshPro resolution;
+		if (m_Labels.TryGetValue("settingsResolution", out resolution))
+		{
+			List<string> sizes = new List<string>();
+			foreach (Resolution r in s_ResolutionList)
+			{
+				sizes.Add(r.width + "x" + r.height);
+			}
+			resolution.text = Singleton<LangManager>.Instance.GetText("settingsResolution") + ": " + string.Join(", ", sizes.ToArray());
+		}
 	}
 
 	void SetToggleLabel(string name, bool on, float volume)
