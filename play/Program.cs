@@ -19,7 +19,7 @@ public static class Program
 		Scenes.RegisterAll();
 		UnityEngine.Debug.Echo = false;
 		Player player = new Player(Console.Out);
-		player.Start();
+		player.Start(args.Length > 1 ? args[1] : FirstScene);
 		string line;
 		while (!player.Quit && (line = Console.ReadLine()) != null)
 			player.Command(line);
@@ -41,10 +41,10 @@ public class Player
 
 	public Player(TextWriter output) { m_Out = output; }
 
-	public void Start()
+	public void Start(string scene = Program.FirstScene)
 	{
 		m_LogSeen = UnityEngine.Debug.Lines.Count;
-		Engine.LoadLevelNow(Program.FirstScene);
+		Engine.LoadLevelNow(scene);
 		Frames(1);
 		Report();
 	}
@@ -65,9 +65,10 @@ public class Player
 			case "wait": Frames((int)Math.Ceiling(float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture) / Time.FrameStep)); break;
 			case "text": foreach (KeyValuePair<string, string> t in VisibleTexts()) m_Out.WriteLine(t.Key + ": " + t.Value); break;
 			case "tree": foreach (GameObject go in Roots()) Tree(go.transform, ""); break;
+			case "show": Show(arg); break;
 			case "scene": m_Out.WriteLine("scene " + Application.loadedLevelName); break;
 			case "quit": DoQuit(); return;
-			default: m_Out.WriteLine("unknown command; commands: click NAME, key KEYCODE, type TEXT, frames N, wait SECONDS, text, tree, scene, quit"); return;
+			default: m_Out.WriteLine("unknown command; commands: click NAME, key KEYCODE, type TEXT, frames N, wait SECONDS, text, tree, show NAME, scene, quit"); return;
 		}
 		Report();
 	}
@@ -97,7 +98,24 @@ public class Player
 		if (go == null) { m_Out.WriteLine("no active object named " + name); return; }
 		Vector2 screen = ScreenPoint(go);
 		Input.QueueTap(screen);
+		// A UnityEngine.UI button takes the tap through the UI's event system.
+		UnityEngine.UI.Button button = go.GetComponent<UnityEngine.UI.Button>();
+		if (button != null && button.enabled) button.onClick.Invoke();
 		Frames(SettleFrames);
+	}
+
+	/// <summary>Prints where the active object is and what its labels and particles show.</summary>
+	void Show(string name)
+	{
+		GameObject go = FindActive(name);
+		if (go == null) { m_Out.WriteLine("no active object named " + name); return; }
+		m_Out.WriteLine(PathOf(go.transform) + " position " + go.transform.position + " rotation " + go.transform.rotation.eulerAngles);
+		foreach (TMPro.TextMeshPro t in go.GetComponentsInChildren<TMPro.TextMeshPro>())
+			m_Out.WriteLine("  " + PathOf(t.transform) + " label \"" + t.text + "\" colour " + t.color + " size " + t.fontSize);
+		foreach (TextMesh t in go.GetComponentsInChildren<TextMesh>())
+			m_Out.WriteLine("  " + PathOf(t.transform) + " text \"" + t.text + "\" colour " + t.color + " size " + t.fontSize + " at " + t.transform.position + " order " + t.renderer.sortingOrder);
+		foreach (ParticleSystem p in go.GetComponentsInChildren<ParticleSystem>())
+			m_Out.WriteLine("  " + PathOf(p.transform) + " particles " + (p.isPlaying ? "playing" : "stopped"));
 	}
 
 	/// <summary>The screen point of an object: the centre of its collider (else its position), through the
@@ -168,6 +186,8 @@ public class Player
 			if (!t.enabled || (rend != null && !rend.enabled) || t.color.a <= 0 || string.IsNullOrEmpty(t.text)) continue;
 			r.Add(new KeyValuePair<string, string>(PathOf(t.transform), t.text.Replace("\n", "\\n")));
 		}
+		foreach (UnityEngine.UI.Text t in UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Text>())
+			if (t.enabled && !string.IsNullOrEmpty(t.text)) r.Add(new KeyValuePair<string, string>(PathOf(t.transform), t.text));
 		return r;
 	}
 

@@ -86,6 +86,7 @@ public static partial class Scenes
 		menu.m_PlayerCreateMenuPrefab = Engine.Prefab(PlayerCreateMenuPrefab);
 		menu.m_SettingsMenuPrefab = Engine.Prefab(SettingsMenuPrefab);
 		menu.m_CreditsMenuPrefab = Engine.Prefab(CreditsMenuPrefab);
+		MainMenuExtras();
 	}
 
 	/// <summary>The villa backdrop: each upgrade element with its variants 1..3, and the decor objects.</summary>

@@ -14,6 +14,7 @@ public static partial class Scenes
 		Engine.RegisterScene("levelMenu", LevelMenuScene);
 		Engine.RegisterScene("paywall", PaywallScene);
 		RegisterLevels();
+		RegisterExtras();
 	}
 
 	/// <summary>The GUI camera counts in pixels; the main camera looks at the world.</summary>
