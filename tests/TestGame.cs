@@ -49,15 +49,15 @@ public class TestGame : IDisposable
 		}
 	}
 
-	/// <summary>Starts the program from its first scene, as play/ does.</summary>
-	public TestGame Start() { Player.Start(); return this; }
+	/// <summary>Starts the program from its first scene (or the one named, as play/'s second argument), as play/ does.</summary>
+	public TestGame Start(string scene = Program.FirstScene) { Player.Start(scene); return this; }
 
 	/// <summary>Quits and starts again on the same data folder.</summary>
-	public TestGame Restart()
+	public TestGame Restart(string scene = Program.FirstScene)
 	{
 		if (!Player.Quit) Player.Command("quit");
 		Fresh();
-		return Start();
+		return Start(scene);
 	}
 
 	/// <summary>Runs frames until the scene is loaded (at most the given seconds of game time), then
