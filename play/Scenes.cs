@@ -15,6 +15,7 @@ public static partial class Scenes
 		Engine.RegisterScene("CElevelMenu", CELevelMenuScene);
 		Engine.RegisterScene("paywall", PaywallScene);
 		RegisterLevels();
+		RegisterExtras();
 	}
 
 	/// <summary>The GUI camera counts in pixels; the main camera looks at the world.</summary>
