@@ -269,7 +269,7 @@ namespace UnityEngine
 		// ---- the frame ----
 		public static int FrameCount;
 
-		/// <summary>Runs one frame: Start, FixedUpdate, Update, coroutines, Invoke, LateUpdate, OnPostRender, OnGUI, then
+		/// <summary>Runs one frame: Start, FixedUpdate, the mouse events, Update, coroutines, Invoke, LateUpdate, OnPostRender, OnGUI, then
 		/// the destruction and level loading of the frame's end.</summary>
 		public static void Step()
 		{
@@ -277,6 +277,7 @@ namespace UnityEngine
 			Input.BeginFrame();
 			FrameCount++;
 			RunMessage("FixedUpdate");
+			MouseEvents.Step();
 			RunMessage("Update");
 			foreach (MonoBehaviour mb in Behaviours()) if (Live(mb)) { mb.StepCoroutines(); }
 			foreach (MonoBehaviour mb in Behaviours()) if (Live(mb)) { mb.StepInvokes(); }

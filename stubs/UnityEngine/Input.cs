@@ -1,5 +1,6 @@
 // Stand-in for Unity's Input: the keys, mouse buttons and touches that the start program or a test
-// queues, one frame at a time. A tap is one touch plus mouse button 0, as on a phone.
+// queues, one frame at a time. A tap is one touch plus mouse button 0, as on a phone; a held finger
+// touches in each frame until it is lifted.
 using System;
 using System.Collections.Generic;
 
@@ -23,6 +24,7 @@ namespace UnityEngine
 		static Queue<Action> s_Frames = new Queue<Action>();
 		static List<Touch> s_Touches = new List<Touch>();
 		static HashSet<KeyCode> s_Down = new HashSet<KeyCode>(), s_Up = new HashSet<KeyCode>(), s_Held = new HashSet<KeyCode>();
+		static bool s_Holding;
 		static bool[] s_MouseDown = new bool[3], s_MouseUp = new bool[3], s_MouseHeld = new bool[3];
 
 		public static Vector3 mousePosition { get; private set; }
@@ -48,6 +50,21 @@ namespace UnityEngine
 			s_Frames.Enqueue(() => { mousePosition = screen; s_MouseDown[0] = s_MouseHeld[0] = true; s_Touches.Add(new Touch { position = screen, phase = TouchPhase.Began, tapCount = 1 }); });
 			s_Frames.Enqueue(() => { mousePosition = screen; s_MouseUp[0] = true; s_MouseHeld[0] = false; s_Touches.Add(new Touch { position = screen, phase = TouchPhase.Ended, tapCount = 1 }); });
 		}
+		/// <summary>Queues a finger put down at a screen point and held there (a touch in each frame) until released.</summary>
+		public static void QueuePress(Vector2 screen)
+		{
+			s_Frames.Enqueue(() => { mousePosition = screen; s_Holding = s_MouseDown[0] = s_MouseHeld[0] = true; s_Touches.Add(new Touch { position = screen, phase = TouchPhase.Began, tapCount = 1 }); });
+		}
+		/// <summary>Queues the held finger moved to a screen point in one frame.</summary>
+		public static void QueueMove(Vector2 screen)
+		{
+			s_Frames.Enqueue(() => { Vector2 from = mousePosition; mousePosition = screen; s_Touches.Add(new Touch { position = screen, deltaPosition = screen - from, phase = TouchPhase.Moved, tapCount = 1 }); });
+		}
+		/// <summary>Queues the held finger lifted where it is.</summary>
+		public static void QueueRelease()
+		{
+			s_Frames.Enqueue(() => { s_Holding = s_MouseHeld[0] = false; s_MouseUp[0] = true; s_Touches.Add(new Touch { position = mousePosition, phase = TouchPhase.Ended, tapCount = 1 }); });
+		}
 		/// <summary>Queues a key pressed in one frame and released in the next.</summary>
 		public static void QueueKey(KeyCode key)
 		{
@@ -58,12 +75,16 @@ namespace UnityEngine
 		public static void QueueText(string text) { s_Frames.Enqueue(() => inputString = text); }
 		public static bool HasQueuedInput { get { return s_Frames.Count > 0; } }
 
-		internal static void BeginFrame() { if (s_Frames.Count > 0) s_Frames.Dequeue()(); }
+		internal static void BeginFrame()
+		{
+			if (s_Frames.Count > 0) s_Frames.Dequeue()();
+			if (s_Holding && s_Touches.Count == 0) s_Touches.Add(new Touch { position = mousePosition, phase = TouchPhase.Stationary, tapCount = 1 });
+		}
 		internal static void EndFrame()
 		{
 			s_Touches.Clear(); s_Down.Clear(); s_Up.Clear(); inputString = "";
 			Array.Clear(s_MouseDown, 0, 3); Array.Clear(s_MouseUp, 0, 3);
 		}
-		internal static void Reset() { EndFrame(); s_Frames.Clear(); s_Held.Clear(); Array.Clear(s_MouseHeld, 0, 3); }
+		internal static void Reset() { EndFrame(); s_Frames.Clear(); s_Held.Clear(); s_Holding = false; Array.Clear(s_MouseHeld, 0, 3); }
 	}
 }

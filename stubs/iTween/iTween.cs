@@ -1,5 +1,5 @@
 // Stand-in for the iTween animation library: MoveTo, MoveBy and RotateBy that run over the frames as a
-// component on the target (keys x, position, islocal, time, delay; loopType pingPong), and Stop.
+// component on the target (keys x, position, islocal, time, delay; loopType pingPong), and Stop; a new MoveTo replaces a running one.
 using System;
 using System.Collections;
 using UnityEngine;
@@ -10,7 +10,7 @@ public class iTween : MonoBehaviour
 
 	[NonSerialized] Action<float> m_Apply;
 	[NonSerialized] float m_Time = 1f, m_Delay, m_Passed;
-	[NonSerialized] bool m_PingPong, m_Forward = true;
+	[NonSerialized] bool m_PingPong, m_Forward = true, m_MoveTo;
 
 	public static Hashtable Hash(params object[] args)
 	{
@@ -36,7 +36,9 @@ public class iTween : MonoBehaviour
 		Vector3 from = local ? tr.localPosition : tr.position;
 		Vector3 to = h.ContainsKey("position") ? (Vector3)h["position"] : from;
 		if (h.ContainsKey("x")) to.x = Num(h, "x", 0);
-		Launch(go, h, k => { Vector3 p = Vector3.Lerp(from, to, k); if (local) tr.localPosition = p; else tr.position = p; });
+		// As iTween does, a new move to replaces one still running on the object.
+		foreach (iTween t in go.GetComponents<iTween>()) if (t.m_MoveTo) { t.m_Apply = null; Destroy(t); }
+		Launch(go, h, k => { Vector3 p = Vector3.Lerp(from, to, k); if (local) tr.localPosition = p; else tr.position = p; }).m_MoveTo = true;
 	}
 	public static void MoveBy(GameObject go, Hashtable h)
 	{
