@@ -59,6 +59,10 @@ public class Player
 		switch (verb)
 		{
 			case "click": Click(arg); break;
+			case "press": Press(arg); break;
+			case "move": Move(arg); break;
+			case "release": Input.QueueRelease(); Frames(1); break;
+			case "look": Look(arg); break;
 			case "key": Input.QueueKey((KeyCode)Enum.Parse(typeof(KeyCode), arg, true)); Frames(SettleFrames); break;
 			case "type": Input.QueueText(arg); Frames(1); break;
 			case "frames": Frames(int.Parse(arg)); break;
@@ -67,7 +71,7 @@ public class Player
 			case "tree": foreach (GameObject go in Roots()) Tree(go.transform, ""); break;
 			case "scene": m_Out.WriteLine("scene " + Application.loadedLevelName); break;
 			case "quit": DoQuit(); return;
-			default: m_Out.WriteLine("unknown command; commands: click NAME, key KEYCODE, type TEXT, frames N, wait SECONDS, text, tree, scene, quit"); return;
+			default: m_Out.WriteLine("unknown command; commands: click NAME, press NAME, move DX DY, release, look NAME, key KEYCODE, type TEXT, frames N, wait SECONDS, text, tree, scene, quit"); return;
 		}
 		Report();
 	}
@@ -98,6 +102,37 @@ public class Player
 		Vector2 screen = ScreenPoint(go);
 		Input.QueueTap(screen);
 		Frames(SettleFrames);
+	}
+
+	/// <summary>A finger put down on the object and held (one frame).</summary>
+	void Press(string name)
+	{
+		GameObject go = FindActive(name);
+		if (go == null) { m_Out.WriteLine("no active object named " + name); return; }
+		Input.QueuePress(ScreenPoint(go));
+		Frames(1);
+	}
+
+	/// <summary>The held finger moved by DX, DY screen pixels, 10 pixels a frame.</summary>
+	void Move(string arg)
+	{
+		string[] d = arg.Split(' ');
+		Vector2 by = new Vector2(float.Parse(d[0], System.Globalization.CultureInfo.InvariantCulture), d.Length > 1 ? float.Parse(d[1], System.Globalization.CultureInfo.InvariantCulture) : 0);
+		Vector2 from = Input.mousePosition;
+		int steps = Math.Max(1, (int)Math.Ceiling(Math.Max(Math.Abs(by.x), Math.Abs(by.y)) / 10));
+		for (int i = 1; i <= steps; i++) Input.QueueMove(from + by * ((float)i / steps));
+		Frames(steps);
+	}
+
+	/// <summary>Where the object is, whether any renderer in it is on, and its sprite.</summary>
+	void Look(string name)
+	{
+		GameObject go = FindActive(name);
+		if (go == null) { m_Out.WriteLine("no active object named " + name); return; }
+		bool shown = go.GetComponentsInChildren<Renderer>().Any(r => r.enabled);
+		SpriteRenderer sprite = go.GetComponent<SpriteRenderer>();
+		Vector3 p = go.transform.position;
+		m_Out.WriteLine(name + " at " + (int)Math.Round(p.x) + ", " + (int)Math.Round(p.y) + (shown ? " shown" : " hidden") + (sprite != null && sprite.sprite != null ? ", sprite " + sprite.sprite.name : ""));
 	}
 
 	/// <summary>The screen point of an object: the centre of its collider (else its position), through the
