@@ -6,8 +6,8 @@ using static SceneKit;
 public static partial class Scenes
 {
 	/// <summary>One camera in pixels (Camera.main, with the promo helper and the input raycast); the Paywall
-	/// root with the children its Awake wires by name, the "Logo" its Start finds, the restore button
-	/// and the loading indicator.</summary>
+	/// root with the children its Awake wires by name, the "Logo" its Start finds, the restore button,
+	/// the loading indicator and two panels of screenshots.</summary>
 	static void PaywallScene()
 	{
 		Camera main = Camera("Main Camera", "MainCamera", Screen.height / 2f, 0);
@@ -57,9 +57,61 @@ public static partial class Scenes
 		GameObject loading = Obj("LoadingIndicator", root.transform, new Vector3(0, 0, -1), typeof(PaywallLoadingIndicator));
 		Sprite(Obj("spinner", loading.transform), 64, 64);
 
+		ScreenshotPanels(root.transform);
+
 		Paywall paywall = root.AddComponent<Paywall>();
 		paidButton.m_Paywall = paywall;
 
 		main.gameObject.AddComponent<SparkPromoCameraHelper>();
+	}
+
+	const float ShotWidth = 300, ShotHeight = 200;
+
+	/// <summary>Two panels of four blank screenshots, each with a dot per image below it: ScrollImagePanel
+	/// (images image1..image4, each one image width right of the one before, in a chain under the
+	/// first; dots dot0..dot3) and ScrollImagesPanel (picture1..picture4; dots slot0..slot3).</summary>
+	static void ScreenshotPanels(Transform parent)
+	{
+		GameObject screenshots = Obj("screenshotPanel", parent, new Vector3(-420, 20, 0));
+		Box(screenshots, ShotWidth, ShotHeight);
+		Transform[] images = new Transform[4];
+		Transform chain = screenshots.transform;
+		for (int i = 0; i < 4; i++)
+		{
+			GameObject image = Obj("image" + (i + 1), chain);
+			Sprite(image, ShotWidth, ShotHeight);
+			images[i] = chain = image.transform;
+		}
+		ScrollImagePanel panel = screenshots.AddComponent<ScrollImagePanel>();
+		panel.m_Images = images;
+		panel.m_SlotButtons = Dots(screenshots.transform, "dot");
+		panel.m_SwitchDelay = 4f;
+		panel.m_SwitchSpeed = 0.5f;
+
+		GameObject pictures = Obj("picturePanel", parent, new Vector3(420, 20, 0));
+		Box(pictures, ShotWidth, ShotHeight);
+		Transform[] shots = new Transform[4];
+		for (int i = 0; i < 4; i++)
+		{
+			shots[i] = Obj("picture" + (i + 1), pictures.transform).transform;
+			Sprite(shots[i].gameObject, ShotWidth, ShotHeight);
+		}
+		ScrollImagesPanel scroll = pictures.AddComponent<ScrollImagesPanel>();
+		scroll.m_Images = shots;
+		scroll.m_SlotButtons = Dots(pictures.transform, "slot");
+	}
+
+	/// <summary>Four dots (sprite frames off, on) in a row under a panel.</summary>
+	static Transform[] Dots(Transform panel, string name)
+	{
+		Transform[] dots = new Transform[4];
+		for (int i = 0; i < 4; i++)
+		{
+			GameObject dot = Obj(name + i, panel, new Vector3((i - 1.5f) * 24, -ShotHeight / 2 - 20, 0));
+			Sprite(dot, 16, 16);
+			dot.AddComponent<FrameAssist>().Frames = new Sprite[] { Blank("dotOff", 16, 16), Blank("dotOn", 16, 16) };
+			dots[i] = dot.transform;
+		}
+		return dots;
 	}
 }
