@@ -15,6 +15,7 @@ using TMPro;
 ///   villaBackButton     - GuiBehavior + Collider2D, TextMeshPro in children (lang "villaBack")
 ///   villaDialog         - GuiBehavior + Collider2D + Renderer; a tap closes it; child
 ///                         villaDialogText (TextMeshPro)
+///   villaPrice          - TextMeshPro: the price of the selected upgrade (lang "villaPrice")
 /// Elsewhere in the scene: villaUpgrades (VillaMenu), VillaSummary, WeddingReadiness.
 /// </summary>
 public class VillaGui : MonoBehaviour
@@ -52,6 +53,9 @@ public class VillaGui : MonoBehaviour
 	WeddingReadiness m_Readiness;
 	GameObject m_Dialog;
 	TextMeshPro m_DialogText;
+	TextMeshPro m_PriceText;
+	VillaUpgradeBuyButton m_Selected;
+	int m_ReadinessShown;
 	Dictionary<VillaUpgradeBuyButton, VillaUpgradeElement> m_Buttons = new Dictionary<VillaUpgradeBuyButton, VillaUpgradeElement>();
 
 	#region water sounds
@@ -160,9 +164,13 @@ public class VillaGui : MonoBehaviour
 					};
 				}
 				break;
+			case "villaPrice":
+				m_PriceText = child.GetComponent<TextMeshPro>();
+				break;
 			}
 		}
 		ShowDialog(null);
+		Select(null);
 	}
 
 	void Start()
@@ -177,6 +185,7 @@ public class VillaGui : MonoBehaviour
 		{
 			m_Summary.Cash = profile.VillaMoneyAmount;
 		}
+		m_ReadinessShown = CountWeddingReadiness(profile);
 
 		Singleton<AudioManager>.Instance.SetMusic("mm_music", 1.0f, 1.0f);
 		Singleton<AudioManager>.Instance.SetAmbient("mm_ambient", 2.0f);
@@ -259,7 +268,14 @@ public class VillaGui : MonoBehaviour
 			VillaUpgradeBuyButton button = go.GetComponent<VillaUpgradeBuyButton>();
 			VillaUpgradeElement target = element;
 			button.OnMouseClick = delegate(GuiBehavior g) {
-				OnBuyClicked(target);
+				if (m_Selected == button)
+				{
+					OnBuyClicked(target);
+				}
+				else
+				{
+					Select(button);
+				}
 			};
 			m_Buttons[button] = element;
 		}
@@ -271,8 +287,35 @@ public class VillaGui : MonoBehaviour
 	}
 
 	/// <summary>
-	/// An unbought element is bought as its first variant if the money covers it; a bought element
-	/// with several variants changes to the next one for free.
+	/// A first tap on a buy button selects its element: the button stays lit, the others dim, and
+	/// the price shows (nothing to pay to change the look of a bought element). Null clears it.
+	/// </summary>
+	void Select(VillaUpgradeBuyButton selected)
+	{
+		m_Selected = selected;
+		foreach (VillaUpgradeBuyButton button in m_Buttons.Keys)
+		{
+			button.unFreeze();
+			if (button == selected)
+			{
+				button.fadeIn();
+				button.freeze();
+			}
+			else if (selected != null)
+			{
+				button.fadeOut();
+			}
+		}
+		if (m_PriceText != null)
+		{
+			VillaUpgradeElement element = selected != null ? m_Buttons[selected] : null;
+			m_PriceText.text = element == null ? string.Empty : Singleton<LangManager>.Instance.GetText("villaPrice").Replace("[PRICE]", (element.IsBought ? 0 : element.Data.UpgradeCost).ToString());
+		}
+	}
+
+	/// <summary>
+	/// A second tap buys: an unbought element is bought as its first variant if the money covers
+	/// it; a bought element with several variants changes to the next one for free.
 	/// </summary>
 	void OnBuyClicked(VillaUpgradeElement element)
 	{
@@ -300,7 +343,6 @@ public class VillaGui : MonoBehaviour
 			return;
 		}
 
-		int readyBefore = CountWeddingReadiness(profile);
 		profile.AddUpgrade(element.Upgrades[level - 1].name);
 		element.UpgradeLevel = level;
 		element.showUpgrade();
@@ -313,11 +355,13 @@ public class VillaGui : MonoBehaviour
 		sm.SaveProfile();
 		Singleton<AudioManager>.Instance.PlayFX("gui_points_reward", 1.0f);
 
+		Select(null);
 		RefreshVilla();
 
-		if (m_Readiness != null)
+		// The bar only rises: a look changed away from a wedding upgrade and back is not counted twice.
+		for (; m_ReadinessShown < readyAfter; m_ReadinessShown++)
 		{
-			for (int i = readyBefore; i < readyAfter; i++)
+			if (m_Readiness != null)
 			{
 				m_Readiness.AddNewUpgrade();
 			}
