@@ -13,6 +13,7 @@ public static partial class Scenes
 		Engine.RegisterScene("cutsceneMenu", CutsceneMenuScene);
 		Engine.RegisterScene("levelMenu", LevelMenuScene);
 		Engine.RegisterScene("paywall", PaywallScene);
+		Engine.RegisterScene("villaMenu", VillaMenuScene);
 		RegisterLevels();
 	}
 
