@@ -65,9 +65,10 @@ public class Player
 			case "wait": Frames((int)Math.Ceiling(float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture) / Time.FrameStep)); break;
 			case "text": foreach (KeyValuePair<string, string> t in VisibleTexts()) m_Out.WriteLine(t.Key + ": " + t.Value); break;
 			case "tree": foreach (GameObject go in Roots()) Tree(go.transform, ""); break;
+			case "look": Look(arg); break;
 			case "scene": m_Out.WriteLine("scene " + Application.loadedLevelName); break;
 			case "quit": DoQuit(); return;
-			default: m_Out.WriteLine("unknown command; commands: click NAME, key KEYCODE, type TEXT, frames N, wait SECONDS, text, tree, scene, quit"); return;
+			default: m_Out.WriteLine("unknown command; commands: click NAME, key KEYCODE, type TEXT, frames N, wait SECONDS, text, tree, look NAME, scene, quit"); return;
 		}
 		Report();
 	}
@@ -128,7 +129,7 @@ public class Player
 	static GameObject Find(Transform t, string name)
 	{
 		if (!t.gameObject.activeSelf) return null;
-		if (t.name == name) return t.gameObject;
+		if (t.name == name || (name.Contains("/") && ("/" + PathOf(t)).EndsWith("/" + name))) return t.gameObject;
 		foreach (Transform c in t) { GameObject f = Find(c, name); if (f != null) return f; }
 		return null;
 	}
@@ -143,6 +144,17 @@ public class Player
 		string comps = string.Join(", ", t.GetComponents<Component>().Where(c => !(c is Transform)).Select(c => c.GetType().Name));
 		m_Out.WriteLine(indent + t.name + (comps.Length > 0 ? " [" + comps + "]" : ""));
 		foreach (Transform c in t) if (c.gameObject.activeSelf) Tree(c, indent + "  ");
+	}
+
+	/// <summary>How the object and its active children look: each sprite or particle system, shown or hidden.</summary>
+	void Look(string name)
+	{
+		GameObject go = FindActive(name);
+		if (go == null) { m_Out.WriteLine("no active object named " + name); return; }
+		foreach (SpriteRenderer r in go.GetComponentsInChildren<SpriteRenderer>())
+			m_Out.WriteLine(PathOf(r.transform) + ": " + (r.enabled ? "shown " : "hidden ") + (r.sprite != null ? r.sprite.name : "-") + " alpha " + r.color.a.ToString("0.##") + " scale " + r.transform.localScale.x.ToString("0.##"));
+		foreach (ParticleSystem p in go.GetComponentsInChildren<ParticleSystem>())
+			m_Out.WriteLine(PathOf(p.transform) + ": particles " + (p.isPlaying ? "playing" : "stopped"));
 	}
 
 	/// <summary>The object's path; a name shared with an earlier sibling gets its place, as name[2].</summary>
