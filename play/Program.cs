@@ -127,14 +127,15 @@ public class Player
 		Frames(steps);
 	}
 
-	/// <summary>Prints where the active object is, whether any renderer in it is on, its sprite, and what its labels and particles show.</summary>
+	/// <summary>Prints where the active object is, and how it and its children look: each sprite shown or
+	/// hidden with its alpha and scale, each label's colour and size, each particle system.</summary>
 	void Show(string name)
 	{
 		GameObject go = FindActive(name);
 		if (go == null) { m_Out.WriteLine("no active object named " + name); return; }
-		bool shown = go.GetComponentsInChildren<Renderer>().Any(r => r.enabled);
-		SpriteRenderer sprite = go.GetComponent<SpriteRenderer>();
-		m_Out.WriteLine(PathOf(go.transform) + " position " + go.transform.position + " rotation " + go.transform.rotation.eulerAngles + (shown ? " shown" : " hidden") + (sprite != null && sprite.sprite != null ? ", sprite " + sprite.sprite.name : ""));
+		m_Out.WriteLine(PathOf(go.transform) + " position " + go.transform.position + " rotation " + go.transform.rotation.eulerAngles);
+		foreach (SpriteRenderer r in go.GetComponentsInChildren<SpriteRenderer>())
+			m_Out.WriteLine("  " + PathOf(r.transform) + ": " + (r.enabled ? "shown " : "hidden ") + (r.sprite != null ? r.sprite.name : "-") + " alpha " + r.color.a.ToString("0.##") + " scale " + r.transform.localScale.x.ToString("0.##"));
 		foreach (TMPro.TextMeshPro t in go.GetComponentsInChildren<TMPro.TextMeshPro>())
 			m_Out.WriteLine("  " + PathOf(t.transform) + " label \"" + t.text + "\" colour " + t.color + " size " + t.fontSize);
 		foreach (TextMesh t in go.GetComponentsInChildren<TextMesh>())
@@ -171,7 +172,7 @@ public class Player
 	static GameObject Find(Transform t, string name)
 	{
 		if (!t.gameObject.activeSelf) return null;
-		if (t.name == name) return t.gameObject;
+		if (t.name == name || (name.Contains("/") && ("/" + PathOf(t)).EndsWith("/" + name))) return t.gameObject;
 		foreach (Transform c in t) { GameObject f = Find(c, name); if (f != null) return f; }
 		return null;
 	}

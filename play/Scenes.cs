@@ -14,6 +14,7 @@ public static partial class Scenes
 		Engine.RegisterScene("levelMenu", LevelMenuScene);
 		Engine.RegisterScene("CElevelMenu", CELevelMenuScene);
 		Engine.RegisterScene("paywall", PaywallScene);
+		Engine.RegisterScene("villaMenu", VillaMenuScene);
 		RegisterLevels();
 		RegisterExtras();
 	}
