@@ -142,10 +142,6 @@ public class SummaryMenu : MonoBehaviour
 		// cash or leftover bonuses.
 		m_LevelScore = iTotalScore;
 		
-		// Cash is added here and again inside resLeftBonus below, so it counts twice in the total
-		// score.
-		iTotalScore += resManager.GetResource(ResourceType.Cash);
-		
 		// Only whole seconds count; e.g. 12.7 seconds left with m_TimeBonus 5 gives 60. Negative
 		// time left is clamped to 0.
 		int timeLeftBonus = Mathf.FloorToInt(m_TimeLeft) * m_TimeBonus;
