@@ -67,15 +67,6 @@ public class MenuButton:GuiBehavior
 		Clickable = false;
 	}
 
-	void Update()
-	{
-		// Escape opens the pause menu the same way the system pause does.
-		if(Input.GetKeyUp(KeyCode.Escape))
-		{
-			OnApplicationPause(true);
-		}
-	}
-
 	public void OnApplicationPause(bool paused)
 	{
 		if(paused && !IngameMenu.Instance.IsDialogueMenuActive)
