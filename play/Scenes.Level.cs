@@ -29,7 +29,7 @@ public static partial class Scenes
 		IngameMenu menu = menuObj.AddComponent<IngameMenu>();
 		menu.m_ClockPrefab = Engine.Prefab(ClockPrefab);
 		menu.m_ScorePrefab = Engine.Prefab(() => { GameObject s = GuiObj("score", typeof(GuiBehavior), typeof(GuiResponsive), typeof(Score)); Label("scoreText", s.transform, "0"); return s; });
-		menu.m_GoalMenuPrefab = Engine.Prefab(() => { GameObject g = GuiObj("goalMenu", typeof(GuiResponsive), typeof(GoalMenu)); GameObject t = GuiObj("goal", typeof(GuiBehavior)); t.transform.SetParent(g.transform, false); Label("label", t.transform); return g; });
+		menu.m_GoalMenuPrefab = Engine.Prefab(GoalMenuPrefab);
 		menu.m_GoalPrefab = Engine.Prefab(() => { GameObject g = GuiObj("goal", typeof(Goal)); Label("goalText", g.transform); return g; });
 		menu.m_BriefingMenuPrefab = Engine.Prefab(() => { GameObject b = GuiObj("briefingMenu", typeof(BriefingMenu)); Label("title", b.transform); Label("goals", b.transform); return b; });
 		menu.m_DialogueMenuPrefab = Engine.Prefab(() => { GameObject d = GuiObj("dialogueMenu", typeof(DialogueMenu)); Label("dialogueText", d.transform); return d; });
@@ -37,6 +37,7 @@ public static partial class Scenes
 		menu.m_MenuButtonPrefab = Engine.Prefab(MenuButtonPrefab);
 		menu.m_TutorialPrefab = Engine.Prefab(() => { GameObject t = GuiObj("tutorial", typeof(Tutorial)); Label("tutorialText", t.transform); return t; });
 		menu.m_BonusMenuPrefab = Engine.Prefab(() => GuiObj("bonusMenu", typeof(BonusMenu)));
+		LevelEnd(menu);
 
 		Obj("GameWorld", null, typeof(GameWorld));
 	}
@@ -85,15 +86,13 @@ public static partial class Scenes
 	{
 		GameObject root = Obj("menuButtonRoot", null);
 		GameObject b = GuiObj("menuButton", typeof(GuiResponsive));
+		b.GetComponent<GuiResponsive>().m_Anchor = GuiResponsive.GuiAnchor.UpperRight;
+		b.GetComponent<GuiResponsive>().m_Offset = new Vector2(-120, -50);
+		Box(b, 200, 70);
 		b.transform.SetParent(root.transform, false);
 		Label("menuButtonText", b.transform);
 		MenuButton mb = b.AddComponent<MenuButton>();
-		mb.m_PauseMenuPrefab = Engine.Prefab(() =>
-		{
-			GameObject p = GuiObj("pauseMenu", typeof(PauseMenu));
-			p.GetComponent<PauseMenu>().m_SettingsMenuPrefab = Engine.Prefab(() => GuiObj("settingsMenu", typeof(SettingsMenu)));
-			return p;
-		});
+		mb.m_PauseMenuPrefab = Engine.Prefab(PauseMenuPrefab);
 		return root;
 	}
 }
