@@ -107,7 +107,6 @@ public class TextsDataTests
 			Assert.Null(LevelManager.Instance.CurrentLevel);
 
 			// A level scene holds its own LevelManager, which reads the level named like the scene.
-			Engine.RegisterScene("a02", () => new GameObject("LevelManager").AddComponent<LevelManager>());
 			Application.LoadLevel("a02");
 			game.WaitForScene("a02");
 			Assert.Equal("a02", LevelManager.Instance.LevelID);
