@@ -59,6 +59,9 @@ public class Player
 		switch (verb)
 		{
 			case "click": Click(arg); break;
+			case "hover": Hover(arg); break;
+			case "rightclick": Input.QueueRightClick(); Frames(SettleFrames); break;
+			case "where": Where(arg); break;
 			case "key": Input.QueueKey((KeyCode)Enum.Parse(typeof(KeyCode), arg, true)); Frames(SettleFrames); break;
 			case "type": Input.QueueText(arg); Frames(1); break;
 			case "frames": Frames(int.Parse(arg)); break;
@@ -67,7 +70,7 @@ public class Player
 			case "tree": foreach (GameObject go in Roots()) Tree(go.transform, ""); break;
 			case "scene": m_Out.WriteLine("scene " + Application.loadedLevelName); break;
 			case "quit": DoQuit(); return;
-			default: m_Out.WriteLine("unknown command; commands: click NAME, key KEYCODE, type TEXT, frames N, wait SECONDS, text, tree, scene, quit"); return;
+			default: m_Out.WriteLine("unknown command; commands: click NAME, hover [NAME], rightclick, where NAME, key KEYCODE, type TEXT, frames N, wait SECONDS, text, tree, scene, quit"); return;
 		}
 		Report();
 	}
@@ -96,8 +99,34 @@ public class Player
 		GameObject go = FindActive(name);
 		if (go == null) { m_Out.WriteLine("no active object named " + name); return; }
 		Vector2 screen = ScreenPoint(go);
+		Input.Lift();
 		Input.QueueTap(screen);
 		Frames(SettleFrames);
+	}
+
+	/// <summary>A finger rests on the object until the next click or hover; no name lifts it.</summary>
+	void Hover(string name)
+	{
+		Input.Lift();
+		if (name.Length > 0)
+		{
+			GameObject go = FindActive(name);
+			if (go == null) { m_Out.WriteLine("no active object named " + name); return; }
+			Input.Hover(ScreenPoint(go));
+		}
+		Frames(SettleFrames);
+	}
+
+	/// <summary>Where an object is: its position, the field under it, its sprite, and whether it shows.</summary>
+	void Where(string name)
+	{
+		GameObject go = FindActive(name);
+		if (go == null) { m_Out.WriteLine("no active object named " + name); return; }
+		Vector3 p = go.transform.position;
+		Field f = Field.FindNearest(p);
+		SpriteRenderer r = go.GetComponent<SpriteRenderer>();
+		m_Out.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0} at ({1:0}, {2:0}){3}{4}{5}", name, p.x, p.y,
+			f != null ? " on " + f.name : "", r != null && r.sprite != null ? ", sprite " + r.sprite.name : "", r != null && !r.enabled ? ", hidden" : ""));
 	}
 
 	/// <summary>The screen point of an object: the centre of its collider (else its position), through the
@@ -145,10 +174,15 @@ public class Player
 		foreach (Transform c in t) if (c.gameObject.activeSelf) Tree(c, indent + "  ");
 	}
 
-	/// <summary>The object's path; a name shared with an earlier sibling gets its place, as name[2].</summary>
+	/// <summary>The object's path; a name shared with an earlier sibling gets its place, as name[2]; a
+	/// copy of a prefab showing a frame (resource frames) gets the frame's name, as name{wood}.</summary>
 	static string PathOf(Transform t)
 	{
 		string name = t.name;
+		FrameAssist frames = t.GetComponent<FrameAssist>();
+		SpriteRenderer sprite = t.GetComponent<SpriteRenderer>();
+		if (t.parent == null && frames != null && sprite != null && sprite.sprite != null && name.EndsWith("(Clone)"))
+			return name + "{" + sprite.sprite.name + "}";
 		if (t.parent != null)
 		{
 			int same = 0;

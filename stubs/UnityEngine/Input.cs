@@ -1,5 +1,6 @@
 // Stand-in for Unity's Input: the keys, mouse buttons and touches that the start program or a test
-// queues, one frame at a time. A tap is one touch plus mouse button 0, as on a phone.
+// queues, one frame at a time. A tap is one touch plus mouse button 0, as on a phone; a hover is a
+// finger resting without a press.
 using System;
 using System.Collections.Generic;
 
@@ -48,6 +49,17 @@ namespace UnityEngine
 			s_Frames.Enqueue(() => { mousePosition = screen; s_MouseDown[0] = s_MouseHeld[0] = true; s_Touches.Add(new Touch { position = screen, phase = TouchPhase.Began, tapCount = 1 }); });
 			s_Frames.Enqueue(() => { mousePosition = screen; s_MouseUp[0] = true; s_MouseHeld[0] = false; s_Touches.Add(new Touch { position = screen, phase = TouchPhase.Ended, tapCount = 1 }); });
 		}
+		/// <summary>Queues a right-click: mouse button 1 pressed in one frame and released in the next.</summary>
+		public static void QueueRightClick()
+		{
+			s_Frames.Enqueue(() => { s_MouseDown[1] = s_MouseHeld[1] = true; });
+			s_Frames.Enqueue(() => { s_MouseUp[1] = true; s_MouseHeld[1] = false; });
+		}
+		/// <summary>A finger resting at a screen point (a touch with no press) from the next frame on,
+		/// in every frame without another touch, until Lift.</summary>
+		public static void Hover(Vector2 screen) { s_Frames.Enqueue(() => s_Hover = screen); }
+		public static void Lift() { s_Hover = null; }
+		static Vector2? s_Hover;
 		/// <summary>Queues a key pressed in one frame and released in the next.</summary>
 		public static void QueueKey(KeyCode key)
 		{
@@ -58,12 +70,16 @@ namespace UnityEngine
 		public static void QueueText(string text) { s_Frames.Enqueue(() => inputString = text); }
 		public static bool HasQueuedInput { get { return s_Frames.Count > 0; } }
 
-		internal static void BeginFrame() { if (s_Frames.Count > 0) s_Frames.Dequeue()(); }
+		internal static void BeginFrame()
+		{
+			if (s_Frames.Count > 0) s_Frames.Dequeue()();
+			if (s_Hover.HasValue && s_Touches.Count == 0) { mousePosition = s_Hover.Value; s_Touches.Add(new Touch { position = s_Hover.Value, phase = TouchPhase.Stationary }); }
+		}
 		internal static void EndFrame()
 		{
 			s_Touches.Clear(); s_Down.Clear(); s_Up.Clear(); inputString = "";
 			Array.Clear(s_MouseDown, 0, 3); Array.Clear(s_MouseUp, 0, 3);
 		}
-		internal static void Reset() { EndFrame(); s_Frames.Clear(); s_Held.Clear(); Array.Clear(s_MouseHeld, 0, 3); }
+		internal static void Reset() { EndFrame(); s_Frames.Clear(); s_Hover = null; s_Held.Clear(); Array.Clear(s_MouseHeld, 0, 3); }
 	}
 }
