@@ -1,6 +1,6 @@
 // The level scenes (named by level id): what GameWorld, LevelManager and IngameMenu need to start
-// the level and run its clock, with IngameMenu's prefabs as plain objects. The level's field,
-// objects and creatures are not built here.
+// the level and run its clock, with IngameMenu's prefabs as plain objects; the level's field,
+// objects and creatures are laid out in Scenes.LevelPlay.cs.
 using System;
 using UnityEngine;
 using static SceneKit;
@@ -39,6 +39,7 @@ public static partial class Scenes
 		menu.m_BonusMenuPrefab = Engine.Prefab(() => GuiObj("bonusMenu", typeof(BonusMenu)));
 
 		Obj("GameWorld", null, typeof(GameWorld));
+		LevelPlay();
 	}
 
 	/// <summary>An object on the Gui layer with a blank sprite (no collider: a tap on the level is not a

@@ -28,7 +28,7 @@ public class ChainManager : Singleton<ChainManager>
 	}
 
 	/// <summary>
-	/// The creature is free again and stands idle where it is.
+	/// The creature is free again and walks back home.
 	/// </summary>
 	public void Release(CreatureBase creature)
 	{
@@ -37,7 +37,7 @@ public class ChainManager : Singleton<ChainManager>
 		m_Busy.Remove(creature);
 		if (creature != null)
 		{
-			creature.setIdle();
+			creature.GoHome();
 		}
 	}
 

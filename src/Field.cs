@@ -54,8 +54,8 @@ public class Field : MonoBehaviour
 	}
 
 	/// <summary>
-	/// True when a worker can get here from home: over free land fields, or to an object that
-	/// stands next to one of them.
+	/// True when a worker can get here from home: over free land fields and built piers, or to an
+	/// object that stands next to one of them.
 	/// </summary>
 	public bool IsReachable
 	{
@@ -247,8 +247,9 @@ public class Field : MonoBehaviour
 			{
 				if (n == null || s_Reachable.Contains(n))
 					continue;
-				// Water is reached only for the object standing on it; workers never walk it.
-				if (n.IsWater)
+				// Water is reached only for the object standing on it; workers walk it only over a
+				// built pier.
+				if (n.IsWater && !n.HasRunThroughObject())
 				{
 					if (n.Objects.Count > 0)
 						s_Reachable.Add(n);

@@ -5,7 +5,7 @@ using UnityEngine;
 /// <summary>
 /// One goal of the level ("type subtype count" in the level sheet): finish the actions of a
 /// number of level objects whose balance id is the subtype (or starts with it). Counts each object
-/// once as its ObjectActionFinish event comes, shows its text in the goal bar, and tells the level
+/// once (a pier or stand once a level) as its ObjectActionFinish event comes, shows its text in the goal bar, and tells the level
 /// when every goal is done.
 /// </summary>
 public class Goal : MonoBehaviour
@@ -132,7 +132,8 @@ public class Goal : MonoBehaviour
 	private void OnObjectActionFinish(object param)
 	{
 		ObjectBase obj = param as ObjectBase;
-		if (m_Completed || obj == null || m_CountedObjects.Contains(obj) || obj.IgnoreGoal() || !Matches(obj))
+		// A leveling obstacle (pier, stand) counts each level built.
+		if (m_Completed || obj == null || (m_CountedObjects.Contains(obj) && !(obj is LevelingObstacle)) || obj.IgnoreGoal() || !Matches(obj))
 		{
 			return;
 		}

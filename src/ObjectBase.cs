@@ -474,6 +474,7 @@ public class ObjectBase : StateBehaviour
 		if (!IsReachable && !AllowActionWhenNotReachable)
 		{
 			IngameMenu.Instance.showSubtitle(IngameSubtitles.SubtitleType.NoAcess);
+			if (PathIndicator.Instance != null) PathIndicator.Instance.BlinkTo(Field.FindHome(), m_ParentField);
 			return;
 		}
 		if (!hasEnoughHumanResorces())

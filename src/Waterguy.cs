@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// A worker who runs the pumps. Sent to a built pump, he starts its water spawner, pumps until the
-/// spawn ends, then walks home carrying the water.
+/// A worker who runs the pumps. Once a pump is built and free, he goes there, starts its water
+/// spawner, pumps until the spawn ends, then walks home and adds the water he carries to the stock.
 /// </summary>
 public class Waterguy : CreatureBase
 {
@@ -48,12 +48,39 @@ public class Waterguy : CreatureBase
 		spawner.StartSpawn(OnSpawnEnd);
 	}
 
+	/// <summary>
+	/// At home with nothing to carry, he goes to a built pump that nobody works at.
+	/// </summary>
+	void Update()
+	{
+		if (!IsAtHome || Busy || m_HasWater || GameWorld.Instance == null || !GameWorld.Instance.IsLevelStarted)
+		{
+			return;
+		}
+		foreach (Pump pump in FindObjectsOfType<Pump>())
+		{
+			if (!pump.isDead() && !pump.Reserved && Goto(pump))
+			{
+				pump.Reserved = true;
+				return;
+			}
+		}
+	}
+
 	public override void OnArrival(Field target)
 	{
 		base.OnArrival(target);
 		if (m_Target == null)
 		{
 			setIdle();
+		}
+		if (m_HasWater && IsAtHome)
+		{
+			m_HasWater = false;
+			int[] water = new int[6];
+			water[(int)SpecialResourceType.Water] = 1;
+			IngameMenu.Instance.SpawnResourceIndicators(gameObject, null, water);
+			Singleton<ResourceManager>.Instance.AddSpecialResource(SpecialResourceType.Water, 1);
 		}
 	}
 

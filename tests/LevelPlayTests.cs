@@ -1,0 +1,91 @@
+// Level play as play/ builds it: obstacles tapped on the grid, workers sent from the Van along paths
+// around blocked and water fields, costs paid and refunded, plants, pumps, piers and power-up stands,
+// all by typed commands.
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class LevelPlayTests
+{
+	static void Do(TestGame game, params string[] commands) { foreach (string c in commands) game.Player.Command(c); }
+
+	/// <summary>A new player opens the level through the map (unlocked for the test) and starts it.</summary>
+	static TestGame Playing(string level)
+	{
+		TestGame game = new TestGame().Start();
+		game.WaitForScene("mainMenu");
+		Do(game, "type Anna", "click createStartButton");
+		string region = new[] { "Countryside", "Seaside", "Greece", "Hamburg", "Wales" }[level[0] - 'a'];
+		SaveManager.Instance.ProfileData.GetLevelData(level).LevelUnlocked = true;
+		SaveManager.Instance.ProfileData.UnlockRegion(region);
+		Do(game, "click mmStartButton", "key Escape");
+		game.WaitForScene("levelMenu");
+		Do(game, "click region" + region, "click region" + region, "click levelBtn" + level, "click levelBtn" + level);
+		game.WaitForScene(level);
+		Do(game, "click Van", "wait 1", "click Van");
+		Assert.True(GameWorld.Instance.IsLevelStarted);
+		return game;
+	}
+
+	static T Get<T>(string name) where T : Component { return Player.FindActive(name).GetComponent<T>(); }
+	static string Text(string path) { return Player.VisibleTexts().Where(t => t.Key == path).Select(t => t.Value).FirstOrDefault(); }
+	static int Stock(ResourceType type) { return ResourceManager.Instance.GetResource(type); }
+
+	[Fact]
+	public void TappedObstacleIsChainedReachedAroundTheFirstPaidWorkedAndCleared()
+	{
+		using (TestGame game = Playing("a01"))
+		{
+			Do(game, "hover wood2");
+			Assert.Equal("Log pile", Text("costTooltip(Clone)/title"));
+			Do(game, "hover", "click wood2", "frames 1");
+			Assert.Equal(1, Stock(ResourceType.Tool));
+			Assert.True(Get<Obstacle>("wood2").Chained);
+			Worker worker = Get<Worker>("worker1");
+			bool around = false;
+			for (int i = 0; i < 300 && Get<Obstacle>("wood2").Chained; i++) { Do(game, "frames 1"); around |= worker.transform.position.y != 0; }
+			Assert.True(around);
+			Assert.NotNull(Object.FindObjectOfType<ProgressBar>());
+			Do(game, "wait 2.1");
+			Assert.False(Get<Obstacle>("wood2").isDead());
+			Assert.Equal(4, Stock(ResourceType.Wood));
+			Assert.Equal("100", Text("score(Clone)/scoreText"));
+			Assert.Equal("Clear 1 of 3 log piles", Text("goalMenu(Clone)/goal(Clone)/goalText"));
+		}
+	}
+
+	[Fact]
+	public void UnaffordableTapIsRefusedRightClickRefundsTheLastChainedAndTheVanBringsMore()
+	{
+		using (TestGame game = Playing("a01"))
+		{
+			Do(game, "click wood2", "click wood3", "click wood1");
+			Assert.Equal("Not enough resources", Text("ingameSubtitles(Clone)/ingameSubtitlesText"));
+			Assert.Equal("1", Text("ingameSubtitles(Clone)/resource(Clone)[3]/amount"));
+			Assert.False(Get<Obstacle>("wood1").Chained);
+			Assert.Equal(0, Stock(ResourceType.Tool));
+
+			Do(game, "rightclick");
+			Assert.False(Get<Obstacle>("wood3").Chained);
+			Assert.True(Get<Obstacle>("wood2").Chained || Get<Obstacle>("wood2").areAnyCreaturesSent());
+			Assert.Equal(1, Stock(ResourceType.Tool));
+
+			Do(game, "wait 15");
+			Assert.Equal(2, Stock(ResourceType.Tool));
+		}
+	}
+
+	[Fact]
+	public void PlantOffersItsLevelsAndGrowsTheOneChosen()
+	{
+		using (TestGame game = Playing("a05"))
+		{
+			Do(game, "click roseplant1");
+			Assert.Equal("2", Text("choiceMenu(Clone)/choice2/label"));
+			Do(game, "click choice2", "wait 12");
+			Plant rose = Get<Plant>("roseplant1");
+			Assert.Equal("roseplant2", rose.PlantType);
+			Assert.Equal("Grow 1 of 2 roses", Text("goalMenu(Clone)/goal(Clone)/goalText"));
+		}
+	}
+}
