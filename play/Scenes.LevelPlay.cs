@@ -179,6 +179,7 @@ public static partial class Scenes
 	static Stand StandObj(string kind, int maxLevel, Layout level)
 	{
 		Stand s = LevelObj(kind.ToLowerInvariant() + "stand", level.Take(false), maxLevel + 1, typeof(Stand)).GetComponent<Stand>();
+		s.name += "1";
 		s.m_StandKind = kind;
 		int type = Array.IndexOf(Enum.GetNames(typeof(ResourceType)), kind);
 		s.m_ResourceType = type >= 0 ? (ResourceType)Enum.GetValues(typeof(ResourceType)).GetValue(type) : ResourceType.Wood;

@@ -103,7 +103,6 @@ public class PathDot:MonoBehaviour
 		// before the dot stops.
 		if(m_TimeSinceStart > m_TargetTime)
 		{
-			m_TimeSinceStart = 0;
 			m_Start = false;
 		}
 

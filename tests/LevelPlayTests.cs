@@ -88,4 +88,54 @@ public class LevelPlayTests
 			Assert.Equal("Grow 1 of 2 roses", Text("goalMenu(Clone)/goal(Clone)/goalText"));
 		}
 	}
+
+	[Fact]
+	public void ObjectAcrossTheWaterBlinksItsPathRedUntilTheBuiltPierLetsWorkersCrossAndSpawnsItsBoat()
+	{
+		using (TestGame game = Playing("b02"))
+		{
+			Do(game, "click wood3");
+			Assert.Equal("Workers cannot reach this", Text("ingameSubtitles(Clone)/ingameSubtitlesText"));
+			Assert.Contains(Object.FindObjectsOfType<PathDot>(), d => d.renderer.material.color == Color.red);
+			Assert.False(Get<Boat>("boat1").isSpawned());
+
+			Do(game, "click pier1", "wait 10");
+			Assert.True(Get<Boat>("boat1").isSpawned());
+			Assert.True(IngameMenu.Instance.Goals[1].Completed);
+			Do(game, "click wood3", "wait 10");
+			Assert.False(Get<Obstacle>("wood3").isDead());
+		}
+	}
+
+	[Fact]
+	public void BuiltPumpSendsItsWaterGuyWhoBringsWaterHome()
+	{
+		using (TestGame game = Playing("b08"))
+		{
+			int water = ResourceManager.Instance.GetSpecialResource(SpecialResourceType.Water);
+			Do(game, "click pump1", "wait 10");
+			Assert.False(Get<Pump>("pump1").isDead());
+			Assert.True(Get<Pump>("pump1").Reserved);
+			Do(game, "wait 15");
+			Assert.True(ResourceManager.Instance.GetSpecialResource(SpecialResourceType.Water) > water);
+		}
+	}
+
+	[Fact]
+	public void PowerUpStandBoostsItsBuiltStandAndLetsTheWorkerGoWhenTurnedOff()
+	{
+		using (TestGame game = Playing("a06"))
+		{
+			Do(game, "click powerup1");
+			Assert.Equal("The stand is still working", Text("ingameSubtitles(Clone)/ingameSubtitlesText"));
+			Do(game, "click woodstand1", "wait 15");
+			Assert.Equal(1, Get<Stand>("woodstand1").GetLevel());
+			Do(game, "click powerup1", "wait 15");
+			Assert.False(Get<Worker>("worker1").IsVisible && Get<Worker>("worker2").IsVisible);
+			Assert.Single(ResourceManager.Instance.GetWorkers(HumanResourceType.YndikatLeader));
+			Do(game, "click powerup1");
+			Assert.Equal(2, ResourceManager.Instance.GetWorkers(HumanResourceType.YndikatLeader).Count);
+			Assert.Equal("Boost a stand with its power-up stand", Text("goalMenu(Clone)/goal(Clone)[4]/goalText"));
+		}
+	}
 }
