@@ -133,9 +133,44 @@ public class LevelPlayTests
 			Do(game, "click powerup1", "wait 15");
 			Assert.False(Get<Worker>("worker1").IsVisible && Get<Worker>("worker2").IsVisible);
 			Assert.Single(ResourceManager.Instance.GetWorkers(HumanResourceType.YndikatLeader));
+			Assert.Equal(1, Get<FrameAssist>("powerup1").Frame);
 			Do(game, "click powerup1");
 			Assert.Equal(2, ResourceManager.Instance.GetWorkers(HumanResourceType.YndikatLeader).Count);
 			Assert.Equal("Boost a stand with its power-up stand", Text("goalMenu(Clone)/goal(Clone)[4]/goalText"));
+		}
+	}
+
+	[Fact]
+	public void ChainSendsFreeWorkersInTapOrderAndTheNextWaitsForOne()
+	{
+		using (TestGame game = Playing("a03"))
+		{
+			Do(game, "click bush1", "click bush2", "click bush3");
+			Assert.True(Get<Obstacle>("bush1").areAnyCreaturesSent() && Get<Obstacle>("bush2").areAnyCreaturesSent());
+			Assert.True(Get<Obstacle>("bush3").Chained);
+			Assert.False(Get<Obstacle>("bush3").areAnyCreaturesSent());
+			for (int i = 0; i < 900 && Get<Obstacle>("bush1").isDead(); i++) Do(game, "frames 1");
+			Do(game, "frames 2");
+			Assert.True(Get<Obstacle>("bush3").areAnyCreaturesSent());
+		}
+	}
+
+	[Fact]
+	public void PathsGoAroundBlockedFieldsAndOverWaterOnlyByABuiltPier()
+	{
+		using (TestGame game = Playing("b02"))
+		{
+			Worker worker = Get<Worker>("worker1");
+			Field home = Field.FindHome(), across = Get<Obstacle>("wood3").ParentField, pier = Get<Pier>("pier1").ParentField;
+			Assert.Null(PathfindingManager.Instance.FindPath(home, across, worker));
+			Assert.False(across.IsReachable);
+
+			Do(game, "click pier1", "wait 10");
+			PathfindingManager.Path path = PathfindingManager.Instance.FindPath(home, across, worker);
+			Assert.Contains(pier, path);
+			Assert.DoesNotContain(Get<Obstacle>("wood1").ParentField, path);
+			Assert.All(path.Skip(1), f => Assert.False(f.isBlocking() || (f.IsWater && f != pier)));
+			Assert.True(across.IsReachable);
 		}
 	}
 }
