@@ -42,9 +42,13 @@ public class LevelPlayTests
 			Assert.Equal(1, Stock(ResourceType.Tool));
 			Assert.True(Get<Obstacle>("wood2").Chained);
 			Worker worker = Get<Worker>("worker1");
-			bool around = false;
-			for (int i = 0; i < 300 && Get<Obstacle>("wood2").Chained; i++) { Do(game, "frames 1"); around |= worker.transform.position.y != 0; }
-			Assert.True(around);
+			Field target = Get<Obstacle>("wood2").ParentField;
+			for (int i = 0; i < 300 && Get<Obstacle>("wood2").Chained; i++)
+			{
+				Do(game, "frames 1");
+				Assert.False(worker.ParentField != target && worker.ParentField.isBlocking());
+			}
+			Assert.Equal(target, worker.ParentField);
 			Assert.NotNull(Object.FindObjectOfType<ProgressBar>());
 			Do(game, "wait 2.1");
 			Assert.False(Get<Obstacle>("wood2").isDead());
