@@ -5,8 +5,8 @@ using UnityEngine;
 /// <summary>
 /// One goal of the level ("type subtype count" in the level sheet): finish the actions of a
 /// number of level objects whose balance id is the subtype (or starts with it). Counts each object
-/// once (a pier or stand once a level) as its ObjectActionFinish event comes, shows its text in the goal bar, and tells the level
-/// when every goal is done.
+/// once (a pier or stand once a level) as its ObjectActionFinish event comes, shows its text in the
+/// goal bar, and tells the level when every goal is done.
 /// </summary>
 public class Goal : MonoBehaviour
 {
