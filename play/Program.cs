@@ -62,6 +62,8 @@ public class Player
 			case "press": Press(arg); break;
 			case "move": Move(arg); break;
 			case "release": Input.QueueRelease(); Frames(1); break;
+			case "hover": Hover(arg); break;
+			case "rightclick": Input.QueueRightClick(); Frames(SettleFrames); break;
 			case "key": Input.QueueKey((KeyCode)Enum.Parse(typeof(KeyCode), arg, true)); Frames(SettleFrames); break;
 			case "type": Input.QueueText(arg); Frames(1); break;
 			case "frames": Frames(int.Parse(arg)); break;
@@ -71,7 +73,7 @@ public class Player
 			case "show": Show(arg); break;
 			case "scene": m_Out.WriteLine("scene " + Application.loadedLevelName); break;
 			case "quit": DoQuit(); return;
-			default: m_Out.WriteLine("unknown command; commands: click NAME, press NAME, move DX DY, release, key KEYCODE, type TEXT, frames N, wait SECONDS, text, tree, show NAME, scene, quit"); return;
+			default: m_Out.WriteLine("unknown command; commands: click NAME, press NAME, move DX DY, release, hover [NAME], rightclick, key KEYCODE, type TEXT, frames N, wait SECONDS, text, tree, show NAME, scene, quit"); return;
 		}
 		Report();
 	}
@@ -100,6 +102,7 @@ public class Player
 		GameObject go = FindActive(name);
 		if (go == null) { m_Out.WriteLine("no active object named " + name); return; }
 		Vector2 screen = ScreenPoint(go);
+		Input.Lift();
 		Input.QueueTap(screen);
 		// A UnityEngine.UI button takes the tap through the UI's event system.
 		UnityEngine.UI.Button button = go.GetComponent<UnityEngine.UI.Button>();
@@ -127,13 +130,14 @@ public class Player
 		Frames(steps);
 	}
 
-	/// <summary>Prints where the active object is, and how it and its children look: each sprite shown or
-	/// hidden with its alpha and scale, each label's colour and size, each particle system.</summary>
+	/// <summary>Prints where the active object is (and the field under it in a level), and how it and
+	/// its children look: each sprite shown or hidden with its alpha and scale, each label's colour and size, each particle system.</summary>
 	void Show(string name)
 	{
 		GameObject go = FindActive(name);
 		if (go == null) { m_Out.WriteLine("no active object named " + name); return; }
-		m_Out.WriteLine(PathOf(go.transform) + " position " + go.transform.position + " rotation " + go.transform.rotation.eulerAngles);
+		Field f = Field.FindNearest(go.transform.position);
+		m_Out.WriteLine(PathOf(go.transform) + " position " + go.transform.position + " rotation " + go.transform.rotation.eulerAngles + (f != null ? " on " + f.name : ""));
 		foreach (SpriteRenderer r in go.GetComponentsInChildren<SpriteRenderer>())
 			m_Out.WriteLine("  " + PathOf(r.transform) + ": " + (r.enabled ? "shown " : "hidden ") + (r.sprite != null ? r.sprite.name : "-") + " alpha " + r.color.a.ToString("0.##") + " scale " + r.transform.localScale.x.ToString("0.##"));
 		foreach (TMPro.TextMeshPro t in go.GetComponentsInChildren<TMPro.TextMeshPro>())
@@ -142,6 +146,19 @@ public class Player
 			m_Out.WriteLine("  " + PathOf(t.transform) + " text \"" + t.text + "\" colour " + t.color + " size " + t.fontSize + " at " + t.transform.position + " order " + t.renderer.sortingOrder);
 		foreach (ParticleSystem p in go.GetComponentsInChildren<ParticleSystem>())
 			m_Out.WriteLine("  " + PathOf(p.transform) + " particles " + (p.isPlaying ? "playing" : "stopped"));
+	}
+
+	/// <summary>A finger rests on the object until the next click or hover; no name lifts it.</summary>
+	void Hover(string name)
+	{
+		Input.Lift();
+		if (name.Length > 0)
+		{
+			GameObject go = FindActive(name);
+			if (go == null) { m_Out.WriteLine("no active object named " + name); return; }
+			Input.Hover(ScreenPoint(go));
+		}
+		Frames(SettleFrames);
 	}
 
 	/// <summary>The screen point of an object: the centre of its collider (else its position), through the
@@ -189,10 +206,15 @@ public class Player
 		foreach (Transform c in t) if (c.gameObject.activeSelf) Tree(c, indent + "  ");
 	}
 
-	/// <summary>The object's path; a name shared with an earlier sibling gets its place, as name[2].</summary>
+	/// <summary>The object's path; a name shared with an earlier sibling gets its place, as name[2]; a
+	/// copy of a prefab showing a frame (resource frames) gets the frame's name, as name{wood}.</summary>
 	static string PathOf(Transform t)
 	{
 		string name = t.name;
+		FrameAssist frames = t.GetComponent<FrameAssist>();
+		SpriteRenderer sprite = t.GetComponent<SpriteRenderer>();
+		if (t.parent == null && frames != null && sprite != null && sprite.sprite != null && name.EndsWith("(Clone)"))
+			return name + "{" + sprite.sprite.name + "}";
 		if (t.parent != null)
 		{
 			int same = 0;
