@@ -1,6 +1,7 @@
 // A level's end and its pause menu, by typed commands through the level scenes as play/ builds
-// them: the intro dialogue, the finish button, the outro, the summary and the ways on from it, the
-// clock running out, the trophy notice, and the pause menu.
+// them: the intro dialogue, the level played to its end by taps on its goal objects, the finish
+// button, the outro, the summary and the ways on from it, the clock running out, the trophy notice,
+// and the pause menu; then the summary's rules.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -31,41 +32,61 @@ public class LevelEndTests
 		return game;
 	}
 
-	/// <summary>Taps through the intro dialogue (when the level has one), the briefing and "Tap to start".</summary>
+	/// <summary>Taps through the intro dialogue (when the level has one), the briefing and "Tap to
+	/// start" on the Van: a tap in the middle of the level would land on a goal object there.</summary>
 	static void StartLevel(TestGame game)
 	{
-		if (IngameMenu.Instance.IsDialogueMenuActive) Do(game, "click GameWorld");
-		Do(game, "click GameWorld", "wait 1", "click GameWorld");
+		if (IngameMenu.Instance.IsDialogueMenuActive) Do(game, "click Van");
+		Do(game, "click Van", "wait 1", "click Van");
 		Assert.True(GameWorld.Instance.IsLevelStarted);
 	}
 
-	/// <summary>The level builder of "Level play" puts the Van in the level and a SortedRaycast on the
-	/// main camera (taps on the level); until that is merged the test stands them in.</summary>
-	static void VanUntilLevelPlay()
+	/// <summary>Taps each goal's objects in turn as a player (on a01 and a02 each costs a tool),
+	/// waiting for the Van's supplies when no tool is left.</summary>
+	static void TapTheGoals(TestGame game)
 	{
-		if (GameObject.Find("Van") != null || GameObject.Find("Van1") != null) return;
-		GameObject van = new GameObject("Van");
-		van.transform.position = new Vector3(200, -100, 0);
-		van.AddComponent<Van>().m_ResgenInterval = 1e6f;
-		if (Camera.main.GetComponent<SortedRaycast>() == null) Camera.main.gameObject.AddComponent<SortedRaycast>();
+		foreach (string goal in Singleton<LevelManager>.Instance.CurrentLevel.Goal.Where(g => g != ""))
+		{
+			string[] g = goal.Split(' ');
+			for (int i = 1; i <= int.Parse(g[2]); i++)
+			{
+				for (int s = 0; s < 20 && ResourceManager.Instance.GetResource(ResourceType.Tool) == 0; s++) Do(game, "wait 1");
+				Do(game, "click " + g[1] + i);
+			}
+		}
 	}
 
-	/// <summary>Scenes that other issues build; until they are merged the test stands in an empty one.</summary>
-	static void SceneUntilMerged(string scene)
+	/// <summary>Waits for the workers until the finish button shows.</summary>
+	static GameObject WaitForTheFinishButton(TestGame game)
 	{
-		if (!Engine.HasScene(scene)) Engine.RegisterScene(scene, () => { });
+		for (int s = 0; s < 30 && Player.FindActive("finishButton") == null; s++) Do(game, "wait 1");
+		return Player.FindActive("finishButton");
 	}
 
-	/// <summary>Every goal met (what Goal calls when the last one completes), the finish button
-	/// tapped, the outro (if any) tapped away, and the summary's count-up skipped with a tap.</summary>
+	/// <summary>Plays the level until every goal is met and the finish button shows.</summary>
+	static void PlayToTheEnd(TestGame game)
+	{
+		TapTheGoals(game);
+		Assert.NotNull(WaitForTheFinishButton(game));
+	}
+
+	/// <summary>The finish button tapped, the outro (if any) tapped away, and the summary's count-up
+	/// skipped with a tap.</summary>
+	static void ToTheSummary(TestGame game)
+	{
+		Do(game, "click finishButton");
+		if (IngameMenu.Instance.IsDialogueMenuActive) Do(game, "click Van");
+		Do(game, "wait 3", "click summaryMenu(Clone)");
+		Assert.True(IngameMenu.Instance.SummaryMenu.IsFullyShown);
+	}
+
+	/// <summary>For the summary's rules: every goal taken as met (what Goal calls when the last one
+	/// completes), then on to the whole summary.</summary>
 	static void Finish(TestGame game)
 	{
-		VanUntilLevelPlay();
 		GameWorld.Instance.OnLevelFinished();
-		Do(game, "frames 1", "click finishButton");
-		if (IngameMenu.Instance.IsDialogueMenuActive) Do(game, "click GameWorld");
-		Do(game, "wait 3", "click GameWorld");
-		Assert.True(IngameMenu.Instance.SummaryMenu.IsFullyShown);
+		Do(game, "frames 1");
+		ToTheSummary(game);
 	}
 
 	[Fact]
@@ -74,7 +95,7 @@ public class LevelEndTests
 		using (TestGame game = InLevel("a02"))
 		{
 			Assert.StartsWith("Logs and stones block the road", Text("dialogueText"));
-			Do(game, "click GameWorld");
+			Do(game, "click Van");
 			Assert.Null(Text("dialogueText"));
 			Assert.Equal("Stones in the Way", Text("briefingMenu(Clone)/title"));
 
@@ -87,22 +108,21 @@ public class LevelEndTests
 	}
 
 	[Fact]
-	public void FinishButtonAppearsByTheVanAndATapPlaysTheOutroThenTheSummary()
+	public void FinishButtonAppearsByTheVanWhenEveryGoalIsMetAndATapPlaysTheOutroThenTheSummary()
 	{
 		using (TestGame game = InLevel("a02"))
 		{
 			StartLevel(game);
-			VanUntilLevelPlay();
-			GameWorld.Instance.OnLevelFinished();
-			Do(game, "frames 1");
-			GameObject button = Player.FindActive("finishButton");
-			GameObject van = GameObject.Find("Van") ?? GameObject.Find("Van1");
-			Assert.Equal(van.transform.position.x - 8, button.transform.parent.position.x);
+			TapTheGoals(game);
+			Assert.Null(Player.FindActive("finishButton"));
+			GameObject button = WaitForTheFinishButton(game);
+			Assert.True(IngameMenu.Instance.Goals.All(g => g.Completed));
+			Assert.Equal(GameObject.Find("Van").transform.position.x - 8, button.transform.parent.position.x);
 
 			Do(game, "click finishButton");
 			Assert.StartsWith("The road is clear!", Text("dialogueText"));
 			Assert.Null(Player.FindActive("finishButton"));
-			Do(game, "click GameWorld");
+			Do(game, "click Van");
 			Assert.Equal("Level completed!", Text("ingameSubtitlesText"));
 			Do(game, "wait 3");
 			Assert.Equal("Success", Text("summarySuccessText"));
@@ -113,33 +133,63 @@ public class LevelEndTests
 	[Fact]
 	public void SummaryShowsTimeMedalScoreBonusesTotalAndMoneyAndATapSkipsTheCountUp()
 	{
-		using (TestGame game = InLevel("a02"))
+		using (TestGame game = InLevel("a01"))
 		{
 			StartLevel(game);
-			Do(game, "wait 10");
-			VanUntilLevelPlay();
-			GameWorld.Instance.OnLevelFinished();
-			Do(game, "frames 1", "click finishButton", "click GameWorld", "wait 3");
+			PlayToTheEnd(game);
+			Do(game, "click finishButton", "wait 3");
 			Assert.Null(Text("summaryRewardFunds/value"));
-			Do(game, "click GameWorld");
+			Do(game, "click summaryMenu(Clone)");
 			Assert.Equal("Gold time!", Text("summaryTypeText"));
-			Assert.Equal("0:09", Text("summaryTime/value"));
-			foreach (string line in new[] { "summaryReward1", "summaryReward2", "summaryReward3", "summaryRewardTotal", "summaryRewardFunds" })
+			Assert.Matches("^0:[0-5][0-9]$", Text("summaryTime/value"));
+			Assert.Equal(450, Value("summaryReward1"));
+			foreach (string line in new[] { "summaryReward2", "summaryReward3", "summaryRewardTotal", "summaryRewardFunds" })
 				Assert.NotNull(Text(line + "/value"));
 			Assert.Equal("Well done!", Text("summaryBravoText"));
 			Assert.Equal("Continue", Text("summaryContinueButton/label"));
 		}
 	}
 
+	[Fact]
+	public void ContinueGoesToTheMapWithTheNextLevelUnlockedAndMoneyBestTimeAndScoreSaved()
+	{
+		// A new player's way into a01 through the map, which the map shows again on the way back.
+		using (TestGame game = new TestGame().Start())
+		{
+			game.WaitForScene("mainMenu");
+			Do(game, "type Anna", "click createStartButton", "click mmStartButton", "key Escape");
+			game.WaitForScene("levelMenu");
+			Do(game, "click regionCountryside", "click regionCountryside", "click levelPlayButton");
+			game.WaitForScene("a01");
+			StartLevel(game);
+			PlayToTheEnd(game);
+			ToTheSummary(game);
+			string time = Text("summaryTime/value");
+			int total = Value("summaryRewardTotal"), funds = Value("summaryRewardFunds");
+			Do(game, "click summaryContinueButton");
+			game.WaitForScene("levelMenu");
+			Assert.Equal("Level 2", Text("levelInfo/title"));
+			Do(game, "click levelBtna01");
+			Assert.Equal("Best time: " + time + "\\nBest score: " + total, Text("levelInfo/score"));
+
+			game.Restart();
+			game.WaitForScene("mainMenu");
+			SaveData profile = SaveManager.Instance.ProfileData;
+			Assert.Equal(funds, profile.VillaMoneyAmount);
+			Assert.Equal(total, profile.GetLevelData("a01").BestLevelScore);
+			Assert.True(profile.GetLevelData("a02").LevelUnlocked);
+		}
+	}
+
+	/// <summary>After the map: a cutscene, the paywall after b04 without the full game, the villa
+	/// once the money buys its first upgrade, the special chapter's map.</summary>
 	[Theory]
-	[InlineData("a02", 0, "levelMenu")]
 	[InlineData("a06", 0, "cutsceneMenu")]
 	[InlineData("b04", 0, "paywall")]
 	[InlineData("a02", 800, "villaMenu")]
 	[InlineData("x01", 0, "CElevelMenu")]
-	public void ContinueGoesToTheCutsceneThePaywallTheVillaOrTheMap(string level, int funds, string next)
+	public void ContinueGoesFirstToTheCutsceneThePaywallTheVillaOrTheSpecialMap(string level, int funds, string next)
 	{
-		SceneUntilMerged(next);
 		using (TestGame game = InLevel(level))
 		{
 			SaveManager.Instance.ProfileData.VillaMoneyAmount = funds;
@@ -153,46 +203,16 @@ public class LevelEndTests
 	[Fact]
 	public void RestartInTheSummaryReloadsTheLevel()
 	{
-		using (TestGame game = InLevel("a02"))
+		using (TestGame game = InLevel("a01"))
 		{
 			StartLevel(game);
-			Finish(game);
+			PlayToTheEnd(game);
+			ToTheSummary(game);
 			Do(game, "click summaryRestartButton");
-			game.WaitForScene("a02");
+			game.WaitForScene("a01");
 			Assert.False(GameWorld.Instance.IsLevelFinished);
-			Assert.StartsWith("Logs and stones", Text("dialogueText"));
-		}
-	}
-
-	[Fact]
-	public void TheNextLevelIsUnlockedAndMoneyBestTimeAndScoreAreSavedAndShownOnTheMap()
-	{
-		// Into a02 through its region's map, which the map shows again on the way back.
-		using (TestGame game = new TestGame().Start())
-		{
-			game.WaitForScene("mainMenu");
-			Do(game, "type Anna", "click createStartButton");
-			SaveManager.Instance.ProfileData.GetLevelData("a02").LevelUnlocked = true;
-			Do(game, "click mmStartButton", "key Escape");
-			game.WaitForScene("levelMenu");
-			Do(game, "click regionCountryside", "click regionCountryside", "click levelBtna02", "click levelBtna02");
-			game.WaitForScene("a02");
-			StartLevel(game);
-			Do(game, "wait 10");
-			Finish(game);
-			int total = Value("summaryRewardTotal"), funds = Value("summaryRewardFunds");
-			Do(game, "click summaryContinueButton");
-			game.WaitForScene("levelMenu");
-			Assert.Equal("Level 3", Text("levelInfo/title"));
-			Do(game, "click levelBtna02");
-			Assert.Equal("Best time: 0:09\\nBest score: " + total, Text("levelInfo/score"));
-
-			game.Restart();
-			game.WaitForScene("mainMenu");
-			SaveData profile = SaveManager.Instance.ProfileData;
-			Assert.Equal(funds, profile.VillaMoneyAmount);
-			Assert.Equal(total, profile.GetLevelData("a02").BestLevelScore);
-			Assert.True(profile.GetLevelData("a03").LevelUnlocked);
+			Assert.Equal("A Fresh Start", Text("briefingMenu(Clone)/title"));
+			Assert.Equal("Clear 0 of 3 log piles", Text("goalMenu(Clone)/goal(Clone)/goalText"));
 		}
 	}
 
@@ -202,9 +222,8 @@ public class LevelEndTests
 		using (TestGame game = InLevel("a01"))
 		{
 			StartLevel(game);
-			VanUntilLevelPlay();
-			GameWorld.Instance.OnLevelFinished();
-			Do(game, "frames 1", "click finishButton", "wait 1");
+			PlayToTheEnd(game);
+			Do(game, "click finishButton", "wait 1");
 			Assert.Equal("First Steps", Text("trophyText"));
 			Assert.Equal(3, SaveManager.Instance.ProfileData.GetTrophyLevel("trophyRealA01"));
 		}
@@ -222,10 +241,9 @@ public class LevelEndTests
 			Assert.Equal("0:00", Text("clockText"));
 			Assert.Equal(new Color32(255, 0, 0, 255), (Color32)clock.GetComponent<GuiBehavior>().TMProLabel.color);
 			Assert.False(GameWorld.Instance.IsLevelFinished);
-			Do(game, "wait 5");
-			Assert.True(GameWorld.Instance.GameTime > 185);
 
-			Finish(game);
+			PlayToTheEnd(game);
+			ToTheSummary(game);
 			Assert.Equal("Level completed", Text("summaryTypeText"));
 			Assert.Equal("summaryAwardBronze", IngameMenu.Instance.SummaryMenu.transform.FindChild("summaryAward").GetComponent<SpriteRenderer>().sprite.name);
 			Assert.Equal(0, Value("summaryReward2"));
@@ -355,7 +373,6 @@ public class LevelEndTests
 	[Fact]
 	public void MapInASpecialChapterLevelGoesToItsMap()
 	{
-		SceneUntilMerged("CElevelMenu");
 		using (TestGame game = InLevel("x01"))
 		{
 			StartLevel(game);
