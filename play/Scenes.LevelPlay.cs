@@ -44,6 +44,7 @@ public static partial class Scenes
 		{ "pump", PumpObj },
 		{ "oil", OilObj },
 		{ "powerup", PowerUpObj },
+		{ "ghost", GhostHomeObj },
 	};
 
 	/// <summary>The creatures that the level's VanCharacters name, by balance id.</summary>
@@ -118,6 +119,7 @@ public static partial class Scenes
 				o.name = id + (i + 1);
 			}
 		}
+		LevelCreatures(level);
 
 		GameObject bg = Obj("Background", null, new Vector3(0, 0, 10));
 		Sprite(bg, (Cols + 3) * Step, (Rows + 3) * Step);

@@ -37,7 +37,11 @@ namespace UnityEngine
 			while (m_Stack.Count > 0)
 			{
 				IEnumerator top = m_Stack.Peek();
-				if (!top.MoveNext()) { m_Stack.Pop(); continue; }
+				// As in Unity, a coroutine that throws is logged and ends; whoever started it goes on.
+				bool more;
+				try { more = top.MoveNext(); }
+				catch (Exception e) { Engine.LogException(e); m_Done = true; return false; }
+				if (!more) { m_Stack.Pop(); continue; }
 				object y = top.Current;
 				if (y is IEnumerator) { m_Stack.Push((IEnumerator)y); continue; }
 				if (y is WaitForSeconds) m_WaitUntil = Time.time + ((WaitForSeconds)y).m_Seconds;

@@ -1,0 +1,162 @@
+// Level play's creatures and special modes as play/ builds them: ghosts let out by their homes
+// and banished by workers, burglars (who count as vandals too) coming in and caught, the
+// CoinFrenzy and ThiefMode levels, and coins and buoys counted for their trophies at the end.
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class CreaturesTests
+{
+	static void Do(TestGame game, params string[] commands) { foreach (string c in commands) game.Player.Command(c); }
+
+	/// <summary>A new player starts the level: a story level through the map (unlocked for the test),
+	/// a CE level as the CE map loads it.</summary>
+	static TestGame Playing(string level)
+	{
+		TestGame game = new TestGame().Start();
+		game.WaitForScene("mainMenu");
+		Do(game, "type Anna", "click createStartButton");
+		if (level[0] == 'x') LoadingMenu.LoadLevel(level);
+		else
+		{
+			string region = new[] { "Countryside", "Seaside", "Greece", "Hamburg", "Wales" }[level[0] - 'a'];
+			SaveManager.Instance.ProfileData.GetLevelData(level).LevelUnlocked = true;
+			SaveManager.Instance.ProfileData.UnlockRegion(region);
+			Do(game, "click mmStartButton", "key Escape");
+			game.WaitForScene("levelMenu");
+			Do(game, "click region" + region, "click region" + region, "click levelBtn" + level, "click levelBtn" + level);
+		}
+		game.WaitForScene(level);
+		Do(game, "click Van", "wait 1", "click Van");
+		Assert.True(GameWorld.Instance.IsLevelStarted);
+		return game;
+	}
+
+	static int Count(string name) { return UnityEngine.Object.FindObjectsOfType<Transform>().Count(t => t.name == name); }
+
+	/// <summary>Runs a second at a time until the condition holds, for at most the given seconds.</summary>
+	static void WaitUntil(TestGame game, Func<bool> done, int seconds)
+	{
+		for (int i = 0; i < seconds && !done(); i++) Do(game, "wait 1");
+		Assert.True(done());
+	}
+
+	static SaveData Profile { get { return SaveManager.Instance.ProfileData; } }
+
+	[Fact]
+	public void GhostsComeUpToTheLimitScareTheLevelAndAWorkerSentToOneBanishesIt()
+	{
+		using (TestGame game = Playing("x01"))
+		{
+			Assert.False(GameWorld.Instance.IsScaredMode);
+			Do(game, "wait 30");
+			// Two homes of two ghosts each; the level holds three at most.
+			Assert.Equal(3, Count("ghost(Clone)"));
+			Assert.True(GameWorld.Instance.IsScaredMode);
+
+			// The tenth ghost banished makes the second tier.
+			Profile.TrophyCEGhostsCount = 9;
+			Do(game, "click cashstatue1", "click ghost(Clone)");
+			WaitUntil(game, () => Profile.TrophyCEGhostsCount == 10, 30);
+			Assert.Equal(2, Profile.GetTrophyLevel("trophyCEGhost"));
+			Do(game, "frames 5");
+			Assert.Equal("Chase away 1 of 2 ghosts", Player.VisibleTexts().First(t => t.Key == "goalMenu(Clone)/goal(Clone)/goalText").Value);
+		}
+	}
+
+	[Fact]
+	public void BurglarsComeUpToTheVandalLimitAndACaughtOneMakesRoomForTheNext()
+	{
+		using (TestGame game = Playing("c04"))
+		{
+			Do(game, "wait 25");
+			Assert.Equal(2, Count("burglar(Clone)"));
+			Do(game, "wait 15");
+			Assert.Equal(2, Count("burglar(Clone)"));
+
+			Do(game, "click burglar(Clone)");
+			WaitUntil(game, () => Count("burglar(Clone)") == 1, 40);
+			WaitUntil(game, () => Count("burglar(Clone)") == 2, 12);
+		}
+	}
+
+	[Fact]
+	public void CoinFrenzyEndsWhenTheTimeRunsOutAndCountsTheCoinsAndBuoysCollected()
+	{
+		using (TestGame game = Playing("c09"))
+		{
+			Assert.True(GameWorld.Instance.CoinFrenzy);
+			Do(game, "click coin1", "click coin2", "click coin3", "click coin4", "click buoy1", "click buoy2", "wait 100");
+			Assert.False(GameWorld.Instance.IsLevelFinished);
+			Do(game, "wait 20");
+			Assert.True(GameWorld.Instance.IsLevelFinished);
+			Assert.Equal(1, Profile.GetTrophyLevel("trophyRealCoins"));
+			Assert.Equal(1, Profile.GetTrophyLevel("trophyRealBuoys"));
+			Assert.Equal(1, Profile.GetTrophyLevel("trophyRealSaveFriends"));
+		}
+	}
+
+	[Fact]
+	public void ThiefInAGuardsSightIsCaughtAndSentBackWhereHeStarted()
+	{
+		using (TestGame game = Playing("x03"))
+		{
+			Worker thief = GameWorld.Instance.ThiefModeWorker;
+			Do(game, "click field2_1", "wait 6");
+			Assert.Equal("field2_1", thief.ParentField.name);
+			Assert.Equal(0, GameWorld.Instance.ThiefModeTrophyCaughtCounter);
+
+			Do(game, "click field3_4", "wait 6");
+			Assert.Equal(1, GameWorld.Instance.ThiefModeTrophyCaughtCounter);
+			Assert.Equal(thief.HomeField, thief.ParentField);
+		}
+	}
+
+	[Fact]
+	public void ALevelCountsForTheCoinOrBuoyTrophyOnlyWhenAllAreCollectedAndTiersComeAtTheirCounts()
+	{
+		using (TestGame game = Playing("c09"))
+		{
+			Profile.TrophyCoinsOnLevelsCollected = 20;
+			Profile.TrophyCoinsBuoysOnLevelsCollected = 5;
+			Do(game, "click coin1", "click coin2", "click coin3", "click buoy1", "click buoy2", "wait 121");
+			Assert.Equal(20, Profile.TrophyCoinsOnLevelsCollected);
+			Assert.Equal(0, Profile.GetTrophyLevel("trophyRealCoins"));
+			Assert.Equal(6, Profile.TrophyCoinsBuoysOnLevelsCollected);
+			Assert.Equal(2, Profile.GetTrophyLevel("trophyRealBuoys"));
+		}
+	}
+
+	[Fact]
+	public void ScareModeFollowsTheFirstAndLastGhostAndTheLimitsOfThreeRestartOneBelow()
+	{
+		using (TestGame game = Playing("a02"))
+		{
+			GameWorld world = GameWorld.Instance;
+			int ghostRestarts = 0, burglarRestarts = 0;
+			object owner = new object();
+			EventManager.Instance.Bind(GameEvent.GhostCanRestartSpawn, owner, o => ghostRestarts++);
+			EventManager.Instance.Bind(GameEvent.BurglarCanRestartSpawn, owner, o => burglarRestarts++);
+
+			world.OnGhostSpawn();
+			Assert.True(world.IsScaredMode);
+			world.OnGhostSpawn();
+			world.OnGhostSpawn();
+			Assert.True(world.IsGhostLimitReached());
+			world.OnGhostKilled();
+			Assert.Equal(1, ghostRestarts);
+			world.OnGhostKilled();
+			Assert.True(world.IsScaredMode);
+			world.OnGhostKilled();
+			Assert.False(world.IsScaredMode);
+			Assert.Equal(1, ghostRestarts);
+
+			for (int i = 0; i < 3; i++) world.OnBurglarSpawn();
+			Assert.True(world.IsBurglarLimitReached());
+			world.OnBurglarKilled();
+			Assert.False(world.IsBurglarLimitReached());
+			Assert.Equal(1, burglarRestarts);
+		}
+	}
+}
