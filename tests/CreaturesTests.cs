@@ -131,7 +131,7 @@ public class CreaturesTests
 	[Fact]
 	public void ScareModeFollowsTheFirstAndLastGhostAndTheLimitsOfThreeRestartOneBelow()
 	{
-		using (TestGame game = Playing("a02"))
+		using (TestGame game = Playing("a03"))
 		{
 			GameWorld world = GameWorld.Instance;
 			int ghostRestarts = 0, burglarRestarts = 0;
