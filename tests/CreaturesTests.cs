@@ -1,28 +1,50 @@
 // Level play's creatures and special modes as play/ builds them: ghosts let out by their homes
 // and banished by workers, burglars (who count as vandals too) coming in and caught, the
-// CoinFrenzy and ThiefMode levels, and coins and buoys counted for their trophies at the end.
+// CoinFrenzy and ThiefMode levels to their summary, and coins and buoys counted for their
+// trophies at the level's end.
 using System;
 using System.Linq;
 using UnityEngine;
+using SparkPromo.Bridge.Purchasing;
 using Xunit;
 
 public class CreaturesTests
 {
 	static void Do(TestGame game, params string[] commands) { foreach (string c in commands) game.Player.Command(c); }
 
-	/// <summary>A new player starts the level: a story level through the map (unlocked for the test),
-	/// a CE level as the CE map loads it.</summary>
+	/// <summary>A new player starts the level from its map: a story level unlocked for the test (b05,
+	/// for the full game only, bought first at the main menu's paywall), a CE level
+	/// from the Extras map once e10 is completed (x01 after the CE intro).</summary>
 	static TestGame Playing(string level)
 	{
 		TestGame game = new TestGame().Start();
 		game.WaitForScene("mainMenu");
 		Do(game, "type Anna", "click createStartButton");
-		if (level[0] == 'x') LoadingMenu.LoadLevel(level);
+		Profile.GetLevelData(level).LevelUnlocked = true;
+		if (level[0] == 'x')
+		{
+			Profile.GetLevelData("e10").LevelCompleted = true;
+			Do(game, "click mmExtrasButton");
+			game.WaitForScene("CElevelMenu");
+			Do(game, "click levelBtn" + level, "click levelBtn" + level, "frames 1");
+			if (level == "x01") Do(game, "click cutsceneSkip");
+		}
 		else
 		{
 			string region = new[] { "Countryside", "Seaside", "Greece", "Hamburg", "Wales" }[level[0] - 'a'];
-			SaveManager.Instance.ProfileData.GetLevelData(level).LevelUnlocked = true;
-			SaveManager.Instance.ProfileData.UnlockRegion(region);
+			Profile.UnlockRegion(region);
+			if (level == "b05")
+			{
+				Do(game, "click mmUnlockNowButton");
+				game.WaitForScene("paywall");
+				try
+				{
+					StoreStandIn.AnswerPaidForTests(SparkPromoManager.Instance.ProductID, PurchaseRequestState.Purchased);
+					Do(game, "click unlockNow");
+				}
+				finally { StoreStandIn.AnswerPaidForTests(null, PurchaseRequestState.Failed); }
+				game.WaitForScene("mainMenu");
+			}
 			Do(game, "click mmStartButton", "key Escape");
 			game.WaitForScene("levelMenu");
 			Do(game, "click region" + region, "click region" + region, "click levelBtn" + level, "click levelBtn" + level);
@@ -43,6 +65,8 @@ public class CreaturesTests
 	}
 
 	static SaveData Profile { get { return SaveManager.Instance.ProfileData; } }
+
+	static string Text(string path) { return Player.VisibleTexts().Where(t => t.Key.EndsWith(path)).Select(t => t.Value).FirstOrDefault(); }
 
 	[Fact]
 	public void GhostsComeUpToTheLimitScareTheLevelAndAWorkerSentToOneBanishesIt()
@@ -82,23 +106,24 @@ public class CreaturesTests
 	}
 
 	[Fact]
-	public void CoinFrenzyEndsWhenTheTimeRunsOutAndCountsTheCoinsAndBuoysCollected()
+	public void CoinFrenzyShowsTheFinishButtonAtTheStartAndEndsInTheSummaryWhenTheTimeRunsOut()
 	{
 		using (TestGame game = Playing("c09"))
 		{
 			Assert.True(GameWorld.Instance.CoinFrenzy);
-			Do(game, "click coin1", "click coin2", "click coin3", "click coin4", "click buoy1", "click buoy2", "wait 100");
+			Assert.NotNull(Player.FindActive("finishButton"));
+			Do(game, "wait 100");
 			Assert.False(GameWorld.Instance.IsLevelFinished);
-			Do(game, "wait 20");
+			Do(game, "wait 20", "wait 3");
 			Assert.True(GameWorld.Instance.IsLevelFinished);
-			Assert.Equal(1, Profile.GetTrophyLevel("trophyRealCoins"));
-			Assert.Equal(1, Profile.GetTrophyLevel("trophyRealBuoys"));
+			Assert.Equal("Success", Text("summarySuccessText"));
+			Assert.Equal("Gold time!", Text("summaryTypeText"));
 			Assert.Equal(1, Profile.GetTrophyLevel("trophyRealSaveFriends"));
 		}
 	}
 
 	[Fact]
-	public void ThiefInAGuardsSightIsCaughtAndSentBackWhereHeStarted()
+	public void ThiefInAGuardsSightIsCaughtAndSentBackAndTheLevelEndsWhenItsGoalsAreMet()
 	{
 		using (TestGame game = Playing("x03"))
 		{
@@ -110,6 +135,25 @@ public class CreaturesTests
 			Do(game, "click field3_4", "wait 6");
 			Assert.Equal(1, GameWorld.Instance.ThiefModeTrophyCaughtCounter);
 			Assert.Equal(thief.HomeField, thief.ParentField);
+
+			Do(game, "click rock1", "click rock2", "wait 20", "click finishButton", "wait 3");
+			Assert.Equal("Success", Text("summarySuccessText"));
+			Assert.True(Profile.GetLevelData("x03").LevelCompleted);
+		}
+	}
+
+	[Fact]
+	public void CoinsAndBuoysAllCollectedCountForTheirTrophiesAtTheLevelsEnd()
+	{
+		using (TestGame game = Playing("b05"))
+		{
+			Do(game, "click coin1", "click coin2", "click buoy1", "click buoy2", "click buoy3");
+			Do(game, "click pier1", "wait 10", "click rock1", "click rock2", "wait 20", "click pier1", "wait 10");
+			Assert.Equal(0, Profile.GetTrophyLevel("trophyRealCoins"));
+			Do(game, "click finishButton", "frames 1");
+			Assert.Equal("Coin Collector", Text("trophyText"));
+			Assert.Equal(1, Profile.GetTrophyLevel("trophyRealCoins"));
+			Assert.Equal(1, Profile.GetTrophyLevel("trophyRealBuoys"));
 		}
 	}
 
