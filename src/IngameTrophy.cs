@@ -3,7 +3,8 @@ using UnityEngine;
 
 /// <summary>
 /// Trophy notice of a level: when a trophy of the profile reaches a higher tier during play, its
-/// name (the lang text of the trophy id) is shown for a few seconds.
+/// name (the lang text of the trophy id) is shown for a few seconds; several raised at once are shown
+/// one after another.
 /// </summary>
 public class IngameTrophy : MonoBehaviour
 {
@@ -13,6 +14,7 @@ public class IngameTrophy : MonoBehaviour
 	private const float CHECK_INTERVAL = 0.5f;
 
 	private Dictionary<string, int> m_KnownTiers;
+	private Queue<string> m_ToShow = new Queue<string>();
 	private TMPro.TextMeshPro m_Label;
 	private float m_HideAt = -1f;
 	private float m_NextCheck = 0f;
@@ -32,6 +34,11 @@ public class IngameTrophy : MonoBehaviour
 			ShowComponents(false);
 		}
 
+		if (m_HideAt < 0f && m_ToShow.Count > 0)
+		{
+			ShowTrophy(m_ToShow.Dequeue());
+		}
+
 		if (Time.unscaledTime < m_NextCheck)
 		{
 			return;
@@ -45,7 +52,7 @@ public class IngameTrophy : MonoBehaviour
 			int known;
 			if (!m_KnownTiers.TryGetValue(trophy.Key, out known) || trophy.Value > known)
 			{
-				ShowTrophy(trophy.Key);
+				m_ToShow.Enqueue(trophy.Key);
 			}
 		}
 

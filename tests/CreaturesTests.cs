@@ -143,7 +143,7 @@ public class CreaturesTests
 	}
 
 	[Fact]
-	public void CoinsAndBuoysAllCollectedCountForTheirTrophiesAtTheLevelsEnd()
+	public void CoinsAndBuoysAllCollectedCountForTheirTrophiesAtTheLevelsEndAndEachIsShown()
 	{
 		using (TestGame game = Playing("b05"))
 		{
@@ -151,7 +151,9 @@ public class CreaturesTests
 			Do(game, "click pier1", "wait 10", "click rock1", "click rock2", "wait 20", "click pier1", "wait 10");
 			Assert.Equal(0, Profile.GetTrophyLevel("trophyRealCoins"));
 			Do(game, "click finishButton", "frames 1");
-			Assert.Equal("Coin Collector", Text("trophyText"));
+			System.Collections.Generic.HashSet<string> shown = new System.Collections.Generic.HashSet<string>();
+			for (int i = 0; i < 300; i++) { shown.Add(Text("trophyText")); Do(game, "frames 1"); }
+			Assert.Superset(new System.Collections.Generic.HashSet<string> { "Coin Collector", "Buoy Collector" }, shown);
 			Assert.Equal(1, Profile.GetTrophyLevel("trophyRealCoins"));
 			Assert.Equal(1, Profile.GetTrophyLevel("trophyRealBuoys"));
 		}
