@@ -6,26 +6,10 @@ using System.IO;
 using System.Threading;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 public class CEMapTests
 {
-	static void Do(TestGame game, params string[] commands) { foreach (string c in commands) game.Player.Command(c); }
-
-	static string Text(string path)
-	{
-		foreach (var t in Player.VisibleTexts()) if (t.Key.EndsWith(path)) return t.Value;
-		return null;
-	}
-
-	/// <summary>A new player Anna at the main menu.</summary>
-	static TestGame InMenu()
-	{
-		TestGame game = new TestGame().Start();
-		game.WaitForScene("mainMenu");
-		Do(game, "type Anna", "click createStartButton");
-		return game;
-	}
-
 	/// <summary>What the summary records for a completed level: done, the next one unlocked and selected.</summary>
 	static void Completed(string level, string next)
 	{
@@ -38,7 +22,7 @@ public class CEMapTests
 
 	static void OpenCEMap(TestGame game)
 	{
-		Do(game, "click mmExtrasButton");
+		game.Do("click mmExtrasButton");
 		game.WaitForScene("CElevelMenu");
 	}
 
@@ -62,17 +46,17 @@ public class CEMapTests
 			Completed("e10", "x01");
 			OpenCEMap(game);
 			Assert.Equal("Strange Lights", Text("levelInfo/subtitle"));
-			Do(game, "click levelPlayButton");
+			game.Do("click levelPlayButton");
 			game.WaitForScene("cutsceneMenu");
-			Do(game, "key Escape");
+			game.Do("key Escape");
 			game.WaitForScene("x01");
 
-			Do(game, "quit");
+			game.Do("quit");
 			Assert.True(SpinWait.SpinUntil(() => File.Exists(Path.Combine(game.DataPath, "States", "Anna.state")), 5000));
 			game.Restart();
 			game.WaitForScene("mainMenu");
 			OpenCEMap(game);
-			Do(game, "click levelBtnx01");
+			game.Do("click levelBtnx01");
 			game.WaitForScene("x01");
 		}
 	}
@@ -98,15 +82,15 @@ public class CEMapTests
 		using (TestGame game = InMenu())
 		{
 			OpenCEMap(game);
-			Do(game, "click levelTrophiesButton");
+			game.Do("click levelTrophiesButton");
 			Assert.Contains("log Error: Level 'CEtrophyMenu' (-1) couldn't be loaded", game.Output.ToString());
 			Assert.Equal("CElevelMenu", Application.loadedLevelName);
 
-			Do(game, "key Escape", "click confirmYes");
+			game.Do("key Escape", "click confirmYes");
 			game.WaitForScene("mainMenu");
-			Do(game, "click mmStartButton", "key Escape");
+			game.Do("click mmStartButton", "key Escape");
 			game.WaitForScene("levelMenu");
-			Do(game, "click levelTrophiesButton");
+			game.Do("click levelTrophiesButton");
 			Assert.Contains("log Error: Level 'trophyMenu' (-1) couldn't be loaded", game.Output.ToString());
 			Assert.Equal("levelMenu", Application.loadedLevelName);
 		}
@@ -118,12 +102,12 @@ public class CEMapTests
 		using (TestGame game = InMenu())
 		{
 			OpenCEMap(game);
-			Do(game, "click levelMainMenuButton");
+			game.Do("click levelMainMenuButton");
 			Assert.Equal("Go back to the main menu?", Text("confirmText"));
-			Do(game, "click confirmNo", "key Escape");
+			game.Do("click confirmNo", "key Escape");
 			Assert.Equal("CElevelMenu", Application.loadedLevelName);
 			Assert.Equal("Go back to the main menu?", Text("confirmText"));
-			Do(game, "click confirmYes");
+			game.Do("click confirmYes");
 			game.WaitForScene("mainMenu");
 		}
 	}
@@ -139,14 +123,14 @@ public class CEMapTests
 			OpenCEMap(game);
 			Assert.Null(Player.FindActive("levelBtnx01"));
 
-			Do(game, "click levelMainMenuButton", "click confirmYes");
+			game.Do("click levelMainMenuButton", "click confirmYes");
 			game.WaitForScene("mainMenu");
 			SaveManager.Instance.ProfileData.GetLevelData("e10").LevelCompleted = true;
 			OpenCEMap(game);
 			Assert.NotNull(Player.FindActive("levelBtnx01"));
 			Assert.Null(Player.FindActive("levelBtnx03"));
 			Assert.Null(Player.FindActive("levelPlayButton"));
-			Do(game, "click levelBtnx01");
+			game.Do("click levelBtnx01");
 			Assert.NotNull(Player.FindActive("levelPlayButton"));
 			Assert.Equal("Strange Lights", Text("levelInfo/subtitle"));
 		}

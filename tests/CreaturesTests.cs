@@ -7,27 +7,24 @@ using System.Linq;
 using UnityEngine;
 using SparkPromo.Bridge.Purchasing;
 using Xunit;
+using static TestGame;
 
 public class CreaturesTests
 {
-	static void Do(TestGame game, params string[] commands) { foreach (string c in commands) game.Player.Command(c); }
-
 	/// <summary>A new player starts the level from its map: a story level unlocked for the test (b05,
 	/// for the full game only, bought first at the main menu's paywall), a CE level
 	/// from the Extras map once e10 is completed (x01 after the CE intro).</summary>
 	static TestGame Playing(string level)
 	{
-		TestGame game = new TestGame().Start();
-		game.WaitForScene("mainMenu");
-		Do(game, "type Anna", "click createStartButton");
+		TestGame game = InMenu();
 		Profile.GetLevelData(level).LevelUnlocked = true;
 		if (level[0] == 'x')
 		{
 			Profile.GetLevelData("e10").LevelCompleted = true;
-			Do(game, "click mmExtrasButton");
+			game.Do("click mmExtrasButton");
 			game.WaitForScene("CElevelMenu");
-			Do(game, "click levelBtn" + level, "click levelBtn" + level, "frames 1");
-			if (level == "x01") Do(game, "click cutsceneSkip");
+			game.Do("click levelBtn" + level, "click levelBtn" + level, "frames 1");
+			if (level == "x01") game.Do("click cutsceneSkip");
 		}
 		else
 		{
@@ -35,22 +32,22 @@ public class CreaturesTests
 			Profile.UnlockRegion(region);
 			if (level == "b05")
 			{
-				Do(game, "click mmUnlockNowButton");
+				game.Do("click mmUnlockNowButton");
 				game.WaitForScene("paywall");
 				try
 				{
 					StoreStandIn.AnswerPaidForTests(SparkPromoManager.Instance.ProductID, PurchaseRequestState.Purchased);
-					Do(game, "click unlockNow");
+					game.Do("click unlockNow");
 				}
 				finally { StoreStandIn.AnswerPaidForTests(null, PurchaseRequestState.Failed); }
 				game.WaitForScene("mainMenu");
 			}
-			Do(game, "click mmStartButton", "key Escape");
+			game.Do("click mmStartButton", "key Escape");
 			game.WaitForScene("levelMenu");
-			Do(game, "click region" + region, "click region" + region, "click levelBtn" + level, "click levelBtn" + level);
+			game.Do("click region" + region, "click region" + region, "click levelBtn" + level, "click levelBtn" + level);
 		}
 		game.WaitForScene(level);
-		Do(game, "click Van", "wait 1", "click Van");
+		game.Do("click Van", "wait 1", "click Van");
 		Assert.True(GameWorld.Instance.IsLevelStarted);
 		return game;
 	}
@@ -60,13 +57,11 @@ public class CreaturesTests
 	/// <summary>Runs a second at a time until the condition holds, for at most the given seconds.</summary>
 	static void WaitUntil(TestGame game, Func<bool> done, int seconds)
 	{
-		for (int i = 0; i < seconds && !done(); i++) Do(game, "wait 1");
+		for (int i = 0; i < seconds && !done(); i++) game.Do("wait 1");
 		Assert.True(done());
 	}
 
 	static SaveData Profile { get { return SaveManager.Instance.ProfileData; } }
-
-	static string Text(string path) { return Player.VisibleTexts().Where(t => t.Key.EndsWith(path)).Select(t => t.Value).FirstOrDefault(); }
 
 	[Fact]
 	public void GhostsComeUpToTheLimitScareTheLevelAndAWorkerSentToOneBanishesIt()
@@ -74,17 +69,17 @@ public class CreaturesTests
 		using (TestGame game = Playing("x01"))
 		{
 			Assert.False(GameWorld.Instance.IsScaredMode);
-			Do(game, "wait 30");
+			game.Do("wait 30");
 			// Two homes of two ghosts each; the level holds three at most.
 			Assert.Equal(3, Count("ghost(Clone)"));
 			Assert.True(GameWorld.Instance.IsScaredMode);
 
 			// The tenth ghost banished makes the second tier.
 			Profile.TrophyCEGhostsCount = 9;
-			Do(game, "click cashstatue1", "click ghost(Clone)");
+			game.Do("click cashstatue1", "click ghost(Clone)");
 			WaitUntil(game, () => Profile.TrophyCEGhostsCount == 10, 30);
 			Assert.Equal(2, Profile.GetTrophyLevel("trophyCEGhost"));
-			Do(game, "frames 5");
+			game.Do("frames 5");
 			Assert.Equal("Chase away 1 of 2 ghosts", Player.VisibleTexts().First(t => t.Key == "goalMenu(Clone)/goal(Clone)/goalText").Value);
 		}
 	}
@@ -94,12 +89,12 @@ public class CreaturesTests
 	{
 		using (TestGame game = Playing("c04"))
 		{
-			Do(game, "wait 25");
+			game.Do("wait 25");
 			Assert.Equal(2, Count("burglar(Clone)"));
-			Do(game, "wait 15");
+			game.Do("wait 15");
 			Assert.Equal(2, Count("burglar(Clone)"));
 
-			Do(game, "click burglar(Clone)");
+			game.Do("click burglar(Clone)");
 			WaitUntil(game, () => Count("burglar(Clone)") == 1, 40);
 			WaitUntil(game, () => Count("burglar(Clone)") == 2, 12);
 		}
@@ -112,9 +107,9 @@ public class CreaturesTests
 		{
 			Assert.True(GameWorld.Instance.CoinFrenzy);
 			Assert.NotNull(Player.FindActive("finishButton"));
-			Do(game, "wait 100");
+			game.Do("wait 100");
 			Assert.False(GameWorld.Instance.IsLevelFinished);
-			Do(game, "wait 20", "wait 3");
+			game.Do("wait 20", "wait 3");
 			Assert.True(GameWorld.Instance.IsLevelFinished);
 			Assert.Equal("Success", Text("summarySuccessText"));
 			Assert.Equal("Gold time!", Text("summaryTypeText"));
@@ -128,15 +123,15 @@ public class CreaturesTests
 		using (TestGame game = Playing("x03"))
 		{
 			Worker thief = GameWorld.Instance.ThiefModeWorker;
-			Do(game, "click field2_1", "wait 6");
+			game.Do("click field2_1", "wait 6");
 			Assert.Equal("field2_1", thief.ParentField.name);
 			Assert.Equal(0, GameWorld.Instance.ThiefModeTrophyCaughtCounter);
 
-			Do(game, "click field3_4", "wait 6");
+			game.Do("click field3_4", "wait 6");
 			Assert.Equal(1, GameWorld.Instance.ThiefModeTrophyCaughtCounter);
 			Assert.Equal(thief.HomeField, thief.ParentField);
 
-			Do(game, "click rock1", "click rock2", "wait 20", "click finishButton", "wait 3");
+			game.Do("click rock1", "click rock2", "wait 20", "click finishButton", "wait 3");
 			Assert.Equal("Success", Text("summarySuccessText"));
 			Assert.True(Profile.GetLevelData("x03").LevelCompleted);
 		}
@@ -147,12 +142,12 @@ public class CreaturesTests
 	{
 		using (TestGame game = Playing("b05"))
 		{
-			Do(game, "click coin1", "click coin2", "click buoy1", "click buoy2", "click buoy3");
-			Do(game, "click pier1", "wait 10", "click rock1", "click rock2", "wait 20", "click pier1", "wait 10");
+			game.Do("click coin1", "click coin2", "click buoy1", "click buoy2", "click buoy3");
+			game.Do("click pier1", "wait 10", "click rock1", "click rock2", "wait 20", "click pier1", "wait 10");
 			Assert.Equal(0, Profile.GetTrophyLevel("trophyRealCoins"));
-			Do(game, "click finishButton", "frames 1");
+			game.Do("click finishButton", "frames 1");
 			System.Collections.Generic.HashSet<string> shown = new System.Collections.Generic.HashSet<string>();
-			for (int i = 0; i < 300; i++) { shown.Add(Text("trophyText")); Do(game, "frames 1"); }
+			for (int i = 0; i < 300; i++) { shown.Add(Text("trophyText")); game.Do("frames 1"); }
 			Assert.Superset(new System.Collections.Generic.HashSet<string> { "Coin Collector", "Buoy Collector" }, shown);
 			Assert.Equal(1, Profile.GetTrophyLevel("trophyRealCoins"));
 			Assert.Equal(1, Profile.GetTrophyLevel("trophyRealBuoys"));
@@ -166,7 +161,7 @@ public class CreaturesTests
 		{
 			Profile.TrophyCoinsOnLevelsCollected = 20;
 			Profile.TrophyCoinsBuoysOnLevelsCollected = 5;
-			Do(game, "click coin1", "click coin2", "click coin3", "click buoy1", "click buoy2", "wait 121");
+			game.Do("click coin1", "click coin2", "click coin3", "click buoy1", "click buoy2", "wait 121");
 			Assert.Equal(20, Profile.TrophyCoinsOnLevelsCollected);
 			Assert.Equal(0, Profile.GetTrophyLevel("trophyRealCoins"));
 			Assert.Equal(6, Profile.TrophyCoinsBuoysOnLevelsCollected);

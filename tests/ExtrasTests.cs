@@ -7,25 +7,10 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 public class ExtrasTests
 {
-	static void Do(TestGame game, params string[] commands) { foreach (string c in commands) game.Player.Command(c); }
-
-	static string Text(string path)
-	{
-		foreach (KeyValuePair<string, string> t in Player.VisibleTexts()) if (t.Key.EndsWith(path)) return t.Value;
-		return null;
-	}
-
-	static TestGame InMenu()
-	{
-		TestGame game = new TestGame().Start();
-		game.WaitForScene("mainMenu");
-		Do(game, "type Anna", "click createStartButton");
-		return game;
-	}
-
 	/// <summary>Runs the body with the machine's resolutions set, then forgets them.</summary>
 	static void WithResolutions(string list, Action body)
 	{
@@ -39,7 +24,7 @@ public class ExtrasTests
 	{
 		using (TestGame game = InMenu())
 		{
-			Do(game, "key BackQuote");
+			game.Do("key BackQuote");
 			byte[] png = File.ReadAllBytes(Path.Combine(game.DataPath, "Screenshot.png"));
 			Assert.Equal("PNG", System.Text.Encoding.ASCII.GetString(png, 1, 3));
 		}
@@ -52,9 +37,9 @@ public class ExtrasTests
 		{
 			using (TestGame game = InMenu())
 			{
-				Do(game, "click mmOptionsButton");
+				game.Do("click mmOptionsButton");
 				Assert.Equal("Resolution: 1024x768, 1366x768, 1920x1080", Text("settingsResolution/label"));
-				Do(game, "click settingsResolution", "wait 2");
+				game.Do("click settingsResolution", "wait 2");
 				Assert.Equal(new[] { 1920, 1080 }, new[] { Screen.width, Screen.height });
 			}
 		});
@@ -145,7 +130,7 @@ public class ExtrasTests
 		using (TestGame game = new TestGame().Start("samples"))
 		{
 			Transform move = Player.FindActive("moveSample").transform, rotate = Player.FindActive("rotateSample").transform;
-			Do(game, "wait 0.8");
+			game.Do("wait 0.8");
 			Assert.True(move.position.x > -3f);
 			Assert.True(rotate.rotation.eulerAngles.x > 0f);
 		}
@@ -159,7 +144,7 @@ public class ExtrasTests
 			game.Restart("achievementsTestTool");
 			Assert.Equal(BalanceManager.Instance.Trophy.Count, Player.VisibleTexts().Count(t => t.Key.StartsWith("achievementsTestTool/trophyButton")));
 			Assert.Equal("trophyRealA01", Text("trophyButton1/Text"));
-			Do(game, "click trophyButton1");
+			game.Do("click trophyButton1");
 			Assert.Equal(TrophyKind.LEVEL3, SaveManager.Instance.ProfileData.GetTrophyLevel("trophyRealA01"));
 			Assert.Contains("log trophyRealA01", game.Output.ToString());
 		}

@@ -6,26 +6,17 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 public class LevelEndTests
 {
-	static void Do(TestGame game, params string[] commands) { foreach (string c in commands) game.Player.Command(c); }
-
-	/// <summary>The visible text at the path ending with the given object path, or null.</summary>
-	static string Text(string path)
-	{
-		foreach (KeyValuePair<string, string> t in Player.VisibleTexts()) if (t.Key.EndsWith(path)) return t.Value;
-		return null;
-	}
-
 	static int Value(string line) { return int.Parse(Text(line + "/value")); }
 
 	/// <summary>A new player's first way to the map, then into the level as the map's Play loads it.</summary>
 	static TestGame InLevel(string level)
 	{
-		TestGame game = new TestGame().Start();
-		game.WaitForScene("mainMenu");
-		Do(game, "type Anna", "click createStartButton", "click mmStartButton", "key Escape");
+		TestGame game = InMenu();
+		game.Do("click mmStartButton", "key Escape");
 		game.WaitForScene("levelMenu");
 		LoadingMenu.LoadLevel(level);
 		game.WaitForScene(level);
@@ -36,8 +27,8 @@ public class LevelEndTests
 	/// start" on the Van: a tap in the middle of the level would land on a goal object there.</summary>
 	static void StartLevel(TestGame game)
 	{
-		if (IngameMenu.Instance.IsDialogueMenuActive) Do(game, "click Van");
-		Do(game, "click Van", "wait 1", "click Van");
+		if (IngameMenu.Instance.IsDialogueMenuActive) game.Do("click Van");
+		game.Do("click Van", "wait 1", "click Van");
 		Assert.True(GameWorld.Instance.IsLevelStarted);
 	}
 
@@ -50,8 +41,8 @@ public class LevelEndTests
 			string[] g = goal.Split(' ');
 			for (int i = 1; i <= int.Parse(g[2]); i++)
 			{
-				for (int s = 0; s < 20 && ResourceManager.Instance.GetResource(ResourceType.Tool) == 0; s++) Do(game, "wait 1");
-				Do(game, "click " + g[1] + i);
+				for (int s = 0; s < 20 && ResourceManager.Instance.GetResource(ResourceType.Tool) == 0; s++) game.Do("wait 1");
+				game.Do("click " + g[1] + i);
 			}
 		}
 	}
@@ -59,7 +50,7 @@ public class LevelEndTests
 	/// <summary>Waits for the workers until the finish button shows.</summary>
 	static GameObject WaitForTheFinishButton(TestGame game)
 	{
-		for (int s = 0; s < 30 && Player.FindActive("finishButton") == null; s++) Do(game, "wait 1");
+		for (int s = 0; s < 30 && Player.FindActive("finishButton") == null; s++) game.Do("wait 1");
 		return Player.FindActive("finishButton");
 	}
 
@@ -74,9 +65,9 @@ public class LevelEndTests
 	/// skipped with a tap.</summary>
 	static void ToTheSummary(TestGame game)
 	{
-		Do(game, "click finishButton");
-		if (IngameMenu.Instance.IsDialogueMenuActive) Do(game, "click Van");
-		Do(game, "wait 3", "click summaryMenu(Clone)");
+		game.Do("click finishButton");
+		if (IngameMenu.Instance.IsDialogueMenuActive) game.Do("click Van");
+		game.Do("wait 3", "click summaryMenu(Clone)");
 		Assert.True(IngameMenu.Instance.SummaryMenu.IsFullyShown);
 	}
 
@@ -85,7 +76,7 @@ public class LevelEndTests
 	static void Finish(TestGame game)
 	{
 		GameWorld.Instance.OnLevelFinished();
-		Do(game, "frames 1");
+		game.Do("frames 1");
 		ToTheSummary(game);
 	}
 
@@ -95,13 +86,13 @@ public class LevelEndTests
 		using (TestGame game = InLevel("a02"))
 		{
 			Assert.StartsWith("Logs and stones block the road", Text("dialogueText"));
-			Do(game, "click Van");
+			game.Do("click Van");
 			Assert.Null(Text("dialogueText"));
 			Assert.Equal("Stones in the Way", Text("briefingMenu(Clone)/title"));
 
 			LoadingMenu.LoadLevel("a02");
 			game.WaitForScene("a02");
-			Do(game, "key Escape");
+			game.Do("key Escape");
 			Assert.Null(Text("dialogueText"));
 			Assert.False(IngameMenu.Instance.MenuButton.PauseMenu.Visible);
 		}
@@ -119,12 +110,12 @@ public class LevelEndTests
 			Assert.True(IngameMenu.Instance.Goals.All(g => g.Completed));
 			Assert.Equal(GameObject.Find("Van").transform.position.x - 8, button.transform.parent.position.x);
 
-			Do(game, "click finishButton");
+			game.Do("click finishButton");
 			Assert.StartsWith("The road is clear!", Text("dialogueText"));
 			Assert.Null(Player.FindActive("finishButton"));
-			Do(game, "click Van");
+			game.Do("click Van");
 			Assert.Equal("Level completed!", Text("ingameSubtitlesText"));
-			Do(game, "wait 3");
+			game.Do("wait 3");
 			Assert.Equal("Success", Text("summarySuccessText"));
 			Assert.Equal("Level time", Text("summaryTime/text"));
 		}
@@ -137,9 +128,9 @@ public class LevelEndTests
 		{
 			StartLevel(game);
 			PlayToTheEnd(game);
-			Do(game, "click finishButton", "wait 3");
+			game.Do("click finishButton", "wait 3");
 			Assert.Null(Text("summaryRewardFunds/value"));
-			Do(game, "click summaryMenu(Clone)");
+			game.Do("click summaryMenu(Clone)");
 			Assert.Equal("Gold time!", Text("summaryTypeText"));
 			Assert.Matches("^0:[0-5][0-9]$", Text("summaryTime/value"));
 			Assert.Equal(450, Value("summaryReward1"));
@@ -157,19 +148,19 @@ public class LevelEndTests
 		using (TestGame game = new TestGame().Start())
 		{
 			game.WaitForScene("mainMenu");
-			Do(game, "type Anna", "click createStartButton", "click mmStartButton", "key Escape");
+			game.Do("type Anna", "click createStartButton", "click mmStartButton", "key Escape");
 			game.WaitForScene("levelMenu");
-			Do(game, "click regionCountryside", "click regionCountryside", "click levelPlayButton");
+			game.Do("click regionCountryside", "click regionCountryside", "click levelPlayButton");
 			game.WaitForScene("a01");
 			StartLevel(game);
 			PlayToTheEnd(game);
 			ToTheSummary(game);
 			string time = Text("summaryTime/value");
 			int total = Value("summaryRewardTotal"), funds = Value("summaryRewardFunds");
-			Do(game, "click summaryContinueButton");
+			game.Do("click summaryContinueButton");
 			game.WaitForScene("levelMenu");
 			Assert.Equal("Level 2", Text("levelInfo/title"));
-			Do(game, "click levelBtna01");
+			game.Do("click levelBtna01");
 			Assert.Equal("Best time: " + time + "\\nBest score: " + total, Text("levelInfo/score"));
 
 			game.Restart();
@@ -195,7 +186,7 @@ public class LevelEndTests
 			SaveManager.Instance.ProfileData.VillaMoneyAmount = funds;
 			StartLevel(game);
 			Finish(game);
-			Do(game, "click summaryContinueButton");
+			game.Do("click summaryContinueButton");
 			game.WaitForScene(next);
 		}
 	}
@@ -208,7 +199,7 @@ public class LevelEndTests
 			StartLevel(game);
 			PlayToTheEnd(game);
 			ToTheSummary(game);
-			Do(game, "click summaryRestartButton");
+			game.Do("click summaryRestartButton");
 			game.WaitForScene("a01");
 			Assert.False(GameWorld.Instance.IsLevelFinished);
 			Assert.Equal("A Fresh Start", Text("briefingMenu(Clone)/title"));
@@ -223,7 +214,7 @@ public class LevelEndTests
 		{
 			StartLevel(game);
 			PlayToTheEnd(game);
-			Do(game, "click finishButton", "wait 1");
+			game.Do("click finishButton", "wait 1");
 			Assert.Equal("First Steps", Text("trophyText"));
 			Assert.Equal(3, SaveManager.Instance.ProfileData.GetTrophyLevel("trophyRealA01"));
 		}
@@ -235,7 +226,7 @@ public class LevelEndTests
 		using (TestGame game = InLevel("a01"))
 		{
 			StartLevel(game);
-			Do(game, "wait 181");
+			game.Do("wait 181");
 			Clock clock = IngameMenu.Instance.Clock;
 			Assert.Equal(Clock.ELevelTimeState.Bronze, clock.LevelTimeState);
 			Assert.Equal("0:00", Text("clockText"));
@@ -260,7 +251,7 @@ public class LevelEndTests
 		using (TestGame game = InLevel("a02"))
 		{
 			StartLevel(game);
-			Do(game, "wait " + seconds);
+			game.Do("wait " + seconds);
 			GameWorld.Instance.addToScore(1000);
 			Finish(game);
 			Assert.Equal(medal, Text("summaryTypeText"));
@@ -296,10 +287,10 @@ public class LevelEndTests
 			Assert.Equal((total + 9) / 10, SaveManager.Instance.ProfileData.VillaMoneyAmount);
 			int funds = SaveManager.Instance.ProfileData.VillaMoneyAmount;
 
-			Do(game, "click summaryRestartButton");
+			game.Do("click summaryRestartButton");
 			game.WaitForScene("a02");
 			StartLevel(game);
-			Do(game, "wait 5");
+			game.Do("wait 5");
 			Finish(game);
 			Assert.True(Value("summaryRewardTotal") < total);
 			Assert.Equal(funds, Value("summaryRewardFunds"));
@@ -314,19 +305,19 @@ public class LevelEndTests
 		using (TestGame game = InLevel("a01"))
 		{
 			StartLevel(game);
-			Do(game, "click menuButton");
+			game.Do("click menuButton");
 			Assert.Equal("Resume", Text("pauseButtonResume/label"));
 			float time = GameWorld.Instance.GameTime;
-			Do(game, "wait 3");
+			game.Do("wait 3");
 			Assert.Equal(time, GameWorld.Instance.GameTime);
-			Do(game, "click pauseButtonResume", "wait 1");
+			game.Do("click pauseButtonResume", "wait 1");
 			Assert.Null(Text("pauseButtonResume/label"));
 			Assert.True(GameWorld.Instance.GameTime > time + 0.9f);
 
-			Do(game, "key Escape");
+			game.Do("key Escape");
 			Assert.Equal("Resume", Text("pauseButtonResume/label"));
 			Assert.Equal(0f, Time.timeScale);
-			Do(game, "key Escape");
+			game.Do("key Escape");
 			Assert.Null(Text("pauseButtonResume/label"));
 			Assert.Equal(1f, Time.timeScale);
 		}
@@ -342,13 +333,13 @@ public class LevelEndTests
 		using (TestGame game = InLevel("a01"))
 		{
 			StartLevel(game);
-			Do(game, "wait 2", "click menuButton", "click " + button);
+			game.Do("wait 2", "click menuButton", "click " + button);
 			Assert.Equal(question, Text("confirmText"));
-			Do(game, "click confirmNo");
+			game.Do("click confirmNo");
 			Assert.Null(Text("confirmText"));
 			Assert.Equal("a01", Application.loadedLevelName);
 
-			Do(game, "click " + button, "click confirmYes");
+			game.Do("click " + button, "click confirmYes");
 			game.WaitForScene(next);
 			Assert.Equal(1f, Time.timeScale);
 			if (next == "a01") Assert.True(GameWorld.Instance.GameTime < 1);
@@ -361,11 +352,11 @@ public class LevelEndTests
 		using (TestGame game = InLevel("a01"))
 		{
 			StartLevel(game);
-			Do(game, "click menuButton", "click pauseButtonSettings");
+			game.Do("click menuButton", "click pauseButtonSettings");
 			Assert.Equal("Settings", Text("settingsTitle"));
-			Do(game, "click settingsMusic");
+			game.Do("click settingsMusic");
 			Assert.Equal("Music: Off 70%", Text("settingsMusic/label"));
-			Do(game, "click settingsClose", "click pauseButtonResume");
+			game.Do("click settingsClose", "click pauseButtonResume");
 			Assert.False(IngameMenu.Instance.MenuButton.PauseMenu.Visible);
 		}
 	}
@@ -376,7 +367,7 @@ public class LevelEndTests
 		using (TestGame game = InLevel("x01"))
 		{
 			StartLevel(game);
-			Do(game, "click menuButton", "click pauseButtonMap", "click confirmYes");
+			game.Do("click menuButton", "click pauseButtonMap", "click confirmYes");
 			game.WaitForScene("CElevelMenu");
 		}
 	}

@@ -4,15 +4,14 @@ using System.IO;
 using System.Threading;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 public class LevelMapTests
 {
-	static void Do(TestGame game, params string[] commands) { foreach (string c in commands) game.Player.Command(c); }
-
 	/// <summary>Quits (the level's state is saved on a thread) and starts again at the main menu.</summary>
 	static void QuitAndRestart(TestGame game)
 	{
-		Do(game, "quit");
+		game.Do("quit");
 		Assert.True(SpinWait.SpinUntil(() => File.Exists(Path.Combine(game.DataPath, "States", "Anna.state")), 5000));
 		game.Restart();
 		game.WaitForScene("mainMenu");
@@ -21,9 +20,8 @@ public class LevelMapTests
 	/// <summary>A new player's first way to the map: Start, the intro skipped.</summary>
 	static TestGame OnMap()
 	{
-		TestGame game = new TestGame().Start();
-		game.WaitForScene("mainMenu");
-		Do(game, "type Anna", "click createStartButton", "click mmStartButton", "key Escape");
+		TestGame game = InMenu();
+		game.Do("click mmStartButton", "key Escape");
 		game.WaitForScene("levelMenu");
 		return game;
 	}
@@ -33,20 +31,20 @@ public class LevelMapTests
 	{
 		using (TestGame game = OnMap())
 		{
-			Do(game, "click regionCountryside", "click regionCountryside", "click levelPlayButton");
+			game.Do("click regionCountryside", "click regionCountryside", "click levelPlayButton");
 			game.WaitForScene("a01");
-			Do(game, "click GameWorld", "wait 1", "click GameWorld", "wait 3");
+			game.Do("click GameWorld", "wait 1", "click GameWorld", "wait 3");
 			float time = GameWorld.Instance.GameTime;
 			Assert.True(time > 2.5f);
 
 			QuitAndRestart(game);
-			Do(game, "click mmStartButton", "click confirmYes");
+			game.Do("click mmStartButton", "click confirmYes");
 			game.WaitForScene("a01");
 			Assert.Equal(time, GameWorld.Instance.GameTime);
 			Assert.False(GameStateManager.Instance.PlayerStateExist("Anna"));
 
 			QuitAndRestart(game);
-			Do(game, "click mmStartButton", "click confirmNo");
+			game.Do("click mmStartButton", "click confirmNo");
 			game.WaitForScene("levelMenu");
 			Assert.False(GameStateManager.Instance.PlayerStateExist("Anna"));
 		}
@@ -57,20 +55,20 @@ public class LevelMapTests
 	{
 		using (TestGame game = OnMap())
 		{
-			Do(game, "click regionCountryside", "click regionCountryside");
+			game.Do("click regionCountryside", "click regionCountryside");
 			Assert.NotNull(Player.FindActive("levelBtna01"));
 			Assert.Null(Player.FindActive("levelBtna02"));
 
 			// Escape closes the map, then asks before leaving for the main menu.
 			SaveManager.Instance.ProfileData.GetLevelData("a02").LevelUnlocked = true;
-			Do(game, "key Escape", "key Escape", "click confirmYes");
+			game.Do("key Escape", "key Escape", "click confirmYes");
 			game.WaitForScene("mainMenu");
-			Do(game, "click mmStartButton");
+			game.Do("click mmStartButton");
 			game.WaitForScene("levelMenu");
-			Do(game, "click levelBtna02");
+			game.Do("click levelBtna02");
 			Assert.Equal("levelMenu", Application.loadedLevelName);
 			Assert.Contains(Player.VisibleTexts(), t => t.Key == "levelInfo/title" && t.Value == "Level 2");
-			Do(game, "click levelBtna02");
+			game.Do("click levelBtna02");
 			game.WaitForScene("a02");
 		}
 	}

@@ -4,31 +4,27 @@
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 public class LevelPlayTests
 {
-	static void Do(TestGame game, params string[] commands) { foreach (string c in commands) game.Player.Command(c); }
-
 	/// <summary>A new player opens the level through the map (unlocked for the test) and starts it.</summary>
 	static TestGame Playing(string level)
 	{
-		TestGame game = new TestGame().Start();
-		game.WaitForScene("mainMenu");
-		Do(game, "type Anna", "click createStartButton");
+		TestGame game = InMenu();
 		string region = new[] { "Countryside", "Seaside", "Greece", "Hamburg", "Wales" }[level[0] - 'a'];
 		SaveManager.Instance.ProfileData.GetLevelData(level).LevelUnlocked = true;
 		SaveManager.Instance.ProfileData.UnlockRegion(region);
-		Do(game, "click mmStartButton", "key Escape");
+		game.Do("click mmStartButton", "key Escape");
 		game.WaitForScene("levelMenu");
-		Do(game, "click region" + region, "click region" + region, "click levelBtn" + level, "click levelBtn" + level);
+		game.Do("click region" + region, "click region" + region, "click levelBtn" + level, "click levelBtn" + level);
 		game.WaitForScene(level);
-		Do(game, "click Van", "wait 1", "click Van");
+		game.Do("click Van", "wait 1", "click Van");
 		Assert.True(GameWorld.Instance.IsLevelStarted);
 		return game;
 	}
 
 	static T Get<T>(string name) where T : Component { return Player.FindActive(name).GetComponent<T>(); }
-	static string Text(string path) { return Player.VisibleTexts().Where(t => t.Key == path).Select(t => t.Value).FirstOrDefault(); }
 	static int Stock(ResourceType type) { return ResourceManager.Instance.GetResource(type); }
 
 	[Fact]
@@ -36,21 +32,21 @@ public class LevelPlayTests
 	{
 		using (TestGame game = Playing("a01"))
 		{
-			Do(game, "hover wood2");
+			game.Do("hover wood2");
 			Assert.Equal("Log pile", Text("costTooltip(Clone)/title"));
-			Do(game, "hover", "click wood2", "frames 1");
+			game.Do("hover", "click wood2", "frames 1");
 			Assert.Equal(1, Stock(ResourceType.Tool));
 			Assert.True(Get<Obstacle>("wood2").Chained);
 			Worker worker = Get<Worker>("worker1");
 			Field target = Get<Obstacle>("wood2").ParentField;
 			for (int i = 0; i < 300 && Get<Obstacle>("wood2").Chained; i++)
 			{
-				Do(game, "frames 1");
+				game.Do("frames 1");
 				Assert.False(worker.ParentField != target && worker.ParentField.isBlocking());
 			}
 			Assert.Equal(target, worker.ParentField);
 			Assert.NotNull(Object.FindObjectOfType<ProgressBar>());
-			Do(game, "wait 2.1");
+			game.Do("wait 2.1");
 			Assert.False(Get<Obstacle>("wood2").isDead());
 			Assert.Equal(4, Stock(ResourceType.Wood));
 			Assert.Equal("100", Text("score(Clone)/scoreText"));
@@ -63,18 +59,18 @@ public class LevelPlayTests
 	{
 		using (TestGame game = Playing("a01"))
 		{
-			Do(game, "click wood2", "click wood3", "click wood1");
+			game.Do("click wood2", "click wood3", "click wood1");
 			Assert.Equal("Not enough resources", Text("ingameSubtitles(Clone)/ingameSubtitlesText"));
 			Assert.Equal("1", Text("ingameSubtitles(Clone)/resource(Clone)[3]/amount"));
 			Assert.False(Get<Obstacle>("wood1").Chained);
 			Assert.Equal(0, Stock(ResourceType.Tool));
 
-			Do(game, "rightclick");
+			game.Do("rightclick");
 			Assert.False(Get<Obstacle>("wood3").Chained);
 			Assert.True(Get<Obstacle>("wood2").Chained || Get<Obstacle>("wood2").areAnyCreaturesSent());
 			Assert.Equal(1, Stock(ResourceType.Tool));
 
-			Do(game, "wait 15");
+			game.Do("wait 15");
 			Assert.Equal(2, Stock(ResourceType.Tool));
 		}
 	}
@@ -84,9 +80,9 @@ public class LevelPlayTests
 	{
 		using (TestGame game = Playing("a05"))
 		{
-			Do(game, "click roseplant1");
+			game.Do("click roseplant1");
 			Assert.Equal("2", Text("choiceMenu(Clone)/choice2/label"));
-			Do(game, "click choice2", "wait 12");
+			game.Do("click choice2", "wait 12");
 			Plant rose = Get<Plant>("roseplant1");
 			Assert.Equal("roseplant2", rose.PlantType);
 			Assert.Equal("Grow 1 of 2 roses", Text("goalMenu(Clone)/goal(Clone)/goalText"));
@@ -98,15 +94,15 @@ public class LevelPlayTests
 	{
 		using (TestGame game = Playing("b02"))
 		{
-			Do(game, "click wood3");
+			game.Do("click wood3");
 			Assert.Equal("Workers cannot reach this", Text("ingameSubtitles(Clone)/ingameSubtitlesText"));
 			Assert.Contains(Object.FindObjectsOfType<PathDot>(), d => d.renderer.material.color == Color.red);
 			Assert.False(Get<Boat>("boat1").isSpawned());
 
-			Do(game, "click pier1", "wait 10");
+			game.Do("click pier1", "wait 10");
 			Assert.True(Get<Boat>("boat1").isSpawned());
 			Assert.True(IngameMenu.Instance.Goals[1].Completed);
-			Do(game, "click wood3", "wait 10");
+			game.Do("click wood3", "wait 10");
 			Assert.False(Get<Obstacle>("wood3").isDead());
 		}
 	}
@@ -117,10 +113,10 @@ public class LevelPlayTests
 		using (TestGame game = Playing("b08"))
 		{
 			int water = ResourceManager.Instance.GetSpecialResource(SpecialResourceType.Water);
-			Do(game, "click pump1", "wait 10");
+			game.Do("click pump1", "wait 10");
 			Assert.False(Get<Pump>("pump1").isDead());
 			Assert.True(Get<Pump>("pump1").Reserved);
-			Do(game, "wait 15");
+			game.Do("wait 15");
 			Assert.True(ResourceManager.Instance.GetSpecialResource(SpecialResourceType.Water) > water);
 		}
 	}
@@ -130,15 +126,15 @@ public class LevelPlayTests
 	{
 		using (TestGame game = Playing("a06"))
 		{
-			Do(game, "click powerup1");
+			game.Do("click powerup1");
 			Assert.Equal("The stand is still working", Text("ingameSubtitles(Clone)/ingameSubtitlesText"));
-			Do(game, "click woodstand1", "wait 15");
+			game.Do("click woodstand1", "wait 15");
 			Assert.Equal(1, Get<Stand>("woodstand1").GetLevel());
-			Do(game, "click powerup1", "wait 15");
+			game.Do("click powerup1", "wait 15");
 			Assert.False(Get<Worker>("worker1").IsVisible && Get<Worker>("worker2").IsVisible);
 			Assert.Single(ResourceManager.Instance.GetWorkers(HumanResourceType.YndikatLeader));
 			Assert.Equal(1, Get<FrameAssist>("powerup1").Frame);
-			Do(game, "click powerup1");
+			game.Do("click powerup1");
 			Assert.Equal(2, ResourceManager.Instance.GetWorkers(HumanResourceType.YndikatLeader).Count);
 			Assert.Equal("Boost a stand with its power-up stand", Text("goalMenu(Clone)/goal(Clone)[4]/goalText"));
 		}
@@ -149,12 +145,12 @@ public class LevelPlayTests
 	{
 		using (TestGame game = Playing("a03"))
 		{
-			Do(game, "click bush1", "click bush2", "click bush3");
+			game.Do("click bush1", "click bush2", "click bush3");
 			Assert.True(Get<Obstacle>("bush1").areAnyCreaturesSent() && Get<Obstacle>("bush2").areAnyCreaturesSent());
 			Assert.True(Get<Obstacle>("bush3").Chained);
 			Assert.False(Get<Obstacle>("bush3").areAnyCreaturesSent());
-			for (int i = 0; i < 900 && Get<Obstacle>("bush1").isDead(); i++) Do(game, "frames 1");
-			Do(game, "frames 2");
+			for (int i = 0; i < 900 && Get<Obstacle>("bush1").isDead(); i++) game.Do("frames 1");
+			game.Do("frames 2");
 			Assert.True(Get<Obstacle>("bush3").areAnyCreaturesSent());
 		}
 	}
@@ -169,7 +165,7 @@ public class LevelPlayTests
 			Assert.Null(PathfindingManager.Instance.FindPath(home, across, worker));
 			Assert.False(across.IsReachable);
 
-			Do(game, "click pier1", "wait 10");
+			game.Do("click pier1", "wait 10");
 			PathfindingManager.Path path = PathfindingManager.Instance.FindPath(home, across, worker);
 			Assert.Contains(pier, path);
 			Assert.DoesNotContain(Get<Obstacle>("wood1").ParentField, path);

@@ -4,27 +4,10 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 public class MenuTests
 {
-	/// <summary>Starts the game, waits for the main menu and creates a first player there.</summary>
-	static TestGame InMenu(string player = "Anna")
-	{
-		TestGame game = new TestGame().Start();
-		game.WaitForScene("mainMenu");
-		Do(game, "type " + player, "click createStartButton");
-		return game;
-	}
-
-	static void Do(TestGame game, params string[] commands) { foreach (string c in commands) game.Player.Command(c); }
-
-	/// <summary>The visible text at the path ending with the given object path, or null.</summary>
-	static string Text(string path)
-	{
-		foreach (KeyValuePair<string, string> t in Player.VisibleTexts()) if (t.Key.EndsWith(path)) return t.Value;
-		return null;
-	}
-
 	static bool Visible(string path) { return Text(path) != null; }
 
 	[Fact]
@@ -34,9 +17,9 @@ public class MenuTests
 		{
 			game.WaitForScene("mainMenu");
 			Assert.True(Visible("createName"));
-			Do(game, "click createStartButton");
+			game.Do("click createStartButton");
 			Assert.Equal(0, SaveManager.Instance.LocalPlayerPrefs.PlayerCount);
-			Do(game, "type Anna", "click createStartButton");
+			game.Do("type Anna", "click createStartButton");
 			Assert.Equal("Welcome, Anna!", Text("mmWelcome"));
 
 			game.Restart();
@@ -52,15 +35,15 @@ public class MenuTests
 	{
 		using (TestGame game = InMenu())
 		{
-			Do(game, "click mmStartButton");
+			game.Do("click mmStartButton");
 			game.WaitForScene("cutsceneMenu");
-			Do(game, "key Escape");
+			game.Do("key Escape");
 			game.WaitForScene("levelMenu");
 			Assert.True(SaveManager.Instance.ProfileData.IntroViewed);
 
 			game.Restart();
 			game.WaitForScene("mainMenu");
-			Do(game, "click mmStartButton");
+			game.Do("click mmStartButton");
 			game.WaitForScene("levelMenu");
 		}
 	}
@@ -70,18 +53,18 @@ public class MenuTests
 	{
 		using (TestGame game = InMenu())
 		{
-			Do(game, "click mmCreditsButton");
+			game.Do("click mmCreditsButton");
 			string first = Text("creditsText(Clone)");
 			Assert.NotNull(first);
-			Do(game, "click background");
+			game.Do("click background");
 			Assert.NotEqual(first, Text("creditsText(Clone)"));
-			Do(game, "click btnBack", "wait 1");
+			game.Do("click btnBack", "wait 1");
 			Assert.False(Visible("btnBack/label"));
-			Do(game, "click mmCreditsButton", "key Escape", "wait 1");
+			game.Do("click mmCreditsButton", "key Escape", "wait 1");
 			Assert.False(Visible("btnBack/label"));
 
 			// The menu has its input back.
-			Do(game, "click mmOptionsButton");
+			game.Do("click mmOptionsButton");
 			Assert.True(Visible("settingsClose/label"));
 		}
 	}
@@ -91,17 +74,17 @@ public class MenuTests
 	{
 		using (TestGame game = InMenu())
 		{
-			Do(game, "click mmChangePlayerButton", "key Escape");
+			game.Do("click mmChangePlayerButton", "key Escape");
 			Assert.False(Visible("playerSlot1/label"));
 			Assert.False(Visible("confirmText"));
 
-			Do(game, "key Escape");
+			game.Do("key Escape");
 			Assert.True(Visible("confirmText"));
-			Do(game, "click confirmNo");
+			game.Do("click confirmNo");
 			Assert.False(Visible("confirmText"));
 			Assert.False(game.Player.Quit);
 
-			Do(game, "key Escape", "click confirmYes");
+			game.Do("key Escape", "click confirmYes");
 			Assert.True(game.Player.Quit);
 		}
 	}
@@ -112,7 +95,7 @@ public class MenuTests
 		using (TestGame game = InMenu())
 		{
 			int seen = UnityEngine.Debug.Lines.Count;
-			Do(game, "click mmAMRateMe", "click mmAMPromoButton", "click mmAMMoreGamesButton", "click mmGoogleAchievementsButton", "click mmGoogleLeaderboardsButton");
+			game.Do("click mmAMRateMe", "click mmAMPromoButton", "click mmAMMoreGamesButton", "click mmGoogleAchievementsButton", "click mmGoogleLeaderboardsButton");
 			string log = string.Join("\n", UnityEngine.Debug.Lines.Skip(seen));
 			Assert.Contains("rating page opens", log);
 			Assert.Contains("newsletter opens", log);
@@ -121,7 +104,7 @@ public class MenuTests
 			Assert.DoesNotContain("Exception", log);
 			Assert.False(SparkPromoManager.Instance.IsActiveUI);
 
-			Do(game, "click mmUnlockNowButton");
+			game.Do("click mmUnlockNowButton");
 			game.WaitForScene("paywall");
 		}
 	}
@@ -133,15 +116,15 @@ public class MenuTests
 		{
 			SaveManager.Instance.ProfileData.AddUpgrade("villaUpPond1");
 			SaveManager.Instance.SaveProfile();
-			Do(game, "click mmChangePlayerButton", "click playerNewButton", "type Bob", "click createStartButton");
+			game.Do("click mmChangePlayerButton", "click playerNewButton", "type Bob", "click createStartButton");
 			Assert.Equal("Welcome, Bob!", Text("mmWelcome"));
 			VillaUpgradeElement pond = VillaUpgradeElement.AllUpgrades.First(e => e.name == "villaUpPond");
 			Assert.Equal(0, pond.UpgradeLevel);
 
-			Do(game, "click mmChangePlayerButton");
+			game.Do("click mmChangePlayerButton");
 			Assert.Equal("Anna", Text("playerSlot1/label"));
 			Assert.Equal("Bob", Text("playerSlot2/label"));
-			Do(game, "click playerSlot1", "click playerSelectButton");
+			game.Do("click playerSlot1", "click playerSelectButton");
 			Assert.Equal("Welcome, Anna!", Text("mmWelcome"));
 			Assert.Equal(1, pond.UpgradeLevel);
 		}
@@ -152,10 +135,10 @@ public class MenuTests
 	{
 		using (TestGame game = InMenu())
 		{
-			Do(game, "click mmChangePlayerButton", "click playerNewButton", "type ANNA", "click createStartButton");
+			game.Do("click mmChangePlayerButton", "click playerNewButton", "type ANNA", "click createStartButton");
 			Assert.Equal(Singleton<LangManager>.Instance.GetTextWithNewLines("profileNotUnique").Replace("\n", "\\n"), Text("messageText"));
 			Assert.Equal(1, SaveManager.Instance.LocalPlayerPrefs.PlayerCount);
-			Do(game, "click messageOk");
+			game.Do("click messageOk");
 			Assert.False(Visible("messageText"));
 		}
 	}
@@ -165,10 +148,10 @@ public class MenuTests
 	{
 		using (TestGame game = InMenu())
 		{
-			Do(game, "click mmChangePlayerButton", "click playerNewButton", "type Bob", "click createStartButton", "click mmChangePlayerButton");
-			Do(game, "click playerDelete1", "click confirmNo");
+			game.Do("click mmChangePlayerButton", "click playerNewButton", "type Bob", "click createStartButton", "click mmChangePlayerButton");
+			game.Do("click playerDelete1", "click confirmNo");
 			Assert.Equal(2, SaveManager.Instance.LocalPlayerPrefs.PlayerCount);
-			Do(game, "click playerDelete1", "click confirmYes");
+			game.Do("click playerDelete1", "click confirmYes");
 			Assert.Equal(1, SaveManager.Instance.LocalPlayerPrefs.PlayerCount);
 			Assert.Equal("Bob", SaveManager.Instance.LocalPlayerPrefs.PlayerName1);
 			Assert.Equal("Bob", Text("playerSlot1/label"));
@@ -180,13 +163,13 @@ public class MenuTests
 	{
 		using (TestGame game = InMenu("P1"))
 		{
-			for (int i = 2; i <= 6; i++) Do(game, "click mmChangePlayerButton", "click playerNewButton", "type P" + i, "click createStartButton");
+			for (int i = 2; i <= 6; i++) game.Do("click mmChangePlayerButton", "click playerNewButton", "type P" + i, "click createStartButton");
 			LocalPlayerPrefs prefs = SaveManager.Instance.LocalPlayerPrefs;
 			Assert.Equal(5, prefs.PlayerCount);
 			Assert.Equal("P5", SaveManager.Instance.CurrentPlayer);
-			Do(game, "key Escape");
+			game.Do("key Escape");
 
-			Do(game, "click mmChangePlayerButton", "click playerDelete3", "click confirmYes");
+			game.Do("click mmChangePlayerButton", "click playerDelete3", "click confirmYes");
 			Assert.Equal(new[] { "P1", "P2", "P4", "P5", "" }, new[] { prefs.PlayerName1, prefs.PlayerName2, prefs.PlayerName3, prefs.PlayerName4, prefs.PlayerName5 });
 			Assert.Equal(4, prefs.PlayerCount);
 		}
@@ -197,7 +180,7 @@ public class MenuTests
 	{
 		using (TestGame game = InMenu())
 		{
-			Do(game, "click mmOptionsButton", "click settingsMusic", "click settingsSoundDown", "click settingsClose");
+			game.Do("click mmOptionsButton", "click settingsMusic", "click settingsSoundDown", "click settingsClose");
 			game.Restart();
 			game.WaitForScene("mainMenu");
 			Assert.True(SaveManager.Instance.IsMuteMusic);

@@ -4,17 +4,15 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 public class PaywallTests
 {
-	static void Do(TestGame game, params string[] commands) { foreach (string c in commands) game.Player.Command(c); }
-
 	/// <summary>A first player, then the main menu's Unlock now.</summary>
 	static TestGame AtPaywall()
 	{
-		TestGame game = new TestGame().Start();
-		game.WaitForScene("mainMenu");
-		Do(game, "type Anna", "click createStartButton", "click mmUnlockNowButton");
+		TestGame game = InMenu();
+		game.Do("click mmUnlockNowButton");
 		game.WaitForScene("paywall");
 		return game;
 	}
@@ -54,13 +52,13 @@ public class PaywallTests
 		using (TestGame game = AtPaywall())
 		{
 			Assert.False(Shown("LoadingIndicator"));
-			Do(game, "press unlockNow", "release");
+			game.Do("press unlockNow", "release");
 			Assert.True(Shown("LoadingIndicator"));
-			Do(game, "frames 1");
+			game.Do("frames 1");
 			Assert.False(Shown("LoadingIndicator"));
 			Assert.StartsWith("Purchase finished with status Failed", SparkPromoManager.Instance.Status);
 			Assert.False(SaveManager.IsFullVersion);
-			Do(game, "wait 1");
+			game.Do("wait 1");
 			Assert.Equal("paywall", Application.loadedLevelName);
 		}
 	}
@@ -88,14 +86,14 @@ public class PaywallTests
 	{
 		using (TestGame game = AtPaywall())
 		{
-			Do(game, "press picturePanel", "move -200 0", "release", "wait 2");
+			game.Do("press picturePanel", "move -200 0", "release", "wait 2");
 			Assert.Equal(1, Lit("slot"));
 			Assert.Equal(420, X("picture2"), 0);
-			Do(game, "press picturePanel", "move 200 0", "release", "wait 2");
+			game.Do("press picturePanel", "move 200 0", "release", "wait 2");
 			Assert.Equal(0, Lit("slot"));
 			Assert.Equal(420, X("picture1"), 0);
 
-			Do(game, "press screenshotPanel", "move 100 0", "release", "wait 1");
+			game.Do("press screenshotPanel", "move 100 0", "release", "wait 1");
 			Assert.Equal(-420 - 300 * Lit("dot"), X("image1"), 0);
 			Assert.NotEqual(0, Lit("dot"));
 			Assert.Empty(Engine.Exceptions);
@@ -109,11 +107,11 @@ public class PaywallTests
 	{
 		using (TestGame game = AtPaywall())
 		{
-			Do(game, "press picturePanel", "move -8 0", "release", "wait 2");
+			game.Do("press picturePanel", "move -8 0", "release", "wait 2");
 			Assert.Equal(0, Lit("slot"));
-			Do(game, "press picturePanel", "move -200 0", "move 50 0", "release", "wait 2");
+			game.Do("press picturePanel", "move -200 0", "move 50 0", "release", "wait 2");
 			Assert.Equal(0, Lit("slot"));
-			Do(game, "press picturePanel", "move 100 0", "release", "wait 2");
+			game.Do("press picturePanel", "move 100 0", "release", "wait 2");
 			Assert.Equal(3, Lit("slot"));
 			Assert.Equal(420, X("picture4"), 0);
 			Assert.Equal(120, X("picture3"), 0);
@@ -130,12 +128,12 @@ public class PaywallTests
 		using (TestGame game = AtPaywall())
 		{
 			Assert.Equal(1, NextLit(game, "slot"));
-			Do(game, "press picturePanel", "release", "wait 2");
+			game.Do("press picturePanel", "release", "wait 2");
 			Assert.Equal(0, Lit("slot"));
 			Assert.Equal(420, X("picture1"), 0);
 
 			Assert.Equal(1, NextLit(game, "slot"));
-			Do(game, "frames 5", "press picturePanel", "release", "wait 2");
+			game.Do("frames 5", "press picturePanel", "release", "wait 2");
 			Assert.Equal(1, Lit("slot"));
 			Assert.Equal(420, X("picture2"), 0);
 		}
@@ -151,9 +149,9 @@ public class PaywallTests
 			int[] order = Enumerable.Range(0, 7).Select(i => NextLit(game, "dot")).ToArray();
 			Assert.Equal(new[] { 1, 2, 3, 2, 1, 0, 1 }, order);
 
-			Do(game, "wait 1", "press screenshotPanel", "move 40 0", "frames 5");
+			game.Do("wait 1", "press screenshotPanel", "move 40 0", "frames 5");
 			float left = X("image1");
-			Do(game, "release", "wait 1");
+			game.Do("release", "wait 1");
 			int closest = (int)System.Math.Round((-420 - left) / 300);
 			Assert.Equal(closest, Lit("dot"));
 			Assert.Equal(-420 - 300 * closest, X("image1"), 0);
@@ -168,17 +166,17 @@ public class PaywallTests
 	{
 		using (TestGame game = AtPaywall())
 		{
-			Do(game, "key Escape");
+			game.Do("key Escape");
 			game.WaitForScene("mainMenu");
 
 			SaveManager.Instance.ProfileData.GetLevelData("b05").LevelUnlocked = true;
-			Do(game, "click mmStartButton", "key Escape");
+			game.Do("click mmStartButton", "key Escape");
 			game.WaitForScene("levelMenu");
-			Do(game, "click regionSeaside", "click regionSeaside", "click levelBtnb05", "click levelBtnb05");
+			game.Do("click regionSeaside", "click regionSeaside", "click levelBtnb05", "click levelBtnb05");
 			game.WaitForScene("paywall");
 			Assert.False(SparkPromoManager.Instance.PaywallRequestFromGame);
 			int from = Debug.Lines.Count;
-			Do(game, "click exit");
+			game.Do("click exit");
 			game.WaitForScene("mainMenu");
 			Assert.DoesNotContain(Debug.Lines.Skip(from), l => l.Contains("more games"));
 		}

@@ -52,6 +52,25 @@ public class TestGame : IDisposable
 	/// <summary>Starts the program from its first scene (or the one named, as play/'s second argument), as play/ does.</summary>
 	public TestGame Start(string scene = Program.FirstScene) { Player.Start(scene); return this; }
 
+	/// <summary>Starts the game, waits for the main menu and creates a first player there.</summary>
+	public static TestGame InMenu(string player = "Anna")
+	{
+		TestGame game = new TestGame().Start();
+		game.WaitForScene("mainMenu");
+		game.Do("type " + player, "click createStartButton");
+		return game;
+	}
+
+	/// <summary>Types the commands one after another, as play/ reads them.</summary>
+	public void Do(params string[] commands) { foreach (string c in commands) Player.Command(c); }
+
+	/// <summary>The visible text at the path ending with the given object path, or null.</summary>
+	public static string Text(string path)
+	{
+		foreach (System.Collections.Generic.KeyValuePair<string, string> t in Player.VisibleTexts()) if (t.Key.EndsWith(path)) return t.Value;
+		return null;
+	}
+
 	/// <summary>Quits and starts again on the same data folder.</summary>
 	public TestGame Restart(string scene = Program.FirstScene)
 	{

@@ -3,18 +3,11 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 public class VillaTests
 {
-	static void Do(TestGame game, params string[] commands) { foreach (string c in commands) game.Player.Command(c); }
-
 	static SaveData Profile { get { return SaveManager.Instance.ProfileData; } }
-
-	static string Text(string path)
-	{
-		foreach (KeyValuePair<string, string> t in Player.VisibleTexts()) if (t.Key.EndsWith(path)) return t.Value;
-		return null;
-	}
 
 	static bool Shown(string name) { return Player.FindActive(name).renderer.enabled; }
 
@@ -26,13 +19,11 @@ public class VillaTests
 	/// unlocks it, on the level map.</summary>
 	static TestGame OnMap(int money, params string[] upgrades)
 	{
-		TestGame game = new TestGame().Start();
-		game.WaitForScene("mainMenu");
-		Do(game, "type Anna", "click createStartButton");
+		TestGame game = InMenu();
 		Profile.VillaMoneyAmount = money;
 		foreach (string up in upgrades) Profile.AddUpgrade(up);
 		VillaMenu.IsGotoVilla();
-		Do(game, "click mmStartButton", "key Escape");
+		game.Do("click mmStartButton", "key Escape");
 		game.WaitForScene("levelMenu");
 		return game;
 	}
@@ -40,7 +31,7 @@ public class VillaTests
 	static TestGame InVilla(int money, params string[] upgrades)
 	{
 		TestGame game = OnMap(money, upgrades);
-		Do(game, "click levelVillaButton");
+		game.Do("click levelVillaButton");
 		game.WaitForScene("villaMenu");
 		return game;
 	}
@@ -54,11 +45,11 @@ public class VillaTests
 			Profile.VillaMoneyAmount = 800;
 			Assert.True(VillaMenu.IsGotoVilla());
 			Assert.False(VillaMenu.IsGotoVilla());
-			Do(game, "key Escape", "click confirmYes");
+			game.Do("key Escape", "click confirmYes");
 			game.WaitForScene("mainMenu");
-			Do(game, "click mmStartButton");
+			game.Do("click mmStartButton");
 			game.WaitForScene("levelMenu");
-			Do(game, "click levelVillaButton");
+			game.Do("click levelVillaButton");
 			game.WaitForScene("villaMenu");
 		}
 	}
@@ -84,12 +75,12 @@ public class VillaTests
 	{
 		using (TestGame game = InVilla(900, "villaUpPond1"))
 		{
-			Do(game, Buy("villaUpChimney"));
+			game.Do(Buy("villaUpChimney"));
 			Assert.Equal("Price: 400", Text("villaGui/villaPrice"));
 			Assert.Equal(900, Profile.VillaMoneyAmount);
-			Do(game, Buy("villaUpPond"));
+			game.Do(Buy("villaUpPond"));
 			Assert.Equal("Price: 0", Text("villaGui/villaPrice"));
-			Do(game, Buy("villaUpPond"));
+			game.Do(Buy("villaUpPond"));
 			Assert.Equal(900, Profile.VillaMoneyAmount);
 			Assert.True(Shown("villaUpPond2"));
 			Assert.False(Shown("villaWaterfall"));
@@ -101,7 +92,7 @@ public class VillaTests
 	{
 		using (TestGame game = InVilla(1000))
 		{
-			Do(game, Buy("villaUpHouseBase"), Buy("villaUpHouseBase"));
+			game.Do(Buy("villaUpHouseBase"), Buy("villaUpHouseBase"));
 			Assert.Equal("200", Text("villaSummary/villaPlayerMoney"));
 			Assert.True(Shown("villaUpHouseBase1"));
 			Assert.Equal("villaChange0", ((SpriteRenderer)Player.FindActive("villaUpHouseBase/VillaUpgradeBuyButton(Clone)").renderer).sprite.name);
@@ -119,7 +110,7 @@ public class VillaTests
 		using (TestGame game = InVilla(1000))
 		{
 			Assert.Equal("villaProblem0", ((SpriteRenderer)Player.FindActive("villaUpHouseExtension/VillaUpgradeBuyButton(Clone)").renderer).sprite.name);
-			Do(game, Buy("villaUpHouseExtension"), Buy("villaUpHouseExtension"));
+			game.Do(Buy("villaUpHouseExtension"), Buy("villaUpHouseExtension"));
 			Assert.Equal("Not enough villa funds\\nfor this upgrade yet.", Text("villaDialogText"));
 			Assert.Equal(1000, Profile.VillaMoneyAmount);
 			Assert.False(Profile.HasUpgrade("villaUpHouseExtension"));
@@ -133,13 +124,13 @@ public class VillaTests
 		using (TestGame game = InVilla(5000, "villaUpRockeryA1", "villaUpRockeryB1", "villaUpPond1", "villaUpFlags1"))
 		{
 			Assert.Equal(4f / 6, Readiness, 3);
-			Do(game, Buy("villaUpChimney"), Buy("villaUpChimney"));
+			game.Do(Buy("villaUpChimney"), Buy("villaUpChimney"));
 			Assert.Equal(4f / 6, Readiness, 3);
-			Do(game, Buy("villaUpSmallSign"), Buy("villaUpSmallSign"));
+			game.Do(Buy("villaUpSmallSign"), Buy("villaUpSmallSign"));
 			Assert.Equal(5f / 6, Readiness, 3);
 			Assert.True(Shown("villaWorkers/worker"));
 
-			Do(game, Buy("villaUpBalcony"), Buy("villaUpBalcony"));
+			game.Do(Buy("villaUpBalcony"), Buy("villaUpBalcony"));
 			Assert.Equal(1f, Readiness, 3);
 			Assert.Equal(3, Profile.GetTrophyLevel("trophyRealWedding"));
 			Assert.Equal(3, Profile.GetTrophyLevel("trophyRealMarried"));
@@ -154,7 +145,7 @@ public class VillaTests
 	{
 		using (TestGame game = InVilla(5000, "villaUpRockeryA1", "villaUpRockeryB1", "villaUpPond1", "villaUpFlags1", "villaUpSmallSign1"))
 		{
-			Do(game, Buy("villaUpFlags"), Buy("villaUpFlags"), Buy("villaUpFlags"), Buy("villaUpFlags"), Buy("villaUpFlags"), Buy("villaUpFlags"));
+			game.Do(Buy("villaUpFlags"), Buy("villaUpFlags"), Buy("villaUpFlags"), Buy("villaUpFlags"), Buy("villaUpFlags"), Buy("villaUpFlags"));
 			Assert.True(Profile.HasUpgrade("villaUpFlags1"));
 			Assert.Equal(5f / 6, Readiness, 3);
 			Assert.Equal(0, Profile.GetTrophyLevel("trophyRealWedding"));
@@ -166,11 +157,11 @@ public class VillaTests
 	{
 		using (TestGame game = InVilla(800))
 		{
-			Do(game, "click villaBackButton");
+			game.Do("click villaBackButton");
 			game.WaitForScene("levelMenu");
-			Do(game, "click levelVillaButton");
+			game.Do("click levelVillaButton");
 			game.WaitForScene("villaMenu");
-			Do(game, "key Escape");
+			game.Do("key Escape");
 			game.WaitForScene("levelMenu");
 		}
 	}
