@@ -8,22 +8,6 @@ using static TestGame;
 
 public class LevelPlayTests
 {
-	/// <summary>A new player opens the level through the map (unlocked for the test) and starts it.</summary>
-	static TestGame Playing(string level)
-	{
-		TestGame game = InMenu();
-		string region = new[] { "Countryside", "Seaside", "Greece", "Hamburg", "Wales" }[level[0] - 'a'];
-		SaveManager.Instance.ProfileData.GetLevelData(level).LevelUnlocked = true;
-		SaveManager.Instance.ProfileData.UnlockRegion(region);
-		game.Do("click mmStartButton", "key Escape");
-		game.WaitForScene("levelMenu");
-		game.Do("click region" + region, "click region" + region, "click levelBtn" + level, "click levelBtn" + level);
-		game.WaitForScene(level);
-		game.Do("click Van", "wait 1", "click Van");
-		Assert.True(GameWorld.Instance.IsLevelStarted);
-		return game;
-	}
-
 	static T Get<T>(string name) where T : Component { return Player.FindActive(name).GetComponent<T>(); }
 	static int Stock(ResourceType type) { return ResourceManager.Instance.GetResource(type); }
 

@@ -5,6 +5,7 @@ using System;
 using System.IO;
 using System.Reflection;
 using UnityEngine;
+using SparkPromo.Bridge.Purchasing;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -58,6 +59,47 @@ public class TestGame : IDisposable
 		TestGame game = new TestGame().Start();
 		game.WaitForScene("mainMenu");
 		game.Do("type " + player, "click createStartButton");
+		return game;
+	}
+
+	/// <summary>A new player starts the level from its map: a story level unlocked for the test (b05,
+	/// for the full game only, bought first at the main menu's paywall), a CE level
+	/// from the Extras map once e10 is completed (x01 after the CE intro).</summary>
+	public static TestGame Playing(string level)
+	{
+		TestGame game = InMenu();
+		SaveManager.Instance.ProfileData.GetLevelData(level).LevelUnlocked = true;
+		if (level[0] == 'x')
+		{
+			SaveManager.Instance.ProfileData.GetLevelData("e10").LevelCompleted = true;
+			game.Do("click mmExtrasButton");
+			game.WaitForScene("CElevelMenu");
+			game.Do("click levelBtn" + level, "click levelBtn" + level, "frames 1");
+			if (level == "x01") game.Do("click cutsceneSkip");
+		}
+		else
+		{
+			string region = new[] { "Countryside", "Seaside", "Greece", "Hamburg", "Wales" }[level[0] - 'a'];
+			SaveManager.Instance.ProfileData.UnlockRegion(region);
+			if (level == "b05")
+			{
+				game.Do("click mmUnlockNowButton");
+				game.WaitForScene("paywall");
+				try
+				{
+					StoreStandIn.AnswerPaidForTests(SparkPromoManager.Instance.ProductID, PurchaseRequestState.Purchased);
+					game.Do("click unlockNow");
+				}
+				finally { StoreStandIn.AnswerPaidForTests(null, PurchaseRequestState.Failed); }
+				game.WaitForScene("mainMenu");
+			}
+			game.Do("click mmStartButton", "key Escape");
+			game.WaitForScene("levelMenu");
+			game.Do("click region" + region, "click region" + region, "click levelBtn" + level, "click levelBtn" + level);
+		}
+		game.WaitForScene(level);
+		game.Do("click Van", "wait 1", "click Van");
+		Assert.True(GameWorld.Instance.IsLevelStarted);
 		return game;
 	}
 
