@@ -45,6 +45,8 @@ public static partial class Scenes
 		{ "oil", OilObj },
 		{ "powerup", PowerUpObj },
 		{ "ghost", GhostHomeObj },
+		{ "demostand", (id, level) => SpecialStandObj(id, level, typeof(Demostand)) },
+		{ "diverstand", (id, level) => SpecialStandObj(id, level, typeof(DiverStand)) },
 	};
 
 	/// <summary>The creatures that the level's VanCharacters name, by balance id.</summary>
@@ -54,7 +56,8 @@ public static partial class Scenes
 		{ "waterguy", typeof(Waterguy) },
 	};
 
-	static readonly string[] StandKinds = { "Wood", "Seed", "Tool", "Rock", "Cash", "Water", "Worker", "General", "Blank" };
+	// GeneralStandLev is the level of the demolition and diver stands, which goals name.
+	static readonly string[] StandKinds = { "Wood", "Seed", "Tool", "Rock", "Cash", "Water", "Worker", "Blank" };
 
 	static void LevelPlay()
 	{
@@ -186,6 +189,14 @@ public static partial class Scenes
 		int type = Array.IndexOf(Enum.GetNames(typeof(ResourceType)), kind);
 		s.m_ResourceType = type >= 0 ? (ResourceType)Enum.GetValues(typeof(ResourceType)).GetValue(type) : ResourceType.Wood;
 		return s;
+	}
+
+	/// <summary>A demolition (TNT) or diver (oxygen) stand, built up to the level's GeneralStandLev.</summary>
+	static GameObject SpecialStandObj(string id, Layout level, Type kind)
+	{
+		GameObject go = LevelObj(id, level.Take(false), level.Data.GeneralStandLev + 1, kind);
+		go.GetComponent<Stand>().m_StandKind = "General";
+		return go;
 	}
 
 	/// <summary>The pier on the river in the Van's row, its boats moored beside it, and its icons.</summary>
