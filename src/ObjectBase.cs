@@ -375,7 +375,12 @@ public class ObjectBase : StateBehaviour
 		if (problem == IngameSubtitles.SubtitleType.None && -special[(int)SpecialResourceType.Mana] > rm.GetSpecialResource(SpecialResourceType.Mana))
 			problem = IngameSubtitles.SubtitleType.NoAll;
 
-		if (problem != IngameSubtitles.SubtitleType.None && showProblem)
+		// A TNT or oxygen shortfall shows the amount missing beside the banner's text.
+		if ((problem == IngameSubtitles.SubtitleType.NoTNT || problem == IngameSubtitles.SubtitleType.NoO2) && showProblem)
+		{
+			IngameMenu.Instance.showSubtitleWithResources(this, problem);
+		}
+		else if (problem != IngameSubtitles.SubtitleType.None && showProblem)
 		{
 			IngameMenu.Instance.showSubtitle(problem);
 		}
