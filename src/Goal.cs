@@ -164,8 +164,8 @@ public class Goal : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The subtype names a balance id: the object's own id, its base id, or the start of its id
-	/// (so a goal on "rock" also counts "rock2").
+	/// The subtype names a balance id: the object's own id or its base id (so a goal on "pier"
+	/// also counts "pier2", and one on "wood" not the "woodstand").
 	/// </summary>
 	private bool Matches(ObjectBase obj)
 	{
@@ -178,7 +178,7 @@ public class Goal : MonoBehaviour
 		string balanceId = levelObject.BalanceID ?? string.Empty;
 		string baseId = levelObject.Balance != null ? levelObject.Balance.BaseId : null;
 
-		return balanceId.StartsWith(m_Subtype, StringComparison.OrdinalIgnoreCase)
+		return string.Equals(balanceId, m_Subtype, StringComparison.OrdinalIgnoreCase)
 			|| string.Equals(baseId, m_Subtype, StringComparison.OrdinalIgnoreCase);
 	}
 
