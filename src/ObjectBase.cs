@@ -173,6 +173,17 @@ public class ObjectBase : StateBehaviour
 		m_HasWater = System.Convert.ToInt32(ctx["hasWater"]);
 	}
 
+	/// <summary>
+	/// A resumed level starts its goals from zero: an object saved as finished counts again.
+	/// </summary>
+	public override void Postload()
+	{
+		if (!isDead())
+		{
+			CheckGoals();
+		}
+	}
+
 	// ---- state ----
 
 	/// <summary>
