@@ -105,7 +105,8 @@ public class BriefingMenu : MonoBehaviour
 		string bonusGoal = levels.CurrentLevel.BonusDesignGoal;
 		if (!string.IsNullOrEmpty(bonusGoal))
 		{
-			goals.Append(lang.GetText("bonusGoal")).Append(": ").Append(lang.GetGoalText(bonusGoal)).Append('\n');
+			// The bonus goal's text names itself a bonus ("Bonus: grow only roses"), as in the goal bar.
+			goals.Append(lang.GetGoalText(bonusGoal)).Append('\n');
 		}
 
 		string goalsText = goals.ToString().TrimEnd('\n');
