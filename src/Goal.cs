@@ -178,6 +178,12 @@ public class Goal : MonoBehaviour
 		string balanceId = levelObject.BalanceID ?? string.Empty;
 		string baseId = levelObject.Balance != null ? levelObject.Balance.BaseId : null;
 
+		// A watering goal counts plants being watered: grown, they take their "<id>Water" entry.
+		if (m_Type == "water")
+		{
+			return string.Equals(balanceId, m_Subtype + "Water", StringComparison.OrdinalIgnoreCase);
+		}
+
 		return string.Equals(balanceId, m_Subtype, StringComparison.OrdinalIgnoreCase)
 			|| string.Equals(baseId, m_Subtype, StringComparison.OrdinalIgnoreCase);
 	}

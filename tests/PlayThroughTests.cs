@@ -32,4 +32,17 @@ public class PlayThroughTests
 			Assert.Equal("Clear 0 of 4 log piles", Text("goalMenu(Clone)/goal(Clone)/goalText"));
 		}
 	}
+
+	[Fact]
+	public void GrowingTulipsCountsForTheGrowGoalAndWateringThemForTheWaterGoal()
+	{
+		using (TestGame game = Playing("b04"))
+		{
+			game.Do("click tulipplant1", "click choice1", "wait 15");
+			Assert.Equal("Grow 1 of 2 tulips", Text("goalMenu(Clone)/goal(Clone)/goalText"));
+			Assert.Equal("Water 0 of 2 tulips", Text("goalMenu(Clone)/goal(Clone)[2]/goalText"));
+			game.Do("click tulipplant1", "wait 15");
+			Assert.Equal("Water 1 of 2 tulips", Text("goalMenu(Clone)/goal(Clone)[2]/goalText"));
+		}
+	}
 }
