@@ -1,5 +1,6 @@
 // Defects found by playing the game through from play/ as a new user: goals counted for the right
-// objects, and kept when a level left on quit is resumed.
+// objects (not a stand for its resource, not a grown plant for watering), and kept when a level left
+// on quit is resumed.
 using System.IO;
 using System.Threading;
 using Xunit;
