@@ -67,7 +67,7 @@ public class TextsDataTests
 			Assert.Equal("Chase away the ghost", lang.GetGoalText("banish", "ghost", 0, 0));
 			// Done: the amounts are left out.
 			Assert.Equal("Grow roses", lang.GetGoalText("grow", "roseplant", 3, 3, true));
-			Assert.Equal("Bonus: grow only roses", lang.GetGoalText("bonusDesignRoses"));
+			Assert.Equal("Bonus: grow every plant to its finest bloom", lang.GetGoalText("bonusDesignRoses"));
 		}
 	}
 
