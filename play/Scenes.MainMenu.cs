@@ -69,7 +69,9 @@ public static partial class Scenes
 		Label("mmWelcome", board.transform);
 		Button("mmUnlockNowButton", t, 440, -330);
 		Button("mmQuitButton", t, 440, -250);
-		Button("mmAMPromoButton", t, -580, -340, 100, 80, false);
+		GameObject promo = Button("mmAMPromoButton", t, -580, -340, 100, 80, false);
+		Label("discount", Obj("AMPromoDiscount", promo.transform, new Vector3(40, 30, 0), typeof(SpriteRenderer)).transform);
+		promo.AddComponent<SparkPromoDiscount>();
 		Button("mmAMMoreGamesButton", t, -460, -340, 100, 80, false);
 		Button("mmAMRateMe", t, -340, -340, 100, 80, false);
 		Button("mmGameCenterButton", t, -220, -340, 100, 80, false);
