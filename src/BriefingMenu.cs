@@ -105,7 +105,7 @@ public class BriefingMenu : MonoBehaviour
 		string bonusGoal = levels.CurrentLevel.BonusDesignGoal;
 		if (!string.IsNullOrEmpty(bonusGoal))
 		{
-			// The bonus goal's text names itself a bonus ("Bonus: grow only roses"), as in the goal bar.
+			// The bonus goal's text names itself a bonus ("Bonus: ..."), as in the goal bar.
 			goals.Append(lang.GetGoalText(bonusGoal)).Append('\n');
 		}
 
