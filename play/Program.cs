@@ -11,15 +11,23 @@ using UnityEngine;
 public static class Program
 {
 	public const string FirstScene = "splashScreen";
+	/// <summary>The scenes the program may start from; a level is reached only through the game's own menus.</summary>
+	public static readonly string[] StartScenes = { FirstScene, "boot", "achievementsTestTool", "samples" };
 
 	public static int Main(string[] args)
 	{
+		string first = args.Length > 1 ? args[1] : FirstScene;
+		if (Array.IndexOf(StartScenes, first) < 0)
+		{
+			Console.Error.WriteLine("FIRST-SCENE is one of " + string.Join(", ", StartScenes) + ", not " + first);
+			return 2;
+		}
 		Engine.DataPath = args.Length > 0 ? args[0] : "play-data";
 		Directory.CreateDirectory(Engine.DataPath);
 		Scenes.RegisterAll();
 		UnityEngine.Debug.Echo = false;
 		Player player = new Player(Console.Out);
-		player.Start(args.Length > 1 ? args[1] : FirstScene);
+		player.Start(first);
 		string line;
 		while (!player.Quit && (line = Console.ReadLine()) != null)
 			player.Command(line);
@@ -106,7 +114,10 @@ public class Player
 		Input.QueueTap(screen);
 		// A UnityEngine.UI button takes the tap through the UI's event system.
 		UnityEngine.UI.Button button = go.GetComponent<UnityEngine.UI.Button>();
-		if (button != null && button.enabled) button.onClick.Invoke();
+		// As Unity's event system, an exception thrown by a click handler is logged and the game goes on.
+		if (button != null && button.enabled)
+			try { button.onClick.Invoke(); }
+			catch (Exception e) { Engine.LogException(e); }
 		Frames(SettleFrames);
 	}
 

@@ -16,4 +16,15 @@ public class PlayTests
 			Assert.True(game.Player.Quit);
 		}
 	}
+
+	[Fact]
+	public void FirstSceneRefusesALevelId()
+	{
+		using (TestGame game = new TestGame())
+		{
+			Assert.Equal(2, Program.Main(new[] { game.DataPath, "c09" }));
+			Assert.Equal("", Application.loadedLevelName);
+			Assert.Empty(UnityEngine.Object.FindObjectsOfType<GameObject>());
+		}
+	}
 }

@@ -95,7 +95,7 @@ namespace UnityEngine
 			catch (TargetInvocationException e) { LogException(e.InnerException); }
 			return true;
 		}
-		internal static void LogException(Exception e)
+		public static void LogException(Exception e)
 		{
 			Exceptions.Add(e);
 			Debug.LogError(e.GetType().Name + ": " + e.Message + "\n" + e.StackTrace);
