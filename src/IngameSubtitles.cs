@@ -58,15 +58,15 @@ public class IngameSubtitles:MonoBehaviour
 	Vector3 m_SideExtents;
 
 	/// <summary>
-	/// Seven frames; the last two are used for TNT and oxygen, the first five for the matching
-	/// entries of the lacking-resources array.
+	/// Eight frames; the last three are used for water, TNT and oxygen, the first five for the
+	/// matching entries of the lacking-resources array.
 	/// </summary>
 	private int[] m_Costs = new int[ResourceCount];
-	private GuiBehavior[] m_ResourceFrames = new GuiBehavior[7];
+	private GuiBehavior[] m_ResourceFrames = new GuiBehavior[8];
 	/// <summary>
 	/// Sprite frame for each resource frame, taken in the same order as m_ResourceFrames.
 	/// </summary>
-	private int[] m_ResourceFrameMap = new int[] { 0, 1, 2, 3, 9, 14, 17 };
+	private int[] m_ResourceFrameMap = new int[] { 0, 1, 2, 3, 9, 4, 14, 17 };
 	private bool m_IsFadeNeeded;
 	private bool m_IsHidden;
 	private float m_TimePassed;
@@ -302,9 +302,17 @@ public class IngameSubtitles:MonoBehaviour
 			int tntAmount = 0;
 			int oxyAmount = 0;
 
-			// The second-to-last frame shows TNT and the last shows oxygen, using special costs
-			// rather than the lacking-resources array.
-			if(i == m_ResourceFrames.Length - 2)
+			// The third-to-last frame shows water, the second-to-last TNT and the last oxygen,
+			// using special costs rather than the lacking-resources array.
+			if(i == m_ResourceFrames.Length - 3)
+			{
+				if(obj.getObjectSpecialCosts()[(int)SpecialResourceType.Water] == 0 || resFrame.transform.parent == null)
+				{
+					continue;
+				}
+				resFrame.TMProLabel.text = (-obj.getObjectSpecialCosts()[(int)SpecialResourceType.Water] - Singleton<ResourceManager>.Instance.GetSpecialResource(SpecialResourceType.Water)).ToString();
+			}
+			else if(i == m_ResourceFrames.Length - 2)
 			{
 				if(obj.getObjectSpecialCosts()[(int)SpecialResourceType.Tnt] == 0)
 				{

@@ -361,7 +361,7 @@ public class ObjectBase : StateBehaviour
 	}
 
 	/// <summary>
-	/// Mana, TNT and oxygen must be in stock; TNT and oxygen also within what the level's
+	/// Water, mana, TNT and oxygen must be in stock; TNT and oxygen also within what the level's
 	/// demolition and diver stands can handle.
 	/// </summary>
 	public bool canAffordActionSpecial(bool showProblem)
@@ -383,11 +383,12 @@ public class ObjectBase : StateBehaviour
 			else if (-special[(int)SpecialResourceType.Oxygen] > rm.GetSpecialResource(SpecialResourceType.Oxygen))
 				problem = IngameSubtitles.SubtitleType.NoO2;
 		}
-		if (problem == IngameSubtitles.SubtitleType.None && -special[(int)SpecialResourceType.Mana] > rm.GetSpecialResource(SpecialResourceType.Mana))
+		bool noWater = -special[(int)SpecialResourceType.Water] > rm.GetSpecialResource(SpecialResourceType.Water);
+		if (problem == IngameSubtitles.SubtitleType.None && (noWater || -special[(int)SpecialResourceType.Mana] > rm.GetSpecialResource(SpecialResourceType.Mana)))
 			problem = IngameSubtitles.SubtitleType.NoAll;
 
-		// A TNT or oxygen shortfall shows the amount missing beside the banner's text.
-		if ((problem == IngameSubtitles.SubtitleType.NoTNT || problem == IngameSubtitles.SubtitleType.NoO2) && showProblem)
+		// A water, TNT or oxygen shortfall shows the amount missing beside the banner's text.
+		if ((problem == IngameSubtitles.SubtitleType.NoTNT || problem == IngameSubtitles.SubtitleType.NoO2 || (problem == IngameSubtitles.SubtitleType.NoAll && noWater)) && showProblem)
 		{
 			IngameMenu.Instance.showSubtitleWithResources(this, problem);
 		}
@@ -527,8 +528,8 @@ public class ObjectBase : StateBehaviour
 	}
 
 	/// <summary>
-	/// Takes the paid costs from stock (sign -1) or gives them back (sign +1). Water is brought by
-	/// the workers and time is charged when the work ends, so neither is taken here.
+	/// Takes the paid costs from stock (sign -1) or gives them back (sign +1). Time is charged when
+	/// the work ends, so it is not taken here.
 	/// </summary>
 	private void pay(int sign)
 	{
@@ -537,9 +538,9 @@ public class ObjectBase : StateBehaviour
 		{
 			if (m_PaidCosts[i] < 0) rm.AddResource((ResourceType)i, -sign * m_PaidCosts[i]);
 		}
-		for (int i = (int)SpecialResourceType.Coin; i < m_PaidSpecialCosts.Length; i++)
+		for (int i = (int)SpecialResourceType.Water; i < m_PaidSpecialCosts.Length; i++)
 		{
-			if (m_PaidSpecialCosts[i] < 0) rm.AddSpecialResource((SpecialResourceType)i, -sign * m_PaidSpecialCosts[i]);
+			if (i != (int)SpecialResourceType.Time && m_PaidSpecialCosts[i] < 0) rm.AddSpecialResource((SpecialResourceType)i, -sign * m_PaidSpecialCosts[i]);
 		}
 	}
 
@@ -633,7 +634,7 @@ public class ObjectBase : StateBehaviour
 		{
 			m_HasWater += Mathf.Min(remainingWater, Mathf.Max(1, m_CreaturesArrived));
 		}
-		else
+		if (getRemainingWaterCost() == 0)
 		{
 			makeAlive();
 		}
@@ -657,7 +658,7 @@ public class ObjectBase : StateBehaviour
 		if (m_Creature != null) m_Creature.OnFakeActionFinished();
 		resetCreatureCounters();
 
-		// An object still waiting for water is not done yet; its subclass counts each delivery.
+		// An object still waiting for water is not done yet.
 		if (getRemainingWaterCost() == 0)
 		{
 			CheckGoals();

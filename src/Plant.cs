@@ -363,9 +363,9 @@ public class Plant : Obstacle {
     }
 
     public override void CheckGoals() {
-        // Finished water plants and grown plants waiting for a new type do not count towards
-        // goals.
-        if (m_IsWaterPlant && getRemainingWaterCost() == 0) {
+        // Water plants still waiting for water and grown plants waiting for a new type do not
+        // count towards goals.
+        if (m_IsWaterPlant && getRemainingWaterCost() != 0) {
             return;
         }
         if (!m_IsWaterPlant && m_CanChangeType) {

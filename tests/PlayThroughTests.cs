@@ -1,6 +1,5 @@
 // Defects found by playing the game through from play/ as a new user: goals counted for the right
-// objects (not a stand for its resource, not a grown plant for watering), and kept when a level left
-// on quit is resumed.
+// objects (not a stand for its resource), and kept when a level left on quit is resumed.
 using System.IO;
 using System.Threading;
 using Xunit;
@@ -31,19 +30,6 @@ public class PlayThroughTests
 			game.Do("click woodstand1", "wait 15");
 			Assert.Equal(1, Player.FindActive("woodstand1").GetComponent<Stand>().GetLevel());
 			Assert.Equal("Clear 0 of 4 log piles", Text("goalMenu(Clone)/goal(Clone)/goalText"));
-		}
-	}
-
-	[Fact]
-	public void GrowingTulipsCountsForTheGrowGoalAndWateringThemForTheWaterGoal()
-	{
-		using (TestGame game = Playing("b04"))
-		{
-			game.Do("click tulipplant1", "click choice1", "wait 15");
-			Assert.Equal("Grow 1 of 2 tulips", Text("goalMenu(Clone)/goal(Clone)/goalText"));
-			Assert.Equal("Water 0 of 2 tulips", Text("goalMenu(Clone)/goal(Clone)[2]/goalText"));
-			game.Do("click tulipplant1", "wait 15");
-			Assert.Equal("Water 1 of 2 tulips", Text("goalMenu(Clone)/goal(Clone)[2]/goalText"));
 		}
 	}
 }

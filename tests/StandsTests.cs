@@ -47,7 +47,7 @@ public class StandsTests
 			Assert.Equal(0, Stock(SpecialResourceType.Tnt));
 			game.Do("click bigrock1");
 			Assert.Equal("Not enough resources", Text("ingameSubtitlesText"));
-			Assert.Equal("1", Text("ingameSubtitles(Clone)/resource(Clone)[6]/amount"));
+			Assert.Equal("1", Text("ingameSubtitles(Clone)/resource(Clone)[7]/amount"));
 
 			WaitUntil(game, () => Stock(SpecialResourceType.Tnt) == 1, 12);
 			game.Do("click bigrock1");

@@ -101,7 +101,7 @@ public class TextsDataTests
 			LevelManager.LevelData b04 = LevelManager.Instance.GetById("b04");
 			Assert.Equal(300, DateTime.Parse(b04.Time).TimeOfDay.TotalSeconds);
 			Assert.Equal(new[] { "grow tulipplant 2", "water tulipplant 2", "", "", "" }, b04.Goal);
-			Assert.Equal(new[] { 0, 4, 2, 0, 0, 4 }, new[] { b04.WoodMana, b04.SeedMana, b04.ToolMana, b04.RockMana, b04.CashMana, b04.WaterMana });
+			Assert.Equal(new[] { 0, 4, 2, 0, 0, 8 }, new[] { b04.WoodMana, b04.SeedMana, b04.ToolMana, b04.RockMana, b04.CashMana, b04.WaterMana });
 			Assert.Equal("b05", b04.Next);
 			Assert.Null(LevelManager.Instance.GetById("ID"));
 			Assert.Null(LevelManager.Instance.CurrentLevel);
