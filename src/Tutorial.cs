@@ -145,8 +145,8 @@ public class Tutorial : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Closes the shown tutorial. A blocking one gives play back, unless a menu is open: the menu
-	/// gives it back when it closes.
+	/// Closes the shown tutorial. It gives play back (a blocking one also the level objects),
+	/// unless a menu is open: the menu gives it back when it closes.
 	/// </summary>
 	public void HideTutorial()
 	{
@@ -179,6 +179,12 @@ public class Tutorial : MonoBehaviour
 			{
 				UnlockLevel();
 			}
+		}
+		else if (IngameMenu.Instance != null && !IngameMenu.Instance.MenuVisible)
+		{
+			// A shown tutorial holds the time (IngameMenu.resumeGame leaves it to it): a hint closed
+			// after the game was paused and resumed gives it back.
+			Time.timeScale = 1.0f;
 		}
 
 		Action onClosed = m_OnClosed;

@@ -320,6 +320,14 @@ public class LevelEndTests
 			game.Do("key Escape");
 			Assert.Null(Text("pauseButtonResume/label"));
 			Assert.Equal(1f, Time.timeScale);
+
+			// Paused and resumed while the finish hint shows, the clock goes on and the finish ends in the summary.
+			PlayToTheEnd(game);
+			Assert.StartsWith("All goals are done!", Text("tutorialText"));
+			game.Do("key Escape", "click pauseButtonResume");
+			Assert.Equal(1f, Time.timeScale);
+			game.Do("click finishButton", "wait 3");
+			Assert.Equal("Success", Text("summarySuccessText"));
 		}
 	}
 
