@@ -156,7 +156,7 @@ public class Player
 		foreach (TextMesh t in go.GetComponentsInChildren<TextMesh>())
 			m_Out.WriteLine("  " + PathOf(t.transform) + " text \"" + t.text + "\" colour " + t.color + " size " + t.fontSize + " at " + t.transform.position + " order " + t.renderer.sortingOrder);
 		foreach (ParticleSystem p in go.GetComponentsInChildren<ParticleSystem>())
-			m_Out.WriteLine("  " + PathOf(p.transform) + " particles " + (p.isPlaying ? "playing" : "stopped"));
+			m_Out.WriteLine("  " + PathOf(p.transform) + " particles " + (p.isPlaying ? "playing" : "stopped") + (p.enableEmission ? "" : ", emission off"));
 	}
 
 	/// <summary>A finger rests on the object until the next click or hover; no name lifts it.</summary>

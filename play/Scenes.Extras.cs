@@ -70,6 +70,6 @@ public static partial class Scenes
 		shadow.m_OffsetY = -0.05f;
 		shadow.m_ShadowColor = new Color(0f, 0f, 0f, 0.6f);
 
-		Obj("sampleParticles", null, new Vector3(0, -3, 0), typeof(ParticleSystem), typeof(ParticleToggle));
+		Obj("sampleParticles", null, new Vector3(0, -3, 0), typeof(ParticleSystem), typeof(ParticleToggle)).GetComponent<ParticleSystem>().playOnAwake = false;
 	}
 }

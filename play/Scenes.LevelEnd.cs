@@ -12,7 +12,7 @@ public static partial class Scenes
 	{
 		menu.m_GoalEffectPrefab = Engine.Prefab(() => Effect("goalEffect"));
 		menu.m_FireworksPrefab = Engine.Prefab(() => Effect("fireworks"));
-		menu.m_finishButtonForeworksPrefab = Engine.Prefab(() => Effect("finishButtonFireworks"));
+		menu.m_finishButtonForeworksPrefab = Engine.Prefab(() => Effect("finishButtonFireworks", true));
 		menu.m_finishButtonPrefab = Engine.Prefab(FinishButtonPrefab);
 		menu.m_SummaryMenuPrefab = Engine.Prefab(SummaryMenuPrefab);
 		menu.m_StoryMenuPrefab = Engine.Prefab(() => { GameObject s = Dialog("storyMenu", 3, null); Label("storyText", s.transform); s.AddComponent<StoryMenu>(); return s; });
@@ -20,11 +20,12 @@ public static partial class Scenes
 		menu.m_SummaryMenuFadeInDelay = 2f;
 	}
 
-	/// <summary>A particle effect that plays once.</summary>
-	static GameObject Effect(string name)
+	/// <summary>A particle effect that plays once: on awake, or when the game's code plays it.</summary>
+	static GameObject Effect(string name, bool playOnAwake = false)
 	{
 		GameObject e = Obj(name, null, typeof(ParticleSystem));
 		e.GetComponent<ParticleSystem>().loop = false;
+		e.GetComponent<ParticleSystem>().playOnAwake = playOnAwake;
 		return e;
 	}
 

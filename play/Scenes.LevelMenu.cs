@@ -126,7 +126,7 @@ public static partial class Scenes
 		menu.m_UnlockParticlesPrefab = Engine.Prefab(() =>
 		{
 			GameObject p = Obj("levelUnlockParticles", null, typeof(LevelUnlockParticles));
-			Obj("particles", p.transform, typeof(ParticleSystem));
+			Obj("particles", p.transform, typeof(ParticleSystem)).GetComponent<ParticleSystem>().playOnAwake = false;
 			return p;
 		});
 	}

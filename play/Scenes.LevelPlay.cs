@@ -227,7 +227,7 @@ public static partial class Scenes
 		GameObject icon = Obj("buildIcon", go.transform, new Vector3(0, ObjSize / 2, -1));
 		Sprite(icon, 20, 20);
 		go.GetComponent<Pump>().m_BuildIcon = icon;
-		Obj("waterEffect", go.transform, typeof(ParticleSystem));
+		Obj("waterEffect", go.transform, typeof(ParticleSystem)).GetComponent<ParticleSystem>().playOnAwake = false;
 		return go;
 	}
 
@@ -245,7 +245,7 @@ public static partial class Scenes
 	{
 		if (level.Stands.Count == 0) return null;
 		GameObject go = PlainObj(id, level.Take(false), typeof(PowerUpStand));
-		Obj("powerPulse", go.transform, typeof(ParticleSystem));
+		Obj("powerPulse", go.transform, typeof(ParticleSystem)).GetComponent<ParticleSystem>().playOnAwake = false;
 		PowerUpStand p = go.GetComponent<PowerUpStand>();
 		p.m_ConnectedStand = level.Stands[0];
 		p.m_PowerUpValue = 1;

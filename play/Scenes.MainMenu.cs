@@ -107,7 +107,7 @@ public static partial class Scenes
 		Sprite(Obj("decor", wedding.transform));
 		GameObject workers = Obj("villaWorkers", null, at);
 		Sprite(Obj("worker", workers.transform));
-		Obj("villaFumarole", null, at, typeof(ParticleSystem));
+		Obj("villaFumarole", null, at, typeof(ParticleSystem)).GetComponent<ParticleSystem>().playOnAwake = false;
 		foreach (string water in new[] { "villaFountainWaterA", "villaFountainWaterB", "villaWaterfall" }) Sprite(Obj(water, null, at));
 	}
 

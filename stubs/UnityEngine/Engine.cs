@@ -110,6 +110,9 @@ namespace UnityEngine
 		}
 		static void Wake(Component c)
 		{
+			// As in Unity, a particle system with playOnAwake plays when its object first becomes active.
+			ParticleSystem ps = c as ParticleSystem;
+			if (ps != null && !ps.m_Awoken && !ps.m_Destroyed && ps.gameObject.activeInHierarchy) { ps.m_Awoken = true; if (ps.playOnAwake) ps.Play(false); }
 			MonoBehaviour mb = c as MonoBehaviour;
 			if (mb == null || mb.m_Destroyed || !mb.gameObject.activeInHierarchy) return;
 			if (!mb.m_Awoken) { mb.m_Awoken = true; Send(mb, "Awake", null); }
@@ -127,6 +130,7 @@ namespace UnityEngine
 			if (now == wasActive) return;
 			List<Component> all = new List<Component>();
 			go.Collect(typeof(MonoBehaviour), all, true);
+			if (now) go.Collect(typeof(ParticleSystem), all, true);
 			foreach (Component c in all)
 			{
 				if (now) { if (s_Defer > 0) s_Pending.Add(c); else Wake(c); }

@@ -211,6 +211,7 @@ namespace UnityEngine
 		public float playbackSpeed = 1f;
 		[NonSerialized] bool m_Playing;
 		[NonSerialized] bool m_Paused;
+		[NonSerialized] internal bool m_Awoken;
 		[NonSerialized] float m_StartedAt;
 		public bool isPlaying { get { return m_Playing && !m_Paused && (loop || Time.time - m_StartedAt < duration + startLifetime); } }
 		public bool isPaused { get { return m_Paused; } }
