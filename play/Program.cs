@@ -114,7 +114,7 @@ public class Player
 		Input.QueueTap(screen);
 		// A UnityEngine.UI button takes the tap through the UI's event system.
 		UnityEngine.UI.Button button = go.GetComponent<UnityEngine.UI.Button>();
-		// As Unity's event system, an exception thrown by a click handler is logged and the game goes on.
+		// As in Unity's event system, an exception thrown by a click handler is logged and the game goes on.
 		if (button != null && button.enabled)
 			try { button.onClick.Invoke(); }
 			catch (Exception e) { Engine.LogException(e); }
