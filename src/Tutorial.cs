@@ -169,18 +169,18 @@ public class Tutorial : MonoBehaviour
 			}
 		}
 
+		IngameMenu menu = IngameMenu.Instance;
 		if (wasBlocking)
 		{
 			// The level tutorial is done; from now on the briefing lets play begin.
 			m_TutorialFirst = false;
 
-			IngameMenu menu = IngameMenu.Instance;
 			if (menu == null || !menu.MenuVisible)
 			{
 				UnlockLevel();
 			}
 		}
-		else if (IngameMenu.Instance != null && !IngameMenu.Instance.MenuVisible)
+		else if (menu != null && !menu.MenuVisible)
 		{
 			// A shown tutorial holds the time (IngameMenu.resumeGame leaves it to it): a hint closed
 			// after the game was paused and resumed gives it back.
