@@ -47,7 +47,8 @@ public class CreaturesTests
 	{
 		using (TestGame game = Playing("c04"))
 		{
-			game.Do("wait 25");
+			// The coins go first: a burglar walking over one would leave the tap to the coin.
+			game.Do("click coin1", "click coin2", "click coin3", "wait 25");
 			Assert.Equal(2, Count("burglar(Clone)"));
 			game.Do("wait 15");
 			Assert.Equal(2, Count("burglar(Clone)"));
