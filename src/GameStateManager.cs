@@ -145,10 +145,16 @@ public class GameStateManager : Singleton<GameStateManager>
 
         // Deserialization from file to object.
         file = File.GetReadStream(PlayerFilePath(CurrentPlayer));
-        var bf = new BinaryFormatter();
-        bf.Binder = new VersionDeserializationBinder();
-        container = (GameState)bf.Deserialize(file);
-        file.Close();
+        try
+        {
+            var bf = new BinaryFormatter();
+            bf.Binder = new VersionDeserializationBinder();
+            container = (GameState)bf.Deserialize(file);
+        }
+        finally
+        {
+            file.Close();
+        }
 
         // Assume reset state if no state context was found.
         for (int i = 0; i < m_States.Count; i++)
