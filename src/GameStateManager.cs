@@ -327,17 +327,18 @@ public class GameState : Dictionary<string, StateContext>, System.Runtime.Serial
     /* Custom Constructor */
     public GameState(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext ctx)
     {
-        try
-        {
-            var enumerator = info.GetEnumerator();
+        var enumerator = info.GetEnumerator();
 
-            while (enumerator.MoveNext())
+        while (enumerator.MoveNext())
+        {
+            // A context that fails to restore is skipped; the agents after it still get theirs.
+            try
             {
                 var item = enumerator.Current;
                 this[item.Name] = (StateContext)info.GetValue(item.Name, typeof(StateContext));
             }
+            catch (Exception) { }
         }
-        catch (Exception) { }
     }
 
 
