@@ -193,7 +193,10 @@ public class LevelManager : Singleton<LevelManager>
                 IntroDialogue = tabledText[0][i][numberColumn++],
                 OutroDialogue = tabledText[0][i][numberColumn++],
                 VandalsMaxCount = Utils.ToInt(tabledText[0][i][numberColumn++], 0),
-                HappyEnd = Utils.ToBool(tabledText[0][i][numberColumn++])
+                HappyEnd = Utils.ToBool(tabledText[0][i][numberColumn++]),
+                GoogleLeaderbordId = tabledText[0][i][numberColumn++],
+                AmazonLeaderbordId = tabledText[0][i][numberColumn++],
+                GameCenterLeaderbordId = tabledText[0][i][numberColumn++]
             };
             _data.Add(levelID, level);
         }
