@@ -180,10 +180,11 @@ public class CameraPinch : MonoBehaviour {
 				// Position target
 				Vector2 middlePoint = (Vector2)(m_Camera.ScreenToWorldPoint(touchFirst.position) + m_Camera.ScreenToWorldPoint(touchSecond.position)) / 2.0f;
 
-				Vector2 startMiddlePoint = (Vector2)(m_Camera.ScreenToWorldPoint(m_TouchFirst.position) + m_Camera.ScreenToWorldPoint(m_TouchSecond.position)) / 2.0f;
+				Vector2 startMiddlePoint = m_StartCenter - (Vector2)m_StartPosition;
 
 				// Moves the camera toward the world point between the starting fingers in
-				// proportion to the zoom. A midpoint x of 100 at a ratio of 0.5 adds 50.
+				// proportion to the zoom, so that point stays under them. A midpoint 100 right of
+				// the start position at a ratio of 0.5 adds 50.
 				Vector2 offset = startMiddlePoint * (1 - deltaDistance);
 				Vector2 startPosition = new Vector2(m_StartPosition.x, m_StartPosition.y);
 

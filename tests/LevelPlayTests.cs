@@ -139,6 +139,55 @@ public class LevelPlayTests
 		}
 	}
 
+	/// <summary>Spreading two fingers zooms in about the point between them, also on a second pinch
+	/// once the view is zoomed and panned (on a phone: tablets do not pinch).</summary>
+	[Fact]
+	public void PinchKeepsThePointBetweenTheFingersUnderThem()
+	{
+		float dpi = Screen.dpi;
+		try
+		{
+			using (TestGame game = Playing("a03"))
+			{
+				Screen.dpi = 440;
+				MobileUtils.CheckMobileDevice();
+				Camera cam = Camera.main;
+				foreach (Vector2 at in new[] { new Vector2(740, 400), new Vector2(540, 450) })
+				{
+					Vector2 anchor = cam.ScreenToWorldPoint(at);
+					float size = cam.orthographicSize;
+					for (int half = 50; half <= 60; half += 5)
+					{
+						TouchPhase phase = half == 50 ? TouchPhase.Began : TouchPhase.Moved;
+						Input.QueueTouches(new Touch { position = at - new Vector2(half, 0), phase = phase }, new Touch { fingerId = 1, position = at + new Vector2(half, 0), phase = phase });
+					}
+					game.Do("frames 4");
+					Assert.True(cam.orthographicSize < size - 10);
+					Assert.True(((Vector2)cam.ScreenToWorldPoint(at) - anchor).magnitude < 0.5f);
+				}
+			}
+		}
+		finally { Screen.dpi = dpi; MobileUtils.CheckMobileDevice(); }
+	}
+
+	/// <summary>A frame set after a missing one gives the collider that frame's points.</summary>
+	[Fact]
+	public void FrameAfterAMissingOneSetsItsColliderPoints()
+	{
+		using (new TestGame())
+		{
+			GameObject go = new GameObject("pile");
+			go.AddComponent<SpriteRenderer>();
+			PolygonCollider2D polygon = go.AddComponent<PolygonCollider2D>();
+			FrameAssist frames = go.AddComponent<FrameAssist>();
+			frames.Frames = new[] { null, Sprite.Create(null, new Rect(0, 0, 4, 4), Vector2.zero) };
+			Vector2[] verts = { Vector2.zero, Vector2.right, Vector2.up };
+			frames.Points = new[] { new FrameAssist.ColliderPolygons(new Vector2[0]), new FrameAssist.ColliderPolygons(verts) };
+			frames.Frame = 1;
+			Assert.Equal(verts, polygon.points);
+		}
+	}
+
 	[Fact]
 	public void PathsGoAroundBlockedFieldsAndOverWaterOnlyByABuiltPier()
 	{

@@ -65,6 +65,8 @@ namespace UnityEngine
 		{
 			s_Frames.Enqueue(() => { s_Holding = s_MouseHeld[0] = false; s_MouseUp[0] = true; s_Touches.Add(new Touch { position = mousePosition, phase = TouchPhase.Ended, tapCount = 1 }); });
 		}
+		/// <summary>Queues one frame with these touches at once (two fingers of a pinch).</summary>
+		public static void QueueTouches(params Touch[] touches) { s_Frames.Enqueue(() => s_Touches.AddRange(touches)); }
 		/// <summary>Queues a right-click: mouse button 1 pressed in one frame and released in the next.</summary>
 		public static void QueueRightClick()
 		{
