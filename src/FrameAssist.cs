@@ -95,14 +95,14 @@ public class FrameAssist : MonoBehaviour
 
 
     /// <summary>
-    /// Points are indexed per frame; frames with no entry keep their previous collider shape.
+    /// Points are indexed by the frame just set; frames with no entry keep their previous collider shape.
     /// </summary>
     private void ApplyNewColliosnPoints()
     {
         PolygonCollider2D polygonCollider2D = GetComponent<PolygonCollider2D>();
-        if ((Points != null) && (polygonCollider2D != null) && (Points.Length > Frame))
+        if ((Points != null) && (polygonCollider2D != null) && (Points.Length > m_Frame))
         {
-            polygonCollider2D.points = Points[Frame].Verts;
+            polygonCollider2D.points = Points[m_Frame].Verts;
         }
     }
 
