@@ -94,7 +94,7 @@ public class PathfindingManager : Singleton<PathfindingManager>
           Path newPath = path.AddStep(neighbor, Vector3.Distance(path.Head.transform.position, neighbor.transform.position));
 
           //Calculating the heuristic for each step
-          double heuristic = Vector3.Distance(path.Head.transform.position, destination.transform.position);
+          double heuristic = Vector3.Distance(neighbor.transform.position, destination.transform.position);
 
           //The priority is the doubled total cost of the path since the beginning plus the heuristic.
           //Paths with the lowest priority value are explored first.
@@ -166,7 +166,7 @@ public class PathfindingManager : Singleton<PathfindingManager>
           Path newPath = path.AddStep(neighbor, Vector3.Distance(path.Head.transform.position, neighbor.transform.position));
 
           //Calculating the heuristic for each step
-          double heuristic = Vector3.Distance(path.Head.transform.position, destination.transform.position);
+          double heuristic = Vector3.Distance(neighbor.transform.position, destination.transform.position);
 
           //The priority is the doubled total cost of the path since the beginning plus the heuristic.
           //Paths with the lowest priority value are explored first.
