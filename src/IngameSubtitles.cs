@@ -368,7 +368,7 @@ public class IngameSubtitles:MonoBehaviour
 			frameInResourcePosition += new Vector3(totalSize, 0);
 			resFrame.transform.localPosition = frameInResourcePosition;
 			// Each frame advances the next one by its own width plus the gap.
-			totalSize += frameSize + ResourceFrameInterval * transform.localScale.x;
+			totalSize += frameSize + ResourceFrameInterval;
 
 			Utils.SetVisible(resFrame.gameObject, true);
 			activeFrames++;
@@ -376,7 +376,7 @@ public class IngameSubtitles:MonoBehaviour
 
 		// Half of the last gap is removed, and the whole row and its text are then shifted left by
 		// half, which centers the group.
-		totalSize -= ResourceFrameInterval * transform.localScale.x / 2.0f;
+		totalSize -= ResourceFrameInterval / 2.0f;
 		foreach (var frame in m_ResourceFrames)
 		{
 			frame.transform.localPosition -= new Vector3(totalSize / 2.0f, 0);
