@@ -501,7 +501,7 @@ public class CostTooltip : MonoBehaviour {
                 // Water is shown as amount held over amount needed.
                 frame.TMProLabel.text = obj.HasWater + "/" + (-values[i]).ToString();
             } else if (i == (int)ResourceType.Time) {
-                frame.TMProLabel.text = Utils.TimeToString(Convert.ToSingle(values[i]));
+                frame.TMProLabel.text = Utils.TimeToString(Convert.ToSingle(-values[i]));
             } else {
                 frame.TMProLabel.text = (-values[i]).ToString();
             }
