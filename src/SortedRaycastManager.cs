@@ -173,14 +173,18 @@ public class SortedRaycastManager : Singleton<SortedRaycastManager> {
       } else if (mouseButtonUp) {
         m_ActiveObject.SendMessage(m_OnMouseUpMessage, m_MessageOptions);
 
-        // A click needs the press and the release on the same object; the pressed object is
-        // cleared only when that happens.
+        // A click needs the press and the release on the same object.
         if (m_ActiveObject == m_MouseDownObject) {
           m_ActiveObject.SendMessage(m_OnMouseUpAsButtonMessage, m_MessageOptions);
 
           m_MouseDownObject = null;
         }
       }
+    }
+
+    // Any release ends the press, also one lifted off the pressed object.
+    if (mouseButtonUp) {
+      m_MouseDownObject = null;
     }
   }
 
