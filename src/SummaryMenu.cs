@@ -438,10 +438,8 @@ public class SummaryMenu : MonoBehaviour
 					if (profile.TrophyCEDevRecordCount == 10)
 					{		
 						profile.UnlockTrophy("trophyCEDevScore", 3);
+						Singleton<SocialManager>.Instance.ReportAchievement("trophyCEDevScore", 100);
 					}
-					// This report happens on every first beat in this chapter, not only when the
-					// trophy unlocks.
-					Singleton<SocialManager>.Instance.ReportAchievement("trophyCEDevScore", 100);
 				}
 				
 				if (iBestScore < m_TotalScore)

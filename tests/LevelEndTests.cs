@@ -4,6 +4,7 @@
 // and the pause menu; then the summary's rules.
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 using static TestGame;
@@ -296,6 +297,33 @@ public class LevelEndTests
 			Assert.Equal(funds, Value("summaryRewardFunds"));
 			Assert.Equal(funds, SaveManager.Instance.ProfileData.VillaMoneyAmount);
 			Assert.Equal("Well done!", Text("summaryBravoText"));
+		}
+	}
+
+	/// <summary>In the special chapter the developer-record achievement is reported (and, with no
+	/// sign-in, queued for retry) only with the tenth record, which unlocks the trophy.</summary>
+	[Fact]
+	public void ASpecialChapterDevRecordIsReportedOnlyWithTheTenth()
+	{
+		using (TestGame game = InLevel("x01"))
+		{
+			SaveData profile = SaveManager.Instance.ProfileData;
+			Queue<string> retries = (Queue<string>)typeof(SocialManager).GetField("m_AchievementsToUnlock", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(SocialManager.Instance);
+			StartLevel(game);
+			GameWorld.Instance.addToScore(7000);
+			Finish(game);
+			Assert.Equal(1, profile.TrophyCEDevRecordCount);
+			Assert.DoesNotContain("trophyCEDevScore", retries);
+
+			game.Do("click summaryRestartButton");
+			game.WaitForScene("x01");
+			profile.GetLevelData("x01").DevScoreBeaten = false;
+			profile.TrophyCEDevRecordCount = 9;
+			StartLevel(game);
+			GameWorld.Instance.addToScore(7000);
+			Finish(game);
+			Assert.Equal(3, profile.GetTrophyLevel("trophyCEDevScore"));
+			Assert.Contains("trophyCEDevScore", retries);
 		}
 	}
 
