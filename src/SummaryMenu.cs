@@ -387,8 +387,8 @@ public class SummaryMenu : MonoBehaviour
 		int iBestScore = profileLevelData.BestLevelScore;
 		
 		Transform summaryTopText = transform.FindChild("summaryBravoText");	
-		// The developer score banner needs both a higher total and a gold time. In this branch the
-		// leaderboard is not reported, and funds are only granted on the first beat.
+		// The developer score banner needs both a higher total and a gold time. The trophy counts
+		// only the first beat; a new best score is saved, paid and reported on every beat.
 		if (m_TotalScore > levelData.DevScore && m_IsGoldTime)
 		{
 			summaryTopText.GetComponent<TextMeshPro>().text = lang.GetText("summaryDevScoreBeaten");
@@ -441,14 +441,16 @@ public class SummaryMenu : MonoBehaviour
 						Singleton<SocialManager>.Instance.ReportAchievement("trophyCEDevScore", 100);
 					}
 				}
-				
-				if (iBestScore < m_TotalScore)
-				{		
-					// every 10 pontos 1 em dinheiro
-					profile.VillaMoneyAmount += Mathf.CeilToInt((m_TotalScore - iBestScore) / 10f);
-					profileLevelData.BestLevelScore = m_TotalScore;
-				}	
-			}			
+			}
+			
+			if (iBestScore < m_TotalScore)
+			{		
+				// every 10 pontos 1 em dinheiro
+				profile.VillaMoneyAmount += Mathf.CeilToInt((m_TotalScore - iBestScore) / 10f);
+				profileLevelData.BestLevelScore = m_TotalScore;
+
+				Singleton<SocialManager>.Instance.ReportLeaderboard(Singleton<LevelManager>.Instance.LevelID, m_TotalScore);
+			}	
 		}
 		else
 		{

@@ -300,6 +300,28 @@ public class LevelEndTests
 		}
 	}
 
+	/// <summary>The developer's score beaten again on a replay: a new best is still saved, paid for
+	/// and sent to the leaderboard.</summary>
+	[Fact]
+	public void ANewBestOverTheDevScoreOnAReplayIsSavedPaidAndReported()
+	{
+		using (TestGame game = InLevel("a02"))
+		{
+			SaveData.ProfileLevelData data = SaveManager.Instance.ProfileData.GetLevelData("a02");
+			data.DevScoreBeaten = true;
+			data.BestLevelScore = 2000;
+			StartLevel(game);
+			GameWorld.Instance.addToScore(2000);
+			int from = Debug.Lines.Count;
+			Finish(game);
+			Assert.Equal("You beat the developer's score!", Text("summaryBravoText"));
+			int total = Value("summaryRewardTotal");
+			Assert.Equal(total, data.BestLevelScore);
+			Assert.Equal((total - 2000 + 9) / 10, SaveManager.Instance.ProfileData.VillaMoneyAmount);
+			Assert.Contains("Score failed to report!", Debug.Lines.Skip(from));
+		}
+	}
+
 	/// <summary>In the special chapter the developer-record achievement is reported (and, with no
 	/// sign-in, queued for retry) only with the tenth record, which unlocks the trophy.</summary>
 	[Fact]
