@@ -90,6 +90,7 @@ public class VillaUpgradeBuyButton : GuiBehavior
         }
         else
         {
+            CancelInvoke("SetCollider");
             enableCollision(false);
         }
     }
