@@ -46,6 +46,11 @@ public class GoalBonus : MonoBehaviour
             }
         }
         
+        // The font is swapped before Text is set, so the width measured inside the setter comes
+        // from the font shown.
+        m_Beh.TMProLabel.font = Singleton<LangManager>.Instance.LocalTMProFont;
+        m_Beh.TMProLabel.fontSharedMaterial = Singleton<LangManager>.Instance.LocalTMProFont.material;
+        
         // On desktop the label shows the level's own goal text and the frame is resized around it;
         // on mobile a fixed caption is used and the frame is left as laid out.
         if (!MobileUtils.UseMobileGoals)
@@ -61,11 +66,6 @@ public class GoalBonus : MonoBehaviour
         {
             Text = Singleton<LangManager>.Instance.GetText("bonusGoal");
         }
-        // The font is swapped after Text is set, so the width measured inside the setter comes
-        // from the previous font.
-        m_Beh.TMProLabel.font = Singleton<LangManager>.Instance.LocalTMProFont;
-        m_Beh.TMProLabel.fontSharedMaterial = Singleton<LangManager>.Instance.LocalTMProFont.material;
-        
         // The handler is registered against this object, so OnDestroy can remove it with
         // Unbind(this) without holding the delegate.
         Singleton<EventManager>.Instance.Bind(GameEvent.PlantActionFinished, this, delegate(object param)
