@@ -158,6 +158,7 @@ public class VillaUpgradeElement : MonoBehaviour
 		}
 		if (m_CurrentUpgrade) {
 			m_CurrentUpgrade.renderer.enabled = true;
+			renderer.enabled = !m_CurrentUpgrade.HideParent;
 		} else {
 			renderer.enabled = true;
 		}
