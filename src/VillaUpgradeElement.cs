@@ -97,7 +97,7 @@ public class VillaUpgradeElement : MonoBehaviour
 			}
 		}
         if (m_VillaData != null)
-            HideLayer = string.Empty != m_VillaData.UpgradeHideLayers;
+            HideLayer = !string.IsNullOrEmpty(m_VillaData.UpgradeHideLayers);
         showUpgrade();
 	}
 
