@@ -97,7 +97,7 @@ public class VillaUpgradeElement : MonoBehaviour
 			}
 		}
         if (m_VillaData != null)
-            HideLayer = string.Empty != m_VillaData.UpgradeHideLayers;
+            HideLayer = !string.IsNullOrEmpty(m_VillaData.UpgradeHideLayers);
         showUpgrade();
 	}
 
@@ -158,6 +158,7 @@ public class VillaUpgradeElement : MonoBehaviour
 		}
 		if (m_CurrentUpgrade) {
 			m_CurrentUpgrade.renderer.enabled = true;
+			renderer.enabled = !m_CurrentUpgrade.HideParent;
 		} else {
 			renderer.enabled = true;
 		}
