@@ -25,9 +25,9 @@ public class OBBDownloader : MonoBehaviour
             string mainPath = GooglePlayDownloader.GetMainOBBPath(expPath);
             string patchPath = GooglePlayDownloader.GetPatchOBBPath(expPath);
 
-            // The main expansion file is missing, so a fetch starts and the path is polled until
-            // the file appears.
-            if (mainPath == null)
+            // The main expansion file is missing, or the last one couldn't be read, so a fetch starts
+            // and the path is polled until the file appears.
+            if (mainPath == null || m_DownloadFailed)
             {
                 GooglePlayDownloader.FetchOBB();
                 StartCoroutine(WaitForOBB(expPath));
@@ -43,6 +43,7 @@ public class OBBDownloader : MonoBehaviour
     private IEnumerator WaitForOBB(string expansionPath)
     {
         m_IsWaitingForOBB = true;
+        m_DownloadFailed = false;
 
         string mainPath;
 
@@ -72,5 +73,10 @@ public class OBBDownloader : MonoBehaviour
         }
 
         m_IsWaitingForOBB = false;
+
+        if (m_DownloadFailed)
+        {
+            GotoMainMenu();
+        }
     }
 }

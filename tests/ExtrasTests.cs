@@ -161,4 +161,15 @@ public class ExtrasTests
 			game.WaitForScene("mainMenu", 1);
 		}
 	}
+
+	/// <summary>The fetched file is gone when it is read (a failed load): it is fetched again.</summary>
+	[Fact]
+	public void BootFetchesAgainWhenTheExpansionFileCantBeRead()
+	{
+		using (TestGame game = new TestGame().Start("boot"))
+		{
+			File.Delete(Path.Combine(game.DataPath, "main.obb"));
+			game.WaitForScene("splashScreen");
+		}
+	}
 }
