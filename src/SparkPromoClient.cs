@@ -378,9 +378,9 @@ public class SparkPromoClient
 		public void DestroyImage(IntPtr image) {
 			GCHandle handle = GCHandle.FromIntPtr(image);
 			Texture2D texture = handle.Target as Texture2D;
-			// Shrinks the texture before freeing the handle, so its pixel memory is released
-			// without waiting for collection.
-			texture.Resize(0, 0);
+			// Destroys the texture before freeing the handle, as freeing the handle alone leaves the
+			// engine's texture alive.
+			UnityEngine.Object.Destroy(texture);
 			handle.Free();
 		}
 		
@@ -410,15 +410,14 @@ public class SparkPromoClient
 			GL.Vertex3(0, 0, 0);
 			GL.Color(texelColor);
 			GL.TexCoord2(texelX2, texelY1);
-			// The quad always spans the full texture size and only the UVs are cropped to the
-			// rect.
-			GL.Vertex3(texture.width, 0, 0);
+			// The quad spans the rect's size in pixels, so the cropped region is drawn unscaled.
+			GL.Vertex3(rect.W, 0, 0);
 			GL.Color(texelColor);
 			GL.TexCoord2(texelX2, texelY2);
-			GL.Vertex3(texture.width, texture.height, 0);
+			GL.Vertex3(rect.W, rect.H, 0);
 			GL.Color(texelColor);
 			GL.TexCoord2(texelX1, texelY2);
-			GL.Vertex3(0, texture.height, 0);
+			GL.Vertex3(0, rect.H, 0);
 			GL.End();
 			
 			GL.modelview = saveMatrix;

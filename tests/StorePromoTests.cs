@@ -160,6 +160,25 @@ public class StorePromoTests
 		}
 	}
 
+	/// <summary>The client's renderer draws a region of an image at the region's size, and destroys
+	/// the texture of an image it frees.</summary>
+	[Fact]
+	public void PromoRendererDrawsARegionAtItsSizeAndDestroysFreedImages()
+	{
+		using (TestGame game = new TestGame().Start())
+		{
+			var renderer = (SparkPromo.Bridge.API.Internal.IUnityRenderer)typeof(SparkPromoClient).GetField("s_Internals", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+			IntPtr image = renderer.CreateImage(256, 128, 0, IntPtr.Zero, 0);
+			renderer.DrawImage(image, default(SparkPromo.Bridge.API.Internal.Matrix4), new SparkPromo.Bridge.API.Internal.Rect { X = 64, W = 32, H = 16 }, default(SparkPromo.Bridge.API.Internal.Color));
+			Assert.Equal(new[] { new Vector3(0, 0, 0), new Vector3(32, 0, 0), new Vector3(32, 16, 0), new Vector3(0, 16, 0) }, GL.vertices);
+
+			Texture2D texture = (Texture2D)System.Runtime.InteropServices.GCHandle.FromIntPtr(image).Target;
+			renderer.DestroyImage(image);
+			game.Player.Command("frames 1");
+			Assert.True(texture == null);
+		}
+	}
+
 	[Fact]
 	public void ExitWithoutAGameRequestGoesToTheMainMenu()
 	{

@@ -1,6 +1,7 @@
 // Stand-in for Unity's immediate-mode drawing (GUI, GUILayout, GUIStyle, GUIContent, GUISkin, GL)
-// and WWW: nothing is drawn and no button is ever pressed; GL keeps its matrix stack only. WWW reads
-// local files (file://); anything else fails: there is no network here.
+// and WWW: nothing is drawn and no button is ever pressed; GL keeps its matrix stack and the vertices
+// given since its last Begin. WWW reads local files (file://); anything else fails: there is no
+// network here.
 using System;
 using System.Collections.Generic;
 
@@ -78,13 +79,14 @@ namespace UnityEngine
 		public static void PopMatrix() { if (s_Stack.Count > 0) modelview = s_Stack.Pop(); }
 		public static void LoadPixelMatrix(float left, float right, float bottom, float top) { modelview = Matrix4x4.identity; }
 		public static void MultMatrix(Matrix4x4 m) { modelview = modelview * m; }
-		public static void Begin(int mode) { }
+		public static List<Vector3> vertices = new List<Vector3>();
+		public static void Begin(int mode) { vertices.Clear(); }
 		public static void End() { }
 		public static void Color(Color c) { }
 		public static void TexCoord(Vector3 v) { }
 		public static void TexCoord2(float x, float y) { }
-		public static void Vertex(Vector3 v) { }
-		public static void Vertex3(float x, float y, float z) { }
+		public static void Vertex(Vector3 v) { vertices.Add(v); }
+		public static void Vertex3(float x, float y, float z) { vertices.Add(new Vector3(x, y, z)); }
 	}
 
 	public class WWW : IDisposable
