@@ -41,12 +41,14 @@ public class SparkPromoClient
 			if (!s_Client.Initialize(s_Internals, gameId, langID, dataDirectory, cacheDirectory, assetsDirectory)) {
 				s_Client.Dispose();
 				s_Client = null;
+				s_Internals.Dispose();
 				return false;
 			}
 		}
 		catch (Exception) {
 			s_Client.Dispose();
 			s_Client = null;
+			s_Internals.Dispose();
 			return false;
 		}
 		return true;
@@ -78,6 +80,7 @@ public class SparkPromoClient
 		if (s_Client != null) {
 			s_Client.Dispose();
 			s_Client = null;
+			s_Internals.Dispose();
 		}
 		s_Internals = null;
 	}
@@ -288,6 +291,9 @@ public class SparkPromoClient
 		}
 
 		public void Dispose() {
+			UnityEngine.Object.Destroy(m_DefaultMaterial);
+			UnityEngine.Object.Destroy(m_AddativeMaterial);
+			UnityEngine.Object.Destroy(m_TransparentMaterial);
 			m_CurrentMaterial = null;
 			m_DefaultMaterial = null;
 			m_AddativeMaterial = null;
