@@ -130,7 +130,8 @@ public class SparkPromoCameraHelper : MonoBehaviour
 		if (HasEnabledCustomUI) {
 			CustomUI.enabled = false;
 		}
-		DisposeUI();
+		// Disposed at once: no Update runs after this.
+		DoDisposeUI();
 	}
 	
 	public void Awake(){
