@@ -785,9 +785,10 @@ public class LevelMenu : MonoBehaviour {
 		m_ButtonMainMenu.SetActive(false);
 		m_ButtonSelectRegion.SetActive(false);
 		m_LevelInfo.gameObject.SetActive(true);
-		// Play is clickable only if the selected level is active in this map. A selection hidden
-		// on another map, or one that is locked, clears the info panel.
-		bool levelSelected = m_selectedLevel != null && m_selectedLevel.gameObject.activeInHierarchy;
+		// Play is clickable only if the selected level is active in this map and not a locked
+		// special level (FrameNormal 3). A selection hidden on another map, or one that is locked,
+		// clears the info panel.
+		bool levelSelected = m_selectedLevel != null && m_selectedLevel.gameObject.activeInHierarchy && m_selectedLevel.GetComponent<GuiBehavior>().FrameNormal != 3;
         m_ButtonPlay.GetComponent<GuiBehavior>().Clickable = levelSelected;
 		if (!levelSelected) {
 			m_LevelInfo.ClearContent();

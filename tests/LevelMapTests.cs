@@ -72,4 +72,41 @@ public class LevelMapTests
 			game.WaitForScene("a02");
 		}
 	}
+
+	/// <summary>A special level still locked (a06 made one in a copy of the level table) shows its info but
+	/// can't be played, also once its map is closed and opened again.</summary>
+	[Fact]
+	public void LockedSpecialLevelStaysUnplayableWhenItsMapIsOpenedAgain()
+	{
+		string resources = Engine.ResourcesPath;
+		using (TestGame game = new TestGame())
+		{
+			string copy = Path.Combine(game.DataPath, "Resources");
+			foreach (string f in Directory.GetFiles(resources, "*", SearchOption.AllDirectories))
+			{
+				Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(copy, Path.GetRelativePath(resources, f))));
+				File.Copy(f, Path.Combine(copy, Path.GetRelativePath(resources, f)));
+			}
+			string levels = Path.Combine(copy, "config", "levelManager.txt");
+			string[] rows = File.ReadAllLines(levels);
+			int a06 = System.Array.FindIndex(rows, r => r.StartsWith("a06\t"));
+			string[] cells = rows[a06].Split('\t');
+			cells[12] = "Special";
+			rows[a06] = string.Join("\t", cells);
+			File.WriteAllLines(levels, rows);
+			Engine.ResourcesPath = copy;
+			try
+			{
+				game.Start();
+				game.WaitForScene("mainMenu");
+				game.Do("type Anna", "click createStartButton", "click mmStartButton", "key Escape");
+				game.WaitForScene("levelMenu");
+				game.Do("click regionCountryside", "click regionCountryside", "wait 1", "click levelBtna06", "click levelPlayButton");
+				Assert.Equal("Bonus level 6", Text("levelInfo/title"));
+				game.Do("key Escape", "wait 1", "click regionCountryside", "wait 1", "click levelPlayButton", "frames 2");
+				Assert.Equal("levelMenu", Application.loadedLevelName);
+			}
+			finally { Engine.ResourcesPath = resources; }
+		}
+	}
 }
