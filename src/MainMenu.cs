@@ -486,8 +486,8 @@ public class MainMenu : MonoBehaviour
     #region public_methods
 
     /// <summary>
-    /// Input is gated by switching every child Collider2D on or off. m_IsInputBlocked lets Update
-    /// restore input after the promo UI closes.
+    /// Input is gated by switching every child Collider2D on or off. m_IsInputBlocked, set only
+    /// for the more-games page, lets Update restore input after the promo UI closes.
     /// </summary>
     private void enableComponents(bool isTrue)
     {
@@ -498,7 +498,7 @@ public class MainMenu : MonoBehaviour
             c.enabled = isTrue;
         }
 
-        m_IsInputBlocked = !isTrue;
+        m_IsInputBlocked = false;
         m_ComponentsEnabled = isTrue;
 
     }
@@ -534,6 +534,7 @@ public class MainMenu : MonoBehaviour
     {
         SparkPromoManager.Instance.ShowMoreGames();
         enableComponents(false);
+        m_IsInputBlocked = true;
     }
 
     void OnPromoButtonClicked()

@@ -69,6 +69,18 @@ public class MenuTests
 		}
 	}
 
+	/// <summary>While a dialog is open the menu behind it takes no tap, also frames after it opened.</summary>
+	[Fact]
+	public void MenuBehindAnOpenDialogTakesNoTap()
+	{
+		using (TestGame game = InMenu())
+		{
+			game.Do("click mmOptionsButton", "frames 2", "click mmStartButton", "frames 2");
+			Assert.Equal("mainMenu", Application.loadedLevelName);
+			Assert.True(Visible("settingsClose/label"));
+		}
+	}
+
 	[Fact]
 	public void EscapeClosesTheTopLayerAndOnlyThenAsksToQuit()
 	{
