@@ -72,8 +72,8 @@ public class GoalMenu : MonoBehaviour
 	    {
 		    m_AccomplishedGoalsCount = value;
 
-            // Both counters rebuild the title at once. The template is null on desktop, so setting
-            // either counter there throws.
+            // Both counters rebuild the title at once. The template is null on desktop, so there
+            // the title is left as it is.
             SetGoalsCount();
 	    }
     }
@@ -236,7 +236,8 @@ public class GoalMenu : MonoBehaviour
 
     private void SetGoalsCount()
     {
-        GoalTitle = m_GoalTextTemplate.Replace("[AMOUNT]", "(" + m_AccomplishedGoalsCount + "/" + m_GoalCount + ")");
+        if (m_GoalTextTemplate != null)
+            GoalTitle = m_GoalTextTemplate.Replace("[AMOUNT]", "(" + m_AccomplishedGoalsCount + "/" + m_GoalCount + ")");
     }
     
     /// <summary>

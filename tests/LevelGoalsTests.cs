@@ -51,4 +51,20 @@ public class LevelGoalsTests
 			Assert.Equal("2", Text("ingameSubtitles(Clone)/resource(Clone)[6]/amount"));
 		}
 	}
+
+	/// <summary>On a desktop screen the goals heading keeps no count: setting the counters keeps their values
+	/// and leaves the heading as it is.</summary>
+	[Fact]
+	public void DesktopGoalCountersKeepTheirValuesAndLeaveTheHeading()
+	{
+		using (TestGame game = Playing("a01"))
+		{
+			GoalMenu menu = IngameMenu.Instance.GoalMenu;
+			string title = menu.GoalTitle;
+			menu.GoalCount = 3;
+			menu.AccomplishedGoalsCount = 1;
+			Assert.Equal(new[] { 3, 1 }, new[] { menu.GoalCount, menu.AccomplishedGoalsCount });
+			Assert.Equal(title, menu.GoalTitle);
+		}
+	}
 }
