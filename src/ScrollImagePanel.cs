@@ -203,8 +203,9 @@ public class ScrollImagePanel : MonoBehaviour
 	{
 		if (IsInvoking ())
 		{
+			// The pending stop is dropped, and the drag goes on from this press.
 			CancelInvoke ();
-			StopDrag ();
+			m_IsUserScrolling = false;
 		}
 
 		if(!m_IsUserScrolling)
@@ -227,7 +228,8 @@ public class ScrollImagePanel : MonoBehaviour
 		// -2.6, (-3.6/2) gives -1.8, ceiling -1, index 1.
 		actualX -= m_ImageOffset / 2;
 		float total = -1 * (float)Math.Ceiling((actualX / m_ImageOffset));
-		int aproxPosition = (int)total;
+		// A drag that leaves the pivot right of the first image (up to m_RightMax) gives slot 0.
+		int aproxPosition = Math.Max(0, (int)total);
 		m_Index = aproxPosition;
 		m_Timer = 0;
 
@@ -235,8 +237,7 @@ public class ScrollImagePanel : MonoBehaviour
 		m_CurrentDirection = SwitchDirection.LEFT;
 
 		SetAllSlotButtonsOff();
-		// Index comes from the drag position with no bounds check, so it must land within the slot
-		// range.
+		// Index comes from the drag position, which m_LeftMin holds at the last image.
 		SetActiveSlotButton(m_Index);
 
 		Hashtable hash = iTween.Hash("time", 1 / m_CenterSpeed, "position", new Vector3((-1 * m_ImageOffset) * m_Index, 0, 0), "islocal", true, "easetype", iTween.EaseType.linear);
