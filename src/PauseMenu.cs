@@ -89,9 +89,9 @@ public class PauseMenu : MonoBehaviour
 			case "pauseButtonMainMenu":
 			{
 					go.GetComponentInChildren<TextMeshPro>().text = lang.GetText("pauseButtonMainMenu");
-					// Handlers are added with +=, so each further call of InitComponents adds
-					// another handler and one click then runs the action more than once.
-					go.GetComponent<GuiBehavior>().OnMouseClick += delegate(GuiBehavior o) {
+					// Handlers are assigned with =, so a further call of InitComponents (after a
+					// purchase) replaces them and one click runs the action once.
+					go.GetComponent<GuiBehavior>().OnMouseClick = delegate(GuiBehavior o) {
 					OnMainMenuButtonClicked();
 					};
 					if(!SparkPromoManager.Instance.IsFullgamePurchased)
@@ -114,7 +114,7 @@ public class PauseMenu : MonoBehaviour
 			case "pauseButtonMap":
 			{
 					go.GetComponentInChildren<TextMeshPro>().text = lang.GetText("pauseButtonMap");
-					go.GetComponent<GuiBehavior>().OnMouseClick += delegate(GuiBehavior o) {
+					go.GetComponent<GuiBehavior>().OnMouseClick = delegate(GuiBehavior o) {
 					OnMapButtonClicked();
 					};
 					if(!SparkPromoManager.Instance.IsFullgamePurchased)
@@ -131,7 +131,7 @@ public class PauseMenu : MonoBehaviour
 			case "pauseButtonSettings":
 			{
 					go.GetComponentInChildren<TextMeshPro>().text = lang.GetText("pauseButtonSettings");
-					go.GetComponent<GuiBehavior>().OnMouseClick += delegate(GuiBehavior o) {
+					go.GetComponent<GuiBehavior>().OnMouseClick = delegate(GuiBehavior o) {
 					OnSettingsButtonClicked();
 					};
 					if(!SparkPromoManager.Instance.IsFullgamePurchased)
@@ -148,7 +148,7 @@ public class PauseMenu : MonoBehaviour
 			case "pauseButtonRestart":
 			{
 					go.GetComponentInChildren<TextMeshPro>().text = lang.GetText("pauseButtonRestart");
-					go.GetComponent<GuiBehavior>().OnMouseClick += delegate(GuiBehavior o) {
+					go.GetComponent<GuiBehavior>().OnMouseClick = delegate(GuiBehavior o) {
 					OnRestartButtonClicked();
 					};
 					if(!SparkPromoManager.Instance.IsFullgamePurchased)
@@ -165,7 +165,7 @@ public class PauseMenu : MonoBehaviour
 				case "pauseButtonResume":
 			{
 					go.GetComponentInChildren<TextMeshPro>().text = lang.GetText("pauseButtonResume");
-					go.GetComponent<GuiBehavior>().OnMouseClick += delegate(GuiBehavior o) {
+					go.GetComponent<GuiBehavior>().OnMouseClick = delegate(GuiBehavior o) {
 					OnResumeButtonClicked();
 					};
 					if(!SparkPromoManager.Instance.IsFullgamePurchased)
@@ -183,7 +183,7 @@ public class PauseMenu : MonoBehaviour
 			case "pauseUnlockNowButton":
 			{
 					go.GetComponentInChildren<TextMeshPro>().text = lang.GetText("paywallUnlock");
-					go.GetComponent<GuiBehavior>().OnMouseClick += delegate(GuiBehavior o) {
+					go.GetComponent<GuiBehavior>().OnMouseClick = delegate(GuiBehavior o) {
 					OnUnlockButtonClicked();
 					};
 					// The unlock button is reset to a fixed position on every call, so its layout
@@ -212,8 +212,8 @@ public class PauseMenu : MonoBehaviour
 					if(SocialManager.Instance.IsAmazon)
 					{
 						go.gameObject.SetActive(true);
-						// These buttons assign the handler with = rather than +=, so repeated
-						// calls replace it instead of stacking.
+						// As above, the handler is assigned with =, so repeated calls replace it
+						// instead of stacking.
 						go.GetComponent<GuiBehavior>().OnMouseClick = delegate(GuiBehavior g) {
 							SocialManager.Instance.ShowAchievementUI();
 						};
