@@ -582,9 +582,9 @@ public class LevelMenu : MonoBehaviour {
 		}
 		GuiBehavior guib = m_selectedRegion.Button.GetComponent<GuiBehavior>();
 		guib.FrameGlobal = 0;
-        guib.FrameNormal = 1;
-        guib.FrameMouseOver = 2;
-        guib.FrameMouseClick = 3;
+        guib.FrameNormal = 0;
+        guib.FrameMouseOver = 1;
+        guib.FrameMouseClick = 2;
 		m_selectedRegion = null;
 	}
 
