@@ -81,12 +81,7 @@ public class LevelMapTests
 		string resources = Engine.ResourcesPath;
 		using (TestGame game = new TestGame())
 		{
-			string copy = Path.Combine(game.DataPath, "Resources");
-			foreach (string f in Directory.GetFiles(resources, "*", SearchOption.AllDirectories))
-			{
-				Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(copy, Path.GetRelativePath(resources, f))));
-				File.Copy(f, Path.Combine(copy, Path.GetRelativePath(resources, f)));
-			}
+			string copy = game.CopyResources();
 			string levels = Path.Combine(copy, "config", "levelManager.txt");
 			string[] rows = File.ReadAllLines(levels);
 			int a06 = System.Array.FindIndex(rows, r => r.StartsWith("a06\t"));

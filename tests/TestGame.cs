@@ -53,6 +53,20 @@ public class TestGame : IDisposable
 	/// <summary>Starts the program from its first scene (or the one named, as play/'s second argument), as play/ does.</summary>
 	public TestGame Start(string scene = Program.FirstScene) { Player.Start(scene); return this; }
 
+	/// <summary>Copies the game's Resources into the data folder, for a test that changes a table there
+	/// before it points Engine.ResourcesPath at the copy; returns the copy's folder.</summary>
+	public string CopyResources()
+	{
+		string copy = Path.Combine(DataPath, "Resources");
+		foreach (string f in Directory.GetFiles(Engine.ResourcesPath, "*", SearchOption.AllDirectories))
+		{
+			string to = Path.Combine(copy, Path.GetRelativePath(Engine.ResourcesPath, f));
+			Directory.CreateDirectory(Path.GetDirectoryName(to));
+			File.Copy(f, to);
+		}
+		return copy;
+	}
+
 	/// <summary>Starts the game, waits for the main menu and creates a first player there.</summary>
 	public static TestGame InMenu(string player = "Anna")
 	{

@@ -160,13 +160,7 @@ public class TextsDataTests
 		string resources = Engine.ResourcesPath;
 		using (TestGame game = new TestGame())
 		{
-			string copy = Path.Combine(game.DataPath, "Resources");
-			foreach (string f in Directory.GetFiles(resources, "*", SearchOption.AllDirectories))
-			{
-				string to = Path.Combine(copy, Path.GetRelativePath(resources, f));
-				Directory.CreateDirectory(Path.GetDirectoryName(to));
-				File.Copy(f, to);
-			}
+			string copy = game.CopyResources();
 			File.WriteAllText(Path.Combine(copy, "localization/EN-US/lang.txt"),
 				"Key\tText\tGoalText\tFlag\tPage\nhello\tfirst\nHELLO\tsecond\nshort\n#sheet\nnext\tsecond sheet\n");
 			string levels = Path.Combine(copy, "config/levelManager.txt");
