@@ -176,8 +176,6 @@ public class SortedRaycastManager : Singleton<SortedRaycastManager> {
         // A click needs the press and the release on the same object.
         if (m_ActiveObject == m_MouseDownObject) {
           m_ActiveObject.SendMessage(m_OnMouseUpAsButtonMessage, m_MessageOptions);
-
-          m_MouseDownObject = null;
         }
       }
     }
