@@ -153,20 +153,20 @@ public class GameWorld : StateBehaviour
 
     public int ExploraIgnore
     {
-        get { return m_bExploraIgnore; }
-        set { m_bExploraIgnore = value; }
+        get { return m_ExploraIgnore; }
+        set { m_ExploraIgnore = value; }
     }
 
     public int ExploraModeTrophyPuzzleCounter
     {
-        get { return m_bExploraModeTrophyPuzzleCounter; }
-        set { m_bExploraModeTrophyPuzzleCounter = value; }
+        get { return m_ExploraModeTrophyPuzzleCounter; }
+        set { m_ExploraModeTrophyPuzzleCounter = value; }
     }
 
     public int ThiefModeTrophyCaughtCounter
     {
-        get { return m_bThiefModeTrophyCaughtCounter; }
-        set { m_bThiefModeTrophyCaughtCounter = value; }
+        get { return m_ThiefModeTrophyCaughtCounter; }
+        set { m_ThiefModeTrophyCaughtCounter = value; }
     }
 
     public int TrophyStandLevelFourCount
@@ -270,7 +270,7 @@ public class GameWorld : StateBehaviour
             m_bExploraMode = true;
             m_bExploraPuzzleSolved = false;
             ThiefModeTrophyCaughtCounter = 0;
-            m_bExploraIgnore = 0;
+            m_ExploraIgnore = 0;
 
             // The guard list exists only in ThiefMode, so ThiefMode_CheckCatchToleration must be
             // called only on ThiefMode levels.
@@ -688,7 +688,7 @@ public class GameWorld : StateBehaviour
         }
 
         // A caught counter of 0 means the player was never caught on this level.
-        if (m_bThiefMode && m_bThiefModeTrophyCaughtCounter == 0 && pld.ThiefModeCaughtOnLevel == false)
+        if (m_bThiefMode && m_ThiefModeTrophyCaughtCounter == 0 && pld.ThiefModeCaughtOnLevel == false)
         {
             if (levelID.StartsWith("x") == false)
             {
@@ -940,9 +940,9 @@ public class GameWorld : StateBehaviour
     private List<SecurityguardThiefMode> m_ThiefModeSecurityGuards;
     private Worker m_ThiefModeWorker;
     private bool m_bExploraPuzzleSolved;
-    private int m_bExploraIgnore;
-    private int m_bExploraModeTrophyPuzzleCounter;
-    private int m_bThiefModeTrophyCaughtCounter;
+    private int m_ExploraIgnore;
+    private int m_ExploraModeTrophyPuzzleCounter;
+    private int m_ThiefModeTrophyCaughtCounter;
     private int m_iTrophyStandLevelFourCount;
     private int m_iTrophyStandCount;
 
