@@ -335,10 +335,10 @@ public class GameWorld : StateBehaviour
         // CashStatue objects are taken off the coin total for the all-coins trophy. For example,
         // 25 coins and 2 statues give 23.
         m_TrophyAllCoinsCount = FindObjectsOfType<Coin>().Length;
-        int tmp = FindObjectsOfType<CashStatue>().Length;
-        if (tmp > 0)
+        int cashStatueCount = FindObjectsOfType<CashStatue>().Length;
+        if (cashStatueCount > 0)
         {
-            m_TrophyAllCoinsCount -= tmp;
+            m_TrophyAllCoinsCount -= cashStatueCount;
         }
         m_TrophyAllCoinBouyCount = GameObject.FindGameObjectsWithTag("CoinBuoy").Length;
     }
