@@ -369,7 +369,7 @@ public class CostTooltip : MonoBehaviour {
         } else if (od.SpecialTag == "cantOpen") {
             problem = "cantOpen";
         } else if (m_Target is PowerUpStand) {
-            if (!((PowerUpStand) m_Target).isStandDead()) {
+            if (!((PowerUpStand) m_Target).isStandBuilt()) {
                 problem = "NoManaStand";
             }
         } else if (m_Target.GetComponent<NicoleBoat>() != null && m_Target.SetIndicatorRed) {
