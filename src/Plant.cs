@@ -341,7 +341,7 @@ public class Plant : Obstacle {
 
     public override void BeforeDamageMe() {
         ChoiceMenu menu = IngameMenu.Instance.ChoiceMenu;
-        if (menu.Target == (ObjectBase)this) {
+        if (menu.Target == this) {
             menu.Hide();
         }
     }
