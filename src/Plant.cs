@@ -314,13 +314,13 @@ public class Plant : Obstacle {
         if (m_CanChangeType) {
             // Re-choosing a type costs nothing; the arrays are all zeros in the lengths the
             // callers expect.
-            return new int[5];
+            return new int[BalanceManager.ObjectData.COSTS_COUNT];
         }
         return base.getObjectCosts();
     }
     public override int[] getObjectSpecialCosts() {
         if (m_CanChangeType) {
-            return new int[6];
+            return new int[BalanceManager.ObjectData.SPECIAL_COSTS_COUNT];
         }
         return base.getObjectSpecialCosts();
     }
