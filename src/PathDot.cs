@@ -106,8 +106,7 @@ public class PathDot:MonoBehaviour
 			m_Start = false;
 		}
 
-		float deltaTime = Time.deltaTime;
-		UpdateColor(deltaTime);
+		UpdateColor(Time.deltaTime);
 
 		m_TimeSinceStart += Time.deltaTime;
 	}
