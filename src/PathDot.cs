@@ -121,9 +121,9 @@ public class PathDot:MonoBehaviour
 
 		// This is time remaining; each frame covers deltaTime/remaining of the gap, so the color
 		// arrives on time even though the steps are uneven.
-		float normalizedTime = m_TargetTime - m_TimeSinceStart;
+		float remainingTime = m_TargetTime - m_TimeSinceStart;
 		Color colorDiff = m_TargetColor - m_Material.color;
-		Color colorOffset = colorDiff * deltaTime / normalizedTime;
+		Color colorOffset = colorDiff * deltaTime / remainingTime;
 		m_Material.color += colorOffset;
 	}
 }
