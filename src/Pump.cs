@@ -21,9 +21,8 @@ public class Pump : Obstacle {
 		Utils.SetVisible(m_BuildIcon, isDead()); // Show build icon if dead(!).
 		
         m_WaterSpawner = GetComponent<WaterSpawner>();
-        WaterSpawner.OnWaterSpawnEndDelegate water_finished_trigger = OnWaterSpawnEnd;
         // The reservation is released when a water spawn ends.
-        m_WaterSpawner.RegisterOnWaterSpawnEndDelegate(water_finished_trigger);
+        m_WaterSpawner.RegisterOnWaterSpawnEndDelegate(OnWaterSpawnEnd);
 
         Reserved = false;
     }
