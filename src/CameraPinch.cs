@@ -175,7 +175,7 @@ public class CameraPinch : MonoBehaviour {
 				
 				// A ratio of start distance over current distance. Spreading the fingers to twice
 				// the distance turns a size of 600 into 300.
-				float deltaDistance = startDistance / distance;
+				float distanceRatio = startDistance / distance;
 
 				// Position target
 				Vector2 middlePoint = (Vector2)(m_Camera.ScreenToWorldPoint(touchFirst.position) + m_Camera.ScreenToWorldPoint(touchSecond.position)) / 2.0f;
@@ -185,15 +185,15 @@ public class CameraPinch : MonoBehaviour {
 				// Moves the camera toward the world point between the starting fingers in
 				// proportion to the zoom, so that point stays under them. A midpoint 100 right of
 				// the start position at a ratio of 0.5 adds 50.
-				Vector2 offset = startMiddlePoint * (1 - deltaDistance);
+				Vector2 offset = startMiddlePoint * (1 - distanceRatio);
 				Vector2 startPosition = new Vector2(m_StartPosition.x, m_StartPosition.y);
 
-				if(m_StartOrthographicSize * deltaDistance >= MinOrthographicSize) {
-					SetCameraPosition(startPosition + offset, m_StartOrthographicSize * deltaDistance);
+				if(m_StartOrthographicSize * distanceRatio >= MinOrthographicSize) {
+					SetCameraPosition(startPosition + offset, m_StartOrthographicSize * distanceRatio);
 				}else {
 					// Below the minimum size the position is held, and the size is clamped to the
 					// minimum in SetCameraPosition.
-					SetCameraPosition(m_CameraTransform.position, m_StartOrthographicSize * deltaDistance);
+					SetCameraPosition(m_CameraTransform.position, m_StartOrthographicSize * distanceRatio);
 				}
 			}
 		}
