@@ -467,81 +467,81 @@ public class GameWorld : StateBehaviour
         // trophies.
         if (levelID == "a01")
         {
-            sd.UnlockTrophy("trophyRealA01", 3);
+            sd.UnlockTrophy("trophyRealA01", TrophyKind.LEVEL3);
             sm.ReportAchievement("trophyRealA01", 100.0f, true);
         }
         else if (levelID == "a04")
         {
-            sd.UnlockTrophy("trophyRealStoryA04", 3);
+            sd.UnlockTrophy("trophyRealStoryA04", TrophyKind.LEVEL3);
             sm.ReportAchievement("trophyRealStoryA04", 100.0f, true);
         }
         else if (levelID == "a05")
         {
-            sd.UnlockTrophy("trophyRealStoryA05", 3);
+            sd.UnlockTrophy("trophyRealStoryA05", TrophyKind.LEVEL3);
             sm.ReportAchievement("trophyRealStoryA05", 100.0f, true);
         }
         else if (levelID == "a06")
         {
-            sd.UnlockTrophy("trophyRealA06", 3);
+            sd.UnlockTrophy("trophyRealA06", TrophyKind.LEVEL3);
             sm.ReportAchievement("trophyRealA06", 100.0f, true);
         }
         else if (levelID == "b02")
         {
-            sd.UnlockTrophy("trophyRealStoryB02", 3);
+            sd.UnlockTrophy("trophyRealStoryB02", TrophyKind.LEVEL3);
             sm.ReportAchievement("trophyRealStoryB02", 100.0f, true);
         }
         else if (levelID == "b08")
         {
-            sd.UnlockTrophy("trophyRealStoryB08", 3);
+            sd.UnlockTrophy("trophyRealStoryB08", TrophyKind.LEVEL3);
             sm.ReportAchievement("trophyRealStoryB08", 100.0f, true);
         }
         else if (levelID == "b10")
         {
-            sd.UnlockTrophy("trophyRealB10", 3);
+            sd.UnlockTrophy("trophyRealB10", TrophyKind.LEVEL3);
             sm.ReportAchievement("trophyRealB10", 100.0f, true);
         }
         else if (levelID == "c02")
         {
-            sd.UnlockTrophy("trophyRealStoryC02", 3);
+            sd.UnlockTrophy("trophyRealStoryC02", TrophyKind.LEVEL3);
             sm.ReportAchievement("trophyRealStoryC02", 100.0f, true);
         }
         else if (levelID == "c09")
         {
-            sd.UnlockTrophy("trophyRealStoryC09", 3);
+            sd.UnlockTrophy("trophyRealStoryC09", TrophyKind.LEVEL3);
             sm.ReportAchievement("trophyRealStoryC09", 100.0f, true);
         }
         else if (levelID == "c10")
         {
-            sd.UnlockTrophy("trophyRealC10", 3);
+            sd.UnlockTrophy("trophyRealC10", TrophyKind.LEVEL3);
             sm.ReportAchievement("trophyRealC10", 100.0f, true);
         }
         else if (levelID == "d09")
         {
-            sd.UnlockTrophy("trophyRealD09", 3);
+            sd.UnlockTrophy("trophyRealD09", TrophyKind.LEVEL3);
             sm.ReportAchievement("trophyRealD09", 100.0f, true);
 
-            sd.UnlockTrophy("trophyRealStoryD09", 3);
+            sd.UnlockTrophy("trophyRealStoryD09", TrophyKind.LEVEL3);
             sm.ReportAchievement("trophyRealStoryD09", 100.0f, true);
         }
         else if (levelID == "e08")
         {
-            sd.UnlockTrophy("trophyRealStoryE08", 3);
+            sd.UnlockTrophy("trophyRealStoryE08", TrophyKind.LEVEL3);
             sm.ReportAchievement("trophyRealStoryE08", 100.0f, true);
         }
         else if (levelID == "e10")
         {
             // The villa dialog is flagged only the first time e10 is completed, when its trophy
             // level is still 0.
-            if (sd.GetTrophyLevel("trophyRealE10") == 0)
+            if (sd.GetTrophyLevel("trophyRealE10") == TrophyKind.LEVEL0)
             {
                 VillaGui.m_StartDialog = true;
             }
-            sd.UnlockTrophy("trophyRealE10", 3);
+            sd.UnlockTrophy("trophyRealE10", TrophyKind.LEVEL3);
             sm.ReportAchievement("trophyRealE10", 100.0f, true);
         }
         else if (levelID == "x09")
         {
-            sd.UnlockTrophy("trophyCEX09", 3);
+            sd.UnlockTrophy("trophyCEX09", TrophyKind.LEVEL3);
             sm.ReportAchievement("trophyCEX09", 100.0f, true);
         }
 
@@ -553,7 +553,7 @@ public class GameWorld : StateBehaviour
         // been in the level.
         if (TrophyBurglarsNothingDestroyed == true && BurglarsPresent == true)
         {
-            sd.UnlockTrophy("trophyRealChalSecurity", 3);
+            sd.UnlockTrophy("trophyRealChalSecurity", TrophyKind.LEVEL3);
             sm.ReportAchievement("trophyRealChalSecurity", 100.0f, true);
         }
 
@@ -582,17 +582,17 @@ public class GameWorld : StateBehaviour
                 switch (sd.TrophyCoinsBuoysOnLevelsCollected)
                 {
                     case 1:
-                        sd.UnlockTrophy("trophyRealBuoys", 1);
+                        sd.UnlockTrophy("trophyRealBuoys", TrophyKind.LEVEL1);
                         break;
                     case 6:
-                        sd.UnlockTrophy("trophyRealBuoys", 2);
+                        sd.UnlockTrophy("trophyRealBuoys", TrophyKind.LEVEL2);
                         break;
                     case 11:
                         if (!Singleton<SocialManager>.Instance.IsProgressive)
                         {
                             Singleton<SocialManager>.Instance.ReportAchievement("trophyRealBuoys", 100.0f, true);
                         }
-                        sd.UnlockTrophy("trophyRealBuoys", 3);
+                        sd.UnlockTrophy("trophyRealBuoys", TrophyKind.LEVEL3);
                         break;
                 }
             }
@@ -621,17 +621,17 @@ public class GameWorld : StateBehaviour
                 switch (sd.TrophyCoinsOnLevelsCollected)
                 {
                     case 1:
-                        sd.UnlockTrophy("trophyRealCoins", 1);
+                        sd.UnlockTrophy("trophyRealCoins", TrophyKind.LEVEL1);
                         break;
                     case 21:
-                        sd.UnlockTrophy("trophyRealCoins", 2);
+                        sd.UnlockTrophy("trophyRealCoins", TrophyKind.LEVEL2);
                         break;
                     case 41:
                         if (!Singleton<SocialManager>.Instance.IsProgressive)
                         {
                             Singleton<SocialManager>.Instance.ReportAchievement("trophyRealCoins", 100.0f, true);
                         }
-                        sd.UnlockTrophy("trophyRealCoins", 3);
+                        sd.UnlockTrophy("trophyRealCoins", TrophyKind.LEVEL3);
                         break;
                 }
                 Singleton<SaveManager>.Instance.SaveProfile();
@@ -645,7 +645,7 @@ public class GameWorld : StateBehaviour
                 if (sd.TrophyCECoinsOnLevelsCollected == 5)
                 {
                     Singleton<SocialManager>.Instance.ReportAchievement("trophyCECoins", 100.0f, true);
-                    sd.UnlockTrophy("trophyCECoins", 3);
+                    sd.UnlockTrophy("trophyCECoins", TrophyKind.LEVEL3);
                 }
                 Singleton<SaveManager>.Instance.SaveProfile();
             }
@@ -671,17 +671,17 @@ public class GameWorld : StateBehaviour
             switch (sd.TrophyCoinFrenzyFriends)
             {
                 case 1:
-                    sd.UnlockTrophy("trophyRealSaveFriends", 1);
+                    sd.UnlockTrophy("trophyRealSaveFriends", TrophyKind.LEVEL1);
                     break;
                 case 2:
-                    sd.UnlockTrophy("trophyRealSaveFriends", 2);
+                    sd.UnlockTrophy("trophyRealSaveFriends", TrophyKind.LEVEL2);
                     break;
                 case 4:
                     if (!Singleton<SocialManager>.Instance.IsProgressive)
                     {
                         Singleton<SocialManager>.Instance.ReportAchievement("trophyRealSaveFriends", 100.0f, true);
                     }
-                    sd.UnlockTrophy("trophyRealSaveFriends", 3);
+                    sd.UnlockTrophy("trophyRealSaveFriends", TrophyKind.LEVEL3);
                     break;
             }
             Singleton<SaveManager>.Instance.SaveProfile();
@@ -706,17 +706,17 @@ public class GameWorld : StateBehaviour
                 switch (sd.TrophyThiefModeCaught)
                 {
                     case 1:
-                        sd.UnlockTrophy("trophyRealInfiltrate", 1);
+                        sd.UnlockTrophy("trophyRealInfiltrate", TrophyKind.LEVEL1);
                         break;
                     case 2:
-                        sd.UnlockTrophy("trophyRealInfiltrate", 2);
+                        sd.UnlockTrophy("trophyRealInfiltrate", TrophyKind.LEVEL2);
                         break;
                     case 3:
                         if (!Singleton<SocialManager>.Instance.IsProgressive)
                         {
                             Singleton<SocialManager>.Instance.ReportAchievement("trophyRealInfiltrate", 100.0f, true);
                         }
-                        sd.UnlockTrophy("trophyRealInfiltrate", 3);
+                        sd.UnlockTrophy("trophyRealInfiltrate", TrophyKind.LEVEL3);
                         break;
                 }
             }
@@ -724,7 +724,7 @@ public class GameWorld : StateBehaviour
             {
                 pld.ThiefModeCaughtOnLevel = true;
                 Singleton<SocialManager>.Instance.ReportAchievement("trophyCEInfiltrate", 100.0f, true);
-                sd.UnlockTrophy("trophyCEInfiltrate", 3);
+                sd.UnlockTrophy("trophyCEInfiltrate", TrophyKind.LEVEL3);
             }
             Singleton<SaveManager>.Instance.SaveProfile();
         }
@@ -767,7 +767,7 @@ public class GameWorld : StateBehaviour
 
         // Every call at or above 100000 unlocks and reports the trophy again.
         if(m_scoreNumber >= 100000f) {
-            Singleton<SaveManager>.Instance.ProfileData.UnlockTrophy("trophyRealCoinFrenzy", 3);
+            Singleton<SaveManager>.Instance.ProfileData.UnlockTrophy("trophyRealCoinFrenzy", TrophyKind.LEVEL3);
             Singleton<SocialManager>.Instance.ReportAchievement("trophyRealCoinFrenzy", 100.0f, true);
         }
     }

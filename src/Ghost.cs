@@ -162,16 +162,16 @@ public class Ghost : ObstacleCreature {
 		switch(sd.TrophyCEGhostsCount)
 		{
 		case 1:
-			sd.UnlockTrophy("trophyCEGhost", 1);
+			sd.UnlockTrophy("trophyCEGhost", TrophyKind.LEVEL1);
 			break;
 		case 10:
-			sd.UnlockTrophy("trophyCEGhost", 2);
+			sd.UnlockTrophy("trophyCEGhost", TrophyKind.LEVEL2);
 			break;
 		case 20:
 			if (!Singleton<SocialManager>.Instance.IsProgressive) {
 				sm.ReportAchievement("trophyCEGhost", 100.0, true);
 			}
-			sd.UnlockTrophy("trophyCEGhost", 3);
+			sd.UnlockTrophy("trophyCEGhost", TrophyKind.LEVEL3);
 			break;
 		}
 

@@ -62,7 +62,7 @@ public class Pier: LevelingObstacle {
     protected override void setLevel(int level, bool init) {
         base.setLevel(level, init);
 		if (level == 1) {
-			Singleton<SaveManager>.Instance.ProfileData.UnlockTrophy("trophyRealPier", 1);
+			Singleton<SaveManager>.Instance.ProfileData.UnlockTrophy("trophyRealPier", TrophyKind.LEVEL1);
 		}
         if(m_level > 0) {            
 			Utils.SetVisible(m_BuildIcon, false); // Build Icon!

@@ -220,16 +220,16 @@ public class Plant : Obstacle {
 
             switch(save.TrophyPlantCount) {
                 case 20:
-                    save.UnlockTrophy("trophyRealPlants", 1);
+                    save.UnlockTrophy("trophyRealPlants", TrophyKind.LEVEL1);
                     break;
                 case 100:
-                    save.UnlockTrophy("trophyRealPlants", 2);
+                    save.UnlockTrophy("trophyRealPlants", TrophyKind.LEVEL2);
                     break;
                 case 250:
                     if(!Singleton<SocialManager>.Instance.IsProgressive) {
                         social.ReportAchievement("trophyRealPlants", 100, true);
                     }
-                    save.UnlockTrophy("trophyRealPlants", 3);
+                    save.UnlockTrophy("trophyRealPlants", TrophyKind.LEVEL3);
                     break;
             }
         }
@@ -267,16 +267,16 @@ public class Plant : Obstacle {
 
                         switch (save.TrophyWateringCount) {
                             case 10:
-                                save.UnlockTrophy("trophyRealWatering", 1);
+                                save.UnlockTrophy("trophyRealWatering", TrophyKind.LEVEL1);
                                 break;
                             case 100:
-                                save.UnlockTrophy("trophyRealWatering", 2);
+                                save.UnlockTrophy("trophyRealWatering", TrophyKind.LEVEL2);
                                 break;
                             case 250:
                                 if (!Singleton<SocialManager>.Instance.IsProgressive) {
                                     social.ReportAchievement("trophyRealWatering", 100, true);
                                 }
-                                save.UnlockTrophy("trophyRealWatering", 3);
+                                save.UnlockTrophy("trophyRealWatering", TrophyKind.LEVEL3);
                                 break;
                         }
                     }

@@ -89,7 +89,7 @@ public class WeddingReadiness : MonoBehaviour
         if (m_MaxWeddingReadiness == m_WeddingReadiness)
         {
             var profile = Singleton<SaveManager>.Instance.ProfileData;
-            profile.UnlockTrophy("trophyRealWedding", 3);
+            profile.UnlockTrophy("trophyRealWedding", TrophyKind.LEVEL3);
             Singleton<SocialManager>.Instance.ReportAchievement("trophyRealWedding", 100, true);
         }
         SetupProgressBar();
