@@ -328,7 +328,7 @@ public class GameWorld : StateBehaviour
 
         EventManager em = Singleton<EventManager>.Instance;
         // The clock does not advance until this event fires and StartLevel sets m_bLevelStarted.
-        em.Bind(GameEvent.LevelStarted, this, (object ok) => { StartLevel(); });
+        em.Bind(GameEvent.LevelStarted, this, (object param) => { StartLevel(); });
 
         Singleton<AudioManager>.Instance.PlayFX("g_level_show", 1.0f);
 
