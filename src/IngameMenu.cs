@@ -282,8 +282,7 @@ public class IngameMenu : MonoBehaviour
                 {
                     // The enum value is used as the frame index, so ResFrame and ResourceManager
                     // must agree on the ResourceType ordering.
-                    int resType = (int)value;
-                    curResFrame.ResourceFrame = resType;
+                    curResFrame.ResourceFrame = (int)value;
 
                     // Needed for position
                     totalResFrameWidth += (curResFrameBeh.renderer as SpriteRenderer).bounds.size.x;
