@@ -580,7 +580,7 @@ public class IngameMenu : MonoBehaviour
     {
         float indicatorWidth = 0.0f;
         int counter = 0;
-        int oneTime = 0;
+        int bonus = 0;
 
 
         if (positive)
@@ -642,15 +642,15 @@ public class IngameMenu : MonoBehaviour
                 // only when reverse is false. With reverse, the value is just negated.
                 if (BonusMenu.AddOneRes && values[i] > 0)
                 {
-                    oneTime = 1;
+                    bonus = 1;
                 }
                 else
                 {
-                    oneTime = 0;
+                    bonus = 0;
                 }
 
                 --counter;
-                StartCoroutine(SpawnResourceIndicatorImpl(target, (ResourceType)i, reverse ? -values[i] : values[i] + oneTime, indicatorWidth * counter));
+                StartCoroutine(SpawnResourceIndicatorImpl(target, (ResourceType)i, reverse ? -values[i] : values[i] + bonus, indicatorWidth * counter));
 
             }
         }
