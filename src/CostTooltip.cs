@@ -51,7 +51,7 @@ public class CostTooltip : MonoBehaviour {
     //Fix while the items are not in one resource array.
     private int m_TntIdx;
     private int m_OxygenIdx;
-    private float m_FadeInSpeed = 0.2f;
+    private float m_FadeInTime = 0.2f;
     public bool IsVisible {
         get { return m_Shown; }
     }
@@ -145,7 +145,7 @@ public class CostTooltip : MonoBehaviour {
         // No-op when already in the requested state, which keeps fades from restarting.
         if (isTrue == m_Shown) return;
         if (isTrue) {
-            Utils.LeanFadeFromWithCancels(gameObject, 0f, m_FadeInSpeed, 0f, true, true, LeanTweenType.linear);
+            Utils.LeanFadeFromWithCancels(gameObject, 0f, m_FadeInTime, 0f, true, true, LeanTweenType.linear);
         } else {
             Utils.LeanFadeToWithCancels(gameObject, 0f, 0.001f, true, true, LeanTweenType.linear);
             Utils.SetVisibleRecursively(gameObject, false);
