@@ -186,7 +186,7 @@ public class GoalMenu : MonoBehaviour
         else
         {
             m_GoalTextTemplate = Singleton<LangManager>.Instance.GetText("goals");
-            Transform transform = this.transform.FindChild("goal");
+            Transform goalTransform = transform.FindChild("goal");
 
             // Pins the mouse-click, mouse-over and disabled frames to the active frame, so hover
             // and press do not change how the mobile goal button looks.
@@ -208,9 +208,9 @@ public class GoalMenu : MonoBehaviour
 
             if (!MobileUtils.UseMobileGoals)
             {
-                backgroundSprite = transform.FindChild("dot").gameObject;
+                backgroundSprite = goalTransform.FindChild("dot").gameObject;
                 if (backgroundSprite != null)
-                    backgroundSprite.transform.position = new Vector3(transform.position.x - (guiResizable.PixelContentSize.x*0.5f) - ((backgroundSprite.renderer as SpriteRenderer).sprite.rect.width * 0.2f), transform.position.y, backgroundSprite.transform.position.z);
+                    backgroundSprite.transform.position = new Vector3(goalTransform.position.x - (guiResizable.PixelContentSize.x*0.5f) - ((backgroundSprite.renderer as SpriteRenderer).sprite.rect.width * 0.2f), goalTransform.position.y, backgroundSprite.transform.position.z);
                 
                 GuiResponsive rsp = gameObject.GetComponent<GuiResponsive>();
                 rsp.Offset = new Vector2(guiResizable.PixelContentSize.x*0.5f - 44, rsp.Offset.y);
