@@ -176,7 +176,7 @@ public class PauseMenu : MonoBehaviour
 					{
 						go.localPosition = new Vector3(go.localPosition.x, go.localPosition.y - m_ChangedOffsetY, go.localPosition.z);
 					}
-						pauseMenuButtonRef = go.GetComponent<GuiBehavior>();
+						pauseMenuResumeButtonRef = go.GetComponent<GuiBehavior>();
 			}
 				break;
 			
@@ -530,7 +530,7 @@ public class PauseMenu : MonoBehaviour
 	private string m_MapConfirmText;
 	private string m_MainMenuConfirmText;
 	private string m_UnlockConfirmText;
-    private GuiBehavior pauseMenuButtonRef;
+    private GuiBehavior pauseMenuResumeButtonRef;
     public GuiBehavior pauseMenuUnlockButtonRef;
 	private GuiBehavior.MouseDelegate m_EnableComponentsDelegate;
 }
