@@ -17,7 +17,7 @@ public class GoalBonus : MonoBehaviour
     private GuiBehavior m_BackgroundImg = null;
     private GuiBehavior m_FrameEndLeftImg = null;
     private GuiBehavior m_FrameEndRightImg = null;
-    private GuiBehavior m_BackgourndRightImg = null;
+    private GuiBehavior m_BackgroundRightImg = null;
     public Font m_BonusMobileFont = null;
     
     void Start()
