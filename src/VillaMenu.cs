@@ -128,7 +128,7 @@ public class VillaMenu : MonoBehaviour
         GameObject workersGO = GameObject.Find("villaWorkers");
         // Wedding props show and workers hide only once the married trophy reaches level 3;
         // children without a renderer are skipped.
-        bool isMarried = (Singleton<SaveManager>.Instance.ProfileData.GetTrophyLevel("trophyRealMarried") == 3);
+        bool isMarried = (Singleton<SaveManager>.Instance.ProfileData.GetTrophyLevel("trophyRealMarried") == TrophyKind.LEVEL3);
         foreach (Transform weddingTransform in weddingStuffGO.transform)
         {
             if (weddingTransform.renderer != null)
