@@ -805,7 +805,7 @@ public class MainMenu : MonoBehaviour
 
         if (Singleton<SaveManager>.Instance.ProfileData != null)
         {
-            bWedding = Singleton<SaveManager>.Instance.ProfileData.GetTrophyLevel("trophyRealMarried") == TrophyKind.LEVEL3 ? true : false;
+            bWedding = Singleton<SaveManager>.Instance.ProfileData.GetTrophyLevel("trophyRealMarried") == TrophyKind.LEVEL3;
         }
         else
         {
