@@ -681,8 +681,7 @@ public class MainMenu : MonoBehaviour
 
         if (extension.UpgradeLevel > 0)
         {
-            int base_roof = GetUpgradeLevel("villaUpHouseBaseRoof");
-            roof.fadeInUpgrade(base_roof);
+            roof.fadeInUpgrade(GetUpgradeLevel("villaUpHouseBaseRoof"));
         }
         else
         {
@@ -691,8 +690,7 @@ public class MainMenu : MonoBehaviour
 
         if (garage.UpgradeLevel > 0)
         {
-            int base_garage_roof = GetUpgradeLevel("villaUpHouseBaseRoof");
-            garageRoof.fadeInUpgrade(base_garage_roof);
+            garageRoof.fadeInUpgrade(GetUpgradeLevel("villaUpHouseBaseRoof"));
         }
         else
         {
@@ -714,8 +712,7 @@ public class MainMenu : MonoBehaviour
 
         if (extension.UpgradeLevel > 0)
         {
-            int base_l = GetUpgradeLevel("villaUpHouseBase");
-            extension.fadeInUpgrade(base_l);
+            extension.fadeInUpgrade(GetUpgradeLevel("villaUpHouseBase"));
         }
         else
         {
@@ -724,8 +721,7 @@ public class MainMenu : MonoBehaviour
 
         if (garage.UpgradeLevel > 0)
         {
-            int base_l = GetUpgradeLevel("villaUpHouseBase");
-            garage.fadeInUpgrade(base_l);
+            garage.fadeInUpgrade(GetUpgradeLevel("villaUpHouseBase"));
         }
         else
         {
@@ -734,8 +730,7 @@ public class MainMenu : MonoBehaviour
 
         if (baseB.UpgradeLevel > 0)
         {
-            int base_l = GetUpgradeLevel("villaUpHouseBase");
-            baseB.fadeInUpgrade(base_l);
+            baseB.fadeInUpgrade(GetUpgradeLevel("villaUpHouseBase"));
         }
         else
         {
@@ -744,8 +739,7 @@ public class MainMenu : MonoBehaviour
 
         if (balcony.UpgradeLevel > 0)
         {
-            int base_l = GetUpgradeLevel("villaUpHouseBase");
-            balcony.fadeInUpgrade(base_l);
+            balcony.fadeInUpgrade(GetUpgradeLevel("villaUpHouseBase"));
         }
         else
         {
