@@ -142,8 +142,7 @@ public class ScrollImagePanel : MonoBehaviour
 
 	void SetActiveSlotButton(int id)
 	{
-		Transform slotT = m_SlotButtons[id];
-		slotT.GetComponent<FrameAssist>().Frame = 1;
+		m_SlotButtons[id].GetComponent<FrameAssist>().Frame = 1;
 	}
 
 	void  SwitchImage()
@@ -229,8 +228,7 @@ public class ScrollImagePanel : MonoBehaviour
 		actualX -= m_ImageOffset / 2;
 		float total = -1 * (float)Math.Ceiling((actualX / m_ImageOffset));
 		// A drag that leaves the pivot right of the first image (up to m_RightMax) gives slot 0.
-		int aproxPosition = Math.Max(0, (int)total);
-		m_Index = aproxPosition;
+		m_Index = Math.Max(0, (int)total);
 		m_Timer = 0;
 
 		// After a drag the auto-switch always resumes moving LEFT.
