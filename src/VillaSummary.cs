@@ -28,7 +28,6 @@ public class VillaSummary : MonoBehaviour
 	{
 		var lang = Singleton<LangManager>.Instance;
 		var profile = Singleton<SaveManager>.Instance.ProfileData;
-		var currentPlayer = Singleton<SaveManager>.Instance.CurrentPlayer;
 		// Assigned to the field so the Cash setter, which needs the text mesh, is not called
 		// before it is found.
 		this.m_Cash = profile.VillaMoneyAmount;
