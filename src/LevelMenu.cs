@@ -215,8 +215,7 @@ public class LevelMenu : MonoBehaviour {
             if (item == m_PlayerData.SelectedLevel) {
 
                 if (item == "e11") {
-                    SaveData.ProfileLevelData val = m_PlayerData.GetLevelData(item);
-                    if (val.LevelCompleted)
+                    if (m_PlayerData.GetLevelData(item).LevelCompleted)
                         StartCoroutine(ShowRatePrompt(item, 0.3f));
                 } else
                     StartCoroutine(ShowRatePrompt(item, 0.3f));
