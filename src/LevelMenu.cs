@@ -312,9 +312,9 @@ public class LevelMenu : MonoBehaviour {
             if (CEMenu) {
                 // The first CE level, "x01", is always unlocked when the CE map is shown. The
                 // change is not saved here.
-                SaveData.ProfileLevelData val2 = Singleton<SaveManager>.Instance.ProfileData.GetLevelData("x01");
-                if (!val2.LevelUnlocked) {
-                    val2.LevelUnlocked = true;
+                SaveData.ProfileLevelData firstLevelData = Singleton<SaveManager>.Instance.ProfileData.GetLevelData("x01");
+                if (!firstLevelData.LevelUnlocked) {
+                    firstLevelData.LevelUnlocked = true;
                 }
             }
             
@@ -637,7 +637,7 @@ public class LevelMenu : MonoBehaviour {
         }
 
 
-        SaveData.ProfileLevelData levelData_ = m_PlayerData.GetLevelData (lvlName);
+        SaveData.ProfileLevelData levelSaveData = m_PlayerData.GetLevelData (lvlName);
 
 		GuiBehavior.MouseDelegate action = (o) => {levelAction(levelButton.transform, levelButton, levelData);};
 		hud.OnMouseClick += action;
@@ -650,7 +650,7 @@ public class LevelMenu : MonoBehaviour {
 		// Regions are matched by Minimap name, and a level whose "region" field matches no region
 		// makes region null and throws.
 		region.LevelsCount++;
-        if (levelData_.LevelCompleted) {
+        if (levelSaveData.LevelCompleted) {
             region.LevelComplateCount++;
         }
 		
@@ -658,7 +658,7 @@ public class LevelMenu : MonoBehaviour {
 		// level with a bonus goal has its bonus reward. A gold profile always unlocks them.
 		if (levelData.SpecialValue == "Special") {
 			levelButton.gameObject.SetActive(true);
-			if (!levelData_.LevelUnlocked) {
+			if (!levelSaveData.LevelUnlocked) {
                 bool bonusLvlAchievement = true;
                 bool goldLvlAchievement = true;
 
@@ -671,11 +671,11 @@ public class LevelMenu : MonoBehaviour {
                     bool hasBonusGoal = levelItemData.BonusDesignGoal != string.Empty;
 					if (levelItemData.SpecialValue == "Special")
 						continue;
-					SaveData.ProfileLevelData levelItemData_ = m_PlayerData.GetLevelData(levelName);
-					if (!levelItemData_.GoldRewardEarned) {
+					SaveData.ProfileLevelData levelItemSaveData = m_PlayerData.GetLevelData(levelName);
+					if (!levelItemSaveData.GoldRewardEarned) {
 						goldLvlAchievement = false;
 					}
-                    if (hasBonusGoal && !levelItemData_.BonusRewardEarned) {
+                    if (hasBonusGoal && !levelItemSaveData.BonusRewardEarned) {
                         bonusLvlAchievement = false;
                     }
 				}
@@ -695,8 +695,8 @@ public class LevelMenu : MonoBehaviour {
                     GuiBehavior.MouseDelegate newAction = (o) => { SpecialLevelAction(levelButton.transform, levelButton, levelData); };
                     hud.OnMouseClick += newAction;
 				} else {
-					levelData_.LevelUnlocked = true;
-                    levelData_.LevelJustUnlocked = true;
+					levelSaveData.LevelUnlocked = true;
+                    levelSaveData.LevelJustUnlocked = true;
 					
 					fields = levelButton.GetComponent<DynamicFields>();
 					regionName = fields.GetValue("region").Trim();
@@ -708,11 +708,11 @@ public class LevelMenu : MonoBehaviour {
 				}
 			}
 		} else {
-			levelButton.gameObject.SetActive(levelData_.LevelUnlocked || m_PlayerData.FullAcess);
+			levelButton.gameObject.SetActive(levelSaveData.LevelUnlocked || m_PlayerData.FullAcess);
 		}
         // LevelJustUnlocked is cleared and saved here, so the unlock particles play only once per
         // unlock.
-        if (levelData_.LevelJustUnlocked) {
+        if (levelSaveData.LevelJustUnlocked) {
             fields = levelButton.GetComponent<DynamicFields>();
             regionName = fields.GetValue("region").Trim();
             region = m_Regions.FirstOrDefault(x => x.Minimap.name == regionName);
@@ -728,24 +728,24 @@ public class LevelMenu : MonoBehaviour {
 			up.Region = region;
 			up.Target = levelButton.gameObject;
 
-            levelData_.LevelJustUnlocked = false;
+            levelSaveData.LevelJustUnlocked = false;
             Singleton<SaveManager>.Instance.SaveProfile();
         }
 
-        if (levelData_.LevelCompleted) {
-			if (levelData_.BonusRewardEarned) {
+        if (levelSaveData.LevelCompleted) {
+			if (levelSaveData.BonusRewardEarned) {
 				GameObject reward = Instantiate((Object)m_LevelRewardBonusPrefab) as GameObject;
 				reward.transform.parent = levelButton.transform;
 				reward.transform.localPosition = new Vector3(15f, -14f);
 			}
-            if (levelData_.DevScoreBeaten) {
+            if (levelSaveData.DevScoreBeaten) {
                 GameObject reward = Instantiate((Object)m_LevelRewardDevPrefab) as GameObject;
                 reward.transform.parent = levelButton.transform;
                 reward.transform.localPosition = new Vector3(-15f, -14f);
             }
-            if (levelData_.GoldRewardEarned) {
+            if (levelSaveData.GoldRewardEarned) {
 				fa.ReplaceFrames(m_GoldNode);
-			} else if (levelData_.SilverRewardEarned) {
+			} else if (levelSaveData.SilverRewardEarned) {
 				fa.ReplaceFrames(m_SilverNode);
 			} else {
 				fa.ReplaceFrames(m_BronzeNode);
