@@ -173,8 +173,8 @@ public class VillaUpgradeElement : MonoBehaviour
         {
             if (data.HasUpgrade(element.name))
             {
-                var child = element.name;
-                UpgradeLevel = Utils.ToInt(child.Substring(child.Length - 1), 0);
+                var childName = element.name;
+                UpgradeLevel = Utils.ToInt(childName.Substring(childName.Length - 1), 0);
                 break;
             }
         }
