@@ -58,11 +58,11 @@ public class SocialManager : Singleton<SocialManager> {
       IsAmazon = false;
       IsGoogle = false;
     } else {
-      string currentLanguage = xmlDocument.Root.Element("StoreName").Value;
+      string storeName = xmlDocument.Root.Element("StoreName").Value;
       // Any value other than these two also leaves both flags off.
-      if (currentLanguage == "amazon") {
+      if (storeName == "amazon") {
         IsAmazon = true;
-      } else if (currentLanguage == "google") {
+      } else if (storeName == "google") {
         IsGoogle = true;
       }
     }
@@ -135,13 +135,13 @@ public class SocialManager : Singleton<SocialManager> {
   public void ReportAchievement(string id, double progress, bool withSynchro = true) {
     if (IsAmazon) {
       Social.ReportProgress(Singleton<BalanceManager>.Instance.GetTrophyByRealId(id).GameCircleId, progress, 
-        (bool o) => {
-          PostReportAchievements(o, id);
+        (bool success) => {
+          PostReportAchievements(success, id);
         });
     } else if (IsGoogle) {
       Social.ReportProgress(Singleton<BalanceManager>.Instance.GetTrophyByRealId(id).GoogleId, progress, 
-        (bool o) => {
-          PostReportAchievements(o, id);
+        (bool success) => {
+          PostReportAchievements(success, id);
         });
     }
 
