@@ -30,14 +30,14 @@ public class GuideManager : Singleton<GuideManager>
         //----------------------------------------------------------------
         List<List<List<string>>> _tabledText = Utils.ReadSpreadsheet(Source);
 
-        int numberCol = 1;
+        int numberRow = 1;
         for (int t = 0, tmax = _tabledText.Count; t < tmax; t++)
         {
             for (int i = 0; i < _tabledText[t].Count; i++)
             {
-                if (numberCol > 0)
+                if (numberRow > 0)
                 {
-                    numberCol--;
+                    numberRow--;
                     continue;
                 }
 
