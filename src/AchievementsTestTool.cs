@@ -24,7 +24,7 @@ public class AchievementsTestTool : MonoBehaviour {
 	}
 
 	public void UnlockTrophy(string id) {
-		Singleton<SaveManager>.Instance.ProfileData.UnlockTrophy(id, 3);
+		Singleton<SaveManager>.Instance.ProfileData.UnlockTrophy(id, TrophyKind.LEVEL3);
 		Singleton<SocialManager>.Instance.ReportAchievement(id, 100, true);
 	}
 }

@@ -184,7 +184,7 @@ public class SocialManager : Singleton<SocialManager> {
       Singleton<SaveManager>.Instance.CurrentPlayer != string.Empty) {
 
       foreach (string trophyId in Singleton<SaveManager>.Instance.ProfileData.TrophyBase.Keys) {
-        if (Singleton<SaveManager>.Instance.ProfileData.GetTrophyLevel(trophyId) == 3) {
+        if (Singleton<SaveManager>.Instance.ProfileData.GetTrophyLevel(trophyId) == TrophyKind.LEVEL3) {
           ReportAchievement(trophyId, 100.0f, true);
         }
       }
