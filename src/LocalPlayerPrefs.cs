@@ -49,11 +49,11 @@ public class LocalPlayerPrefs : ISerializable {
   public int ScreenWidth { get; set; }
 
   public LocalPlayerPrefs() : base() {
-    AmbientVolume = 0.7f;
-    MasterVolume = 1.0f;
-    MusicVolume = 0.7f;
-    SoundVolume = 0.7f;
-    VOVolume = 0.7f;
+    AmbientVolume = SaveManager.DEFAULT_AMBIENT_VOLUME;
+    MasterVolume = SaveManager.DEFAULT_MASTER_VOLUME;
+    MusicVolume = SaveManager.DEFAULT_MUSIC_VOLUME;
+    SoundVolume = SaveManager.DEFAULT_SOUND_VOLUME;
+    VOVolume = SaveManager.DEFAULT_VO_VOLUME;
 
     MuteAmbient = false;
     MuteMusic = false;
