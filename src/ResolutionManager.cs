@@ -232,8 +232,7 @@ public class ResolutionManager : Singleton<ResolutionManager>
     }
     // The last entry is the widest, and among equal widths the tallest.
     Resolution bestResolution = m_ChosenResolutionList[m_ChosenResolutionList.Count - 1];
-    Vector2 bestResolutionNew = new Vector2(bestResolution.width, bestResolution.height);
-    return bestResolutionNew;
+    return new Vector2(bestResolution.width, bestResolution.height);
   }
   
   //Sets the biggest supported resolution in fullscreen. The window is resized first and
