@@ -194,7 +194,7 @@ public class LangManager : Singleton<LangManager>
         if (data.Length < 4)
             return null;
 
-        var result = new CreditsText()
+        return new CreditsText()
         {
             Text = data[0],
             Header = data[1].ToLowerInvariant() == "header",
@@ -202,7 +202,6 @@ public class LangManager : Singleton<LangManager>
             HasPolishOrEnglishChars = Utils.ContainsPolishOrEnglishCharacters(data[0]),
             Page = Utils.ToInt(data[3], 0)
         };
-        return result;
     }
 
 
