@@ -365,9 +365,7 @@ public class SparkPromoClient
 			
 			GCHandle handle = GCHandle.Alloc(texture);
 			
-			IntPtr result = (IntPtr)handle;
-			
-			return result;
+			return (IntPtr)handle;
 		}
 
 		public bool UpdateImage(IntPtr image, SparkPromo.Bridge.API.Internal.Rect rect, IntPtr data, int size) {
