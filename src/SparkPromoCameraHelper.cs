@@ -47,8 +47,7 @@ public class SparkPromoCameraHelper : MonoBehaviour
 	private IEnumerator LoadMMAfterFrame() {	
 		//For some weird reasons that i did not have time to investigate
 		//SetColor disables the gameojbect so we need to force the renderer on					
-		Renderer tempRen = Paywall.Instance.transform.Find("Logo").gameObject.renderer;
-		tempRen.enabled = true;
+		Paywall.Instance.transform.Find("Logo").gameObject.renderer.enabled = true;
 		//waiting about 5 frames, this was the most accurate estimation
 		//of the time it takes for the Stuffy and the Buffy to load
 		yield return null;
