@@ -268,7 +268,7 @@ public class LangManager : Singleton<LangManager>
         string sub = GetGoalText(subKey);
 
         text = text.Replace("[NOUN]", GetGoalText("goalNoun" + noun));
-        text = text.Replace("[SUBTYPE]", sub); ;
+        text = text.Replace("[SUBTYPE]", sub);
 
         if (noMore)
         {
