@@ -200,10 +200,10 @@ public class SummaryMenu : MonoBehaviour
             switch (profile.TrophySpecialLevelCount)
             {
                 case 1:
-                    profile.UnlockTrophy("trophyRealSpecials", 1);
+                    profile.UnlockTrophy("trophyRealSpecials", TrophyKind.LEVEL1);
                     break;
                 case 3:
-                    profile.UnlockTrophy("trophyRealSpecials", 2);
+                    profile.UnlockTrophy("trophyRealSpecials", TrophyKind.LEVEL2);
                     break;
                 case 5:
                     // When progress is not reported as a percentage, the achievement is reported
@@ -213,7 +213,7 @@ public class SummaryMenu : MonoBehaviour
                         manager.ReportAchievement("trophyRealSpecials", 100);
                     }
                     
-                    profile.UnlockTrophy("trophyRealSpecials", 3);
+                    profile.UnlockTrophy("trophyRealSpecials", TrophyKind.LEVEL3);
                     break;
             }
         }      
@@ -274,10 +274,10 @@ public class SummaryMenu : MonoBehaviour
 					switch (profile.TrophyGoldCount)
 					{
                         case 10:
-							profile.UnlockTrophy("trophyRealGoldTimes", 1);
+							profile.UnlockTrophy("trophyRealGoldTimes", TrophyKind.LEVEL1);
 							break;
                         case 23:
-							profile.UnlockTrophy("trophyRealGoldTimes", 2);
+							profile.UnlockTrophy("trophyRealGoldTimes", TrophyKind.LEVEL2);
 							break;
                         case 46:
                             if (!Singleton<SocialManager>.Instance.IsProgressive)
@@ -285,7 +285,7 @@ public class SummaryMenu : MonoBehaviour
                                 manager.ReportAchievement("trophyRealGoldTimes", 100);
                             }
 							
-							profile.UnlockTrophy("trophyRealGoldTimes", 3);
+							profile.UnlockTrophy("trophyRealGoldTimes", TrophyKind.LEVEL3);
 							break;
 					}
 				}
@@ -297,7 +297,7 @@ public class SummaryMenu : MonoBehaviour
 					// later gold time past nine.
 					if (profile.TrophyCEGoldCount >= 9)
 					{		
-						profile.UnlockTrophy("trophyCEGoldTimes", 3);
+						profile.UnlockTrophy("trophyCEGoldTimes", TrophyKind.LEVEL3);
                         Singleton<SocialManager>.Instance.ReportAchievement("trophyCEGoldTimes", 100);
  					}
 				}
@@ -324,10 +324,10 @@ public class SummaryMenu : MonoBehaviour
 				switch (profile.TrophyBonusCount)
 				{
                     case 5:
-						profile.UnlockTrophy("trophyRealBonusDesign", 1);
+						profile.UnlockTrophy("trophyRealBonusDesign", TrophyKind.LEVEL1);
 						break;
                     case 20:
-						profile.UnlockTrophy("trophyRealBonusDesign", 2);
+						profile.UnlockTrophy("trophyRealBonusDesign", TrophyKind.LEVEL2);
 						break;
                     case 40:
                         if (!Singleton<SocialManager>.Instance.IsProgressive)
@@ -335,7 +335,7 @@ public class SummaryMenu : MonoBehaviour
                             manager.ReportAchievement("trophyRealBonusDesign", 100);
                         }
 						
-						profile.UnlockTrophy("trophyRealBonusDesign", 3);
+						profile.UnlockTrophy("trophyRealBonusDesign", TrophyKind.LEVEL3);
 						break;
 				}				
 			}
@@ -346,7 +346,7 @@ public class SummaryMenu : MonoBehaviour
 				// Uses ==, so this trophy is only unlocked when the counter is exactly seven.
 				if (profile.TrophyCEBonusCount == 7)
 				{
-					profile.UnlockTrophy("trophyCEBonusDesign", 3);
+					profile.UnlockTrophy("trophyCEBonusDesign", TrophyKind.LEVEL3);
                     Singleton<SocialManager>.Instance.ReportAchievement("trophyCEBonusDesign", 100);
  				}
 			}			
@@ -416,10 +416,10 @@ public class SummaryMenu : MonoBehaviour
 					switch (profile.TrophyDevRecordCount)
 					{
                         case 1:
-							profile.UnlockTrophy("trophyRealDevScore", 1);
+							profile.UnlockTrophy("trophyRealDevScore", TrophyKind.LEVEL1);
 							break;
                         case 25:
-							profile.UnlockTrophy("trophyRealDevScore", 2);
+							profile.UnlockTrophy("trophyRealDevScore", TrophyKind.LEVEL2);
 							break;
                         case 50:
                             if (!Singleton<SocialManager>.Instance.IsProgressive)
@@ -427,7 +427,7 @@ public class SummaryMenu : MonoBehaviour
                                 manager.ReportAchievement("trophyRealDevScore", 100);
                             }
 
-							profile.UnlockTrophy("trophyRealDevScore", 3);
+							profile.UnlockTrophy("trophyRealDevScore", TrophyKind.LEVEL3);
 							break;
 					}
 				}
@@ -437,7 +437,7 @@ public class SummaryMenu : MonoBehaviour
 					
 					if (profile.TrophyCEDevRecordCount == 10)
 					{		
-						profile.UnlockTrophy("trophyCEDevScore", 3);
+						profile.UnlockTrophy("trophyCEDevScore", TrophyKind.LEVEL3);
 						Singleton<SocialManager>.Instance.ReportAchievement("trophyCEDevScore", 100);
 					}
 				}
